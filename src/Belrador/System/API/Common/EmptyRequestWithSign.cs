@@ -1,0 +1,17 @@
+using UnityEngine;
+using Belrador.System.API.Internal;
+
+namespace Belrador.System.API.Common 
+{
+	/// <summary>
+	/// パラメータを必要としないリクエスト用。
+	/// Generate するたびにこれを書くのも冗長かなと思ったので。
+	/// buy_gem とかで使うと。
+	/// </summary>
+	public class EmptyRequestWithSign : APIRequestWithSign {
+		public EmptyRequestWithSign() : base() {
+		}
+
+		public override void SetParam( params object[] requestParams ) {}
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour, inactive by default.
+/// </summary>
+[DefaultInactive]
+public class RaidPointReward : MonoBehaviour {
+  // Use this for initialization
+  void Start () {
+  
+  }
+  
+  // Update is called once per frame
+  void Update () {
+  
+  }
+}

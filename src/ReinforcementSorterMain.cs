@@ -1,0 +1,4 @@
+public class ReinforcementSorterMain : SorterMainBase<Reinforcement, ReinforcementSorter, ReinforcementSortField>
+{
+
+}

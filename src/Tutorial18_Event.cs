@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Tutorial18_Event : TutorialEvent
+{
+    /// <summary>
+    /// Leaves every button unchanged for this step.
+    /// </summary>
+    public override void OverrideEvent<T>(UIButton target, TutorialPhaseController phaseCtl)
+    {
+    }
+}
