@@ -4,6 +4,21 @@
 public class AIPatten {
 
 	/// <summary>
+	/// 行動の種類（DefineList.AI_PATTEN_LIST、コンストラクタの確率と同じ順）
+	/// </summary>
+	public enum TYPE {
+		NORMAL = (int)DefineList.AI_PATTEN_LIST.NOMAL,
+		SEACH = (int)DefineList.AI_PATTEN_LIST.SEACH,
+		ATTACK = (int)DefineList.AI_PATTEN_LIST.ATTACK,
+		HELP = (int)DefineList.AI_PATTEN_LIST.HELP,
+		DEFENCE = (int)DefineList.AI_PATTEN_LIST.DEFENSE,
+		EVASION = (int)DefineList.AI_PATTEN_LIST.EVASION,
+		HEAL = (int)DefineList.AI_PATTEN_LIST.HEAL,
+		SPECIAL = (int)DefineList.AI_PATTEN_LIST.SPSKILL,
+		MAX = (int)DefineList.AI_PATTEN_LIST.MAX
+	}
+
+	/// <summary>
 	/// Odds are stored exactly as given, with no range check or normalisation; any rule about their
 	/// total is up to the code that picks an action.
 	/// </summary>

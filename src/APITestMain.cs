@@ -9,7 +9,6 @@ using UnityEngine;
 using Belrador.System.API;
 using RSG;
 using MsgPack;
-using MsgPack.Serialization;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
 

@@ -76,7 +76,7 @@ public class Banner : MonoBehaviour
 					{
 						m_phaseCtl.Finish();
 
-						CommonUIMain.GotoNextScene( "Gacha", gacha );
+						CommonUIMain.GotoNextScene( "Gacha", parameter: gacha );
 					});
 					
 				},
@@ -86,7 +86,7 @@ public class Banner : MonoBehaviour
 		// 通常処理 //
 		else
 		{
-			CommonUIMain.GotoNextScene( "Gacha", gacha );
+			CommonUIMain.GotoNextScene( "Gacha", parameter: gacha );
 		}
 	}
 	

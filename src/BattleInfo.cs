@@ -16,6 +16,7 @@ public class BattleInfo {
 	public enum ORDER_TYPE
 	{
 		NORMAL = 0,			/// 通常
+		NONE = NORMAL,		/// 指示なし（通常と同じ）
 		ALL,				/// ALL発動
 		ATTACK,				/// 攻撃指示でのALL発動
 		SUPPORT,			/// 支援指示でのALL発動

@@ -1254,7 +1254,7 @@ public class BattleMain : MonoBehaviour {
 			foreach(UnitMain item in m_Enemy){
 				if (null == item) { continue; }
 				// 種族タイプを絞る
-				if (Status.TYPE.BOSS_L != item.Unit.Attribute.Type) {
+				if ((int)Status.TYPE.BOSS_L != item.Unit.Attribute.Type) {
 					continue;
 				}
 				// 倒しているか
@@ -3068,7 +3068,7 @@ public class BattleMain : MonoBehaviour {
 		Vector3 enemyViewPos;
 		for (int i=0; i<BattleData.GetStageData().GetEnemyMax(); i++) {
 			if (null == m_Enemy[i]) { continue; }
-			if (Status.TYPE.BOSS_M != m_Enemy[i].Unit.Attribute.Type) { continue; }
+			if ((int)Status.TYPE.BOSS_M != m_Enemy[i].Unit.Attribute.Type) { continue; }
 			if (!m_Enemy[i].gameObject.activeSelf) { continue; }
 
 			enemyViewPos = Camera.main.WorldToViewportPoint(m_Enemy[i].transform.position);
@@ -3086,7 +3086,7 @@ public class BattleMain : MonoBehaviour {
 		Vector3 enemyViewPos;
 		for (int i=0; i<BattleData.GetStageData().GetEnemyMax(); i++) {
 			if (null == m_Enemy[i]) { continue; }
-			if (Status.TYPE.BOSS_L != m_Enemy[i].Unit.Attribute.Type) { continue; }
+			if ((int)Status.TYPE.BOSS_L != m_Enemy[i].Unit.Attribute.Type) { continue; }
 			if (!m_Enemy[i].gameObject.activeSelf) { continue; }
 			
 			enemyViewPos = Camera.main.WorldToViewportPoint(m_Enemy[i].transform.position);
@@ -3205,7 +3205,7 @@ public class BattleMain : MonoBehaviour {
 					// Default: large bosses appear while within 3 viewport widths, others within
 					// 1.5.
 					enemyViewPos = Camera.main.WorldToViewportPoint(m_Enemy[i].transform.position);
-					if(Status.TYPE.BOSS_L == m_Enemy[i].Unit.Attribute.Type){
+					if((int)Status.TYPE.BOSS_L == m_Enemy[i].Unit.Attribute.Type){
 						if( 3.0f > enemyViewPos.x){
 							set = true;
 						}
@@ -3216,7 +3216,7 @@ public class BattleMain : MonoBehaviour {
 				}
 
 				if (set) {
-					if(Status.TYPE.BOSS_L == m_Enemy[i].Unit.Attribute.Type){
+					if((int)Status.TYPE.BOSS_L == m_Enemy[i].Unit.Attribute.Type){
 						// Large bosses are only activated in PLAY. During tutorials or story they
 						// wait until play begins.
 						if (m_Sequence == SEQUENCE.PLAY) {

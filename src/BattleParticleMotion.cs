@@ -48,7 +48,7 @@ public class BattleParticleMotion : Motion
 	/// <summary>
 	/// The unit must not be null, because its pause and speed are read straight away.
 	/// </summary>
-	public void Play(UnitMain unit, Vector3 v, int state)
+	public void Play(UnitMain unit, Vector3 v, int state = 0)
 	{
 		m_UnitMain = unit;
 		m_SysParticle.Play(v);

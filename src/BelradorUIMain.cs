@@ -155,8 +155,7 @@ public class BelradorUIMain : BelradorUI
 			m_commonUI.ReloadUserStatus (
 				delegate(User user) {
 					Debug.Log ("*** Reload user : " + user);
-				}, 
-				exitFunc: true, mainctrl: true);
+				});
 		}
 
 		// サウンド設定読み込み

@@ -41,7 +41,7 @@ public class Bless : MonoBehaviour {
         Parameter param = new Parameter(1, 1, HP, 0, 0, 0.0f, 0.0f,
                                         null, 0, null, 0.0f);
         AttributeData attribute = new AttributeData(-1, -1, -1, -1, HPMax, 1, 0);
-        EntrySkill entrySkill = new EntrySkill();
+        EntrySkill entrySkill = new EntrySkill(null, null, null, null, null, null, null, null);
         Unit initUnit = new Unit(null, null, null, null, null, null,
                                     entrySkill, param,
                                  attribute, 0, false, -1, -1);

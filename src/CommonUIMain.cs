@@ -5,7 +5,6 @@ using System.Diagnostics;
 using UnityEngine;
 using Belrador.Extensions;
 using Belrador.System.Exception;
-using Belrador.System.Model;
 using Debug = UnityEngine.Debug;
 
 public class CommonUIMain : BelradorUI
@@ -352,11 +351,23 @@ public class CommonUIMain : BelradorUI
 	/// <param name="notReturnToCurrentScene">Makes it not return to current scene.</param>
 	/// <param name="parameter">Parameter.</param>
 	/// <param name="afterBack">Execute After Back</param>
-	public static void GotoNextScene(string sceneName, bool notReturnToCurrentScene = false, object parameter = null, System.Action<BelradorUIMain> afterBack = null)
+	/// <param name="playSE">遷移時に決定音を鳴らす</param>
+	/// <param name="reloadResource">読み込み済みのアセットバンドルを解放し、遷移先で読み直させる</param>
+	/// <param name="isSave">今のシーンの終了前処理（BeforeExitScene、保存など）を行う</param>
+	/// <param name="onFailed">終了前処理が遷移を断ったときに呼ぶ</param>
+	public static void GotoNextScene(string sceneName, bool notReturnToCurrentScene = false, object parameter = null, System.Action<BelradorUIMain> afterBack = null, bool playSE = false, bool reloadResource = false, bool isSave = true, System.Action onFailed = null)
     {
+		if(playSE)
+		{
+			SoundManager.Instance.PlaySE(SoundManager.SE_02);
+		}
+		if(reloadResource)
+		{
+			AssetBundleManager.UnloadAll();
+		}
 		// The current scene's BeforeExitScene may refuse the exit. The move happens only when it
 		// reports success.
-		if(null != UIMain)
+		if(null != UIMain && isSave)
 		{
 			UIMain.BeforeExitScene((bool isSuccess) => 
 			{
@@ -364,7 +375,11 @@ public class CommonUIMain : BelradorUI
 				{
 					GotoNextScene_Impl(sceneName, notReturnToCurrentScene, parameter, afterBack);
 				}
-			});
+				else if(null != onFailed)
+				{
+					onFailed();
+				}
+			}, false);
 		}
 		else
 		{
@@ -575,9 +590,7 @@ public class CommonUIMain : BelradorUI
 		CommonUIMain.UIState savedState = CommonUIMain.Instance.HideCommonUI(true, true, false);
 		var obj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/Common/Sorter/UnitSorter")) as UnityEngine.GameObject;
 		UnitSorterMain sorterMain = obj.GetComponent<UnitSorterMain>();
-		sorterMain.sorter = new UnitSorter();
-		sorterMain.sorter.TargetField = SortSetting.UnitListSortField.Value;
-		sorterMain.sorter.SortDirection = SortSetting.UnitListSortDir.Value;
+		sorterMain.sorter = new UnitSorter { TargetField = SortSetting.UnitListSortField.Value, SortDirection = SortSetting.UnitListSortDir.Value };
 		// Decision sorts the original array, reports it, restores the UI and then stores the
 		// chosen field and direction. Closing with back keeps the stored settings unchanged.
 		sorterMain.OnDecision = ( (UnitSorter newSorter) => 
@@ -639,9 +652,7 @@ public class CommonUIMain : BelradorUI
 		CommonUIMain.UIState savedState = CommonUIMain.Instance.HideCommonUI(true, true, false);
 		var obj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/Common/Sorter/WeaponSorter")) as UnityEngine.GameObject;
 		WeaponSorterMain sorterMain = obj.GetComponent<WeaponSorterMain>();
-		sorterMain.sorter = new WeaponSorter();
-		sorterMain.sorter.TargetField = SortSetting.WeaponListSortField.Value;
-		sorterMain.sorter.SortDirection = SortSetting.WeaponListSortDir.Value;
+		sorterMain.sorter = new WeaponSorter { TargetField = SortSetting.WeaponListSortField.Value, SortDirection = SortSetting.WeaponListSortDir.Value };
 		sorterMain.OnDecision = ( (WeaponSorter newSorter) => 
 		                         {
 			Weapon[] result = newSorter.Sort(original);
@@ -697,9 +708,7 @@ public class CommonUIMain : BelradorUI
 		CommonUIMain.UIState savedState = CommonUIMain.Instance.HideCommonUI(true, true, false);
 		var obj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("UI/Common/Sorter/ReinforcementSorter")) as UnityEngine.GameObject;
 		ReinforcementSorterMain sorterMain = obj.GetComponent<ReinforcementSorterMain>();
-		sorterMain.sorter = new ReinforcementSorter();
-		sorterMain.sorter.TargetField = SortSetting.ReinforcementListSortField.Value;
-		sorterMain.sorter.SortDirection = SortSetting.ReinforcementListSortDir.Value;
+		sorterMain.sorter = new ReinforcementSorter { TargetField = SortSetting.ReinforcementListSortField.Value, SortDirection = SortSetting.ReinforcementListSortDir.Value };
 		sorterMain.OnDecision = ( (ReinforcementSorter newSorter) => 
 		                         {
 			Reinforcement[] result = newSorter.Sort(original);
@@ -1445,7 +1454,7 @@ public class CommonUIMain : BelradorUI
 	/// <summary>
 	/// UIを表示する
 	/// </summary>
-	public void ShowCommonUI(bool showFooter, bool showStatus, bool showBackButton, bool showSysMenuButton)
+	public void ShowCommonUI(bool showFooter, bool showStatus, bool showBackButton, bool showSysMenuButton = false)
 	{
 		this.m_footerMenu.gameObject.SetActive(showFooter);
 		this.m_statusPanel.gameObject.SetActive(showStatus);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using System.Linq;
 using Belrador.System.API;
 using Belrador.System.API.Common;
@@ -323,7 +322,7 @@ public class DataManager : MonoBehaviour
     /// </summary>
     /// <param name="unitLevelUps"></param>
     /// <param name="rewards"></param>
-    public void UpdateUnitListCache(Belrador.System.API.Common.LevelUps.Unit[] unitLevelUps, Belrador.System.API.Common.Rewards rewards)
+    public void UpdateUnitListCache(Belrador.System.API.Common.LevelUps.Unit[] unitLevelUps, Belrador.System.API.Common.Rewards.BattleRewards rewards)
     {
         if( m_unitsWithWeaponCache == null) {
             return;

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using Belrador.System.API;
 using Belrador.System.Exception;
-using UnityUtil;
 
 /// <summary>
 /// ドレスアップ画面
@@ -135,7 +134,7 @@ public class DressupPanelMain : BelradorUIPanel
     private void LockUI()
     {
         m_listController.IsLocked = true;
-        CommonUIMain.Instance.HideCommonUI(headerFlag: true, headerBackGroundFlag: true, footerFlag: true, footerBackGroundFlag: true);
+        CommonUIMain.Instance.HideCommonUI(hideFooter: true, hideStatus: true);
     }
 
     /// <summary>
@@ -143,7 +142,7 @@ public class DressupPanelMain : BelradorUIPanel
     /// </summary>
     private void UnlockUI()
     {
-        CommonUIMain.Instance.ShowCommonUI(headerFlag: false, headerBackGroundFlag: false, footerFlag: true, footerBackGroundFlag: false);
+        CommonUIMain.Instance.ShowCommonUI(showFooter: true, showStatus: false, showBackButton: true, showSysMenuButton: false);
         m_listController.IsLocked = false;
     }
 

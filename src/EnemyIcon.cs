@@ -60,10 +60,10 @@ public class EnemyIcon : MonoBehaviour
         int elementType = m_iconSource.ElementType;
 
         // Exactly one background is shown for a known element; any other value hides all four.
-        m_backgroundNone.gameObject.SetActive(elementType == (int)MstUnit.ElementType.NONE);
-        m_backgroundFire.gameObject.SetActive(elementType == (int)MstUnit.ElementType.FIRE);
-        m_backgroundWater.gameObject.SetActive(elementType == (int)MstUnit.ElementType.WATER);
-        m_backgroundThunder.gameObject.SetActive(elementType == (int)MstUnit.ElementType.THUNDER);
+        m_backgroundNone.gameObject.SetActive(elementType == (int)DefineList.ELEMENT_LIST.NON);
+        m_backgroundFire.gameObject.SetActive(elementType == (int)DefineList.ELEMENT_LIST.FIRE);
+        m_backgroundWater.gameObject.SetActive(elementType == (int)DefineList.ELEMENT_LIST.WATER);
+        m_backgroundThunder.gameObject.SetActive(elementType == (int)DefineList.ELEMENT_LIST.THUNDER);
         SetElement(m_iconSource.ElementType);
 
         // UIの深度はcontainerに依存するので、深度を再設定する
@@ -74,9 +74,9 @@ public class EnemyIcon : MonoBehaviour
     {
         // m_elementTypes is indexed from FIRE, so FIRE maps to index 0; this assumes FIRE is 1.
         // Types above THUNDER are skipped even when MAX is larger.
-        for (int type = (int)MstUnit.ElementType.FIRE; type < (int)MstUnit.ElementType.MAX; ++type)
+        for (int type = (int)DefineList.ELEMENT_LIST.FIRE; type < (int)DefineList.ELEMENT_LIST.MAX; ++type)
         {
-            if (type > (int)MstUnit.ElementType.THUNDER)
+            if (type > (int)DefineList.ELEMENT_LIST.THUNDER)
             {
                 break;
             }

@@ -3,6 +3,13 @@
 /// </summary>
 public class EntrySkill {
 	/// <summary>
+	/// スロットの番号（Skill.SKILL_TYPE と同じ）
+	/// </summary>
+	public enum PATTERN {
+		SP = (int)Skill.SKILL_TYPE.SPECIAL,
+	}
+
+	/// <summary>
 	/// Fixed slots: 0 attack, 1 combo, 2 run, 3 guard, 4 heal, 5 SP, 6 leader, 7 big attack. These
 	/// match Skill.SKILL_TYPE values 0 to 7, and SetSpecialSkill writes slot 5.
 	/// </summary>

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using RSG;
 
-using Belrador;
 using Belrador.System;
 using Belrador.System.API;
 using FieldPlayer = QuestState.FieldPlayer;

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using RSG;
 
-using Belrador;
 using Belrador.System.API;
 using FieldPlayer = QuestState.FieldPlayer;
 

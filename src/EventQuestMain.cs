@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Belrador.Conf;
 using Belrador.System.API;
 
 [DefaultInactive]

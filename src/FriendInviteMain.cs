@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Belrador.System.API;
-using Belrador.System.API.FriendHistoriesPost;
 
 public class FriendInviteMain : BelradorUIMain
 {

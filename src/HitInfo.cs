@@ -7,6 +7,21 @@ using System;
 public class HitInfo
 {
     /// <summary>
+    /// ヒットフラグの番号。スキルの行動パターン（DefineList.ACTION_TYPE）と同じ値。
+    /// </summary>
+    public enum HIT_INDEX
+    {
+        ATTACK = (int)DefineList.ACTION_TYPE.Attack,
+        STATUS_UP = (int)DefineList.ACTION_TYPE.StatusUp,
+        STATUS_DOWN = (int)DefineList.ACTION_TYPE.StatusDown,
+        GOOD = (int)DefineList.ACTION_TYPE.GoodState,
+        BAD = (int)DefineList.ACTION_TYPE.BadState,
+        RECOVERY = (int)DefineList.ACTION_TYPE.Heal,
+        MEDICAL = (int)DefineList.ACTION_TYPE.Medical,
+        MAX = (int)DefineList.ACTION_TYPE.MAX,
+    }
+
+    /// <summary>
     /// バインド時間の設定、取得.
     /// </summary>
     public float BindTime

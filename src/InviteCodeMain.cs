@@ -28,13 +28,13 @@ public class InviteCodeMain : BelradorUIMain
     //コモンの非表示処理を大量にかいたくないため作成
     private void HideCommonUI()
     {
-        CommonUIMain.Instance.HideCommonUI(isShowHelpButton: true, isShowPlayerSupportButton: true, isShowHelpCloseButton: true, isShowFooter: true);
+        CommonUIMain.Instance.HideCommonUI(hideFooter: true, hideStatus: true, hideBackButton: true, hideSysMenuButton: true);
     }
 
     //コモンの表示処理を大量にかいたくないため作成
     private void ShowCommonUI()
     {
-        CommonUIMain.Instance.ShowCommonUI(isShowHelpButton: true, isShowPlayerSupportButton: true, isShowHelpCloseButton: true, isShowFooter: false);
+        CommonUIMain.Instance.ShowCommonUI(showFooter: false, showStatus: true, showBackButton: true, showSysMenuButton: true);
     }
 
     public void InviteCode_OnChange()

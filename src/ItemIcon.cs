@@ -83,7 +83,7 @@ public class ItemIcon : IconBase {
 			NGUITools.SetActive( LevelObj, false );
 
 			Item item = IconSource as Item;
-			if( item != null && item.ItemType == (int)Meta.Path.Model.Game.Item.TYPE.EVOLUTION ){
+			if( item != null && item.ItemType == (int)Item.TYPE.EVOLUTION ){
 				//＋表示を非表示から表示にする
 				NGUITools.SetActive( LevelObj, true );
 			}

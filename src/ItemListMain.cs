@@ -1,6 +1,7 @@
 using Belrador.System.API;
 using RSG;
 using UnityEngine;
+using System.Linq;
 
 public class ItemListMain : BelradorUIMain
 {

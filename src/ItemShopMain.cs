@@ -2,6 +2,7 @@ using Belrador.System.API;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
+using Belrador.System;
 
 
 public class ItemShopMain : BelradorUIMain
@@ -243,7 +244,7 @@ public class ItemShopMain : BelradorUIMain
 			() =>
 			{
 					UnlockUI();
-					CommonUIMain.GotoNextScene("Crystalshop", parentAction: self => {
+					CommonUIMain.GotoNextScene("Crystalshop", afterBack: self => {
                     var itemShopMain = self as ItemShopMain;
                     if ( itemShopMain == null ) return;
                     itemShopMain.OnPurchase(itemFrame);

@@ -436,6 +436,34 @@ public partial class Live2DModel : MonoBehaviour
     }
 
     /// <summary>
+    /// The centre of the first collision marked IsHead, in model coordinates; false (and the
+    /// origin) when the model data has no head collision or the model lacks its part.
+    /// </summary>
+    bool GetHeadPosition(out Vector2 headPosition)
+    {
+        headPosition = Vector2.zero;
+        if (m_modelData.Collisions == null)
+        {
+            return false;
+        }
+        foreach (var collisionInfo in m_modelData.Collisions)
+        {
+            if (!collisionInfo.IsHead)
+            {
+                continue;
+            }
+            float minX, maxX, minY, maxY;
+            if (!GetCollisionRect(collisionInfo.PartID, out minX, out maxX, out minY, out maxY))
+            {
+                return false;
+            }
+            headPosition = new Vector2((minX + maxX) * 0.5f, (minY + maxY) * 0.5f);
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>
     /// Recomputes the matrix when inspector values such as the offsets change. It does nothing
     /// until a model has been loaded.
     /// </summary>

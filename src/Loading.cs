@@ -1,9 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ValraLix;
-using ValraLix.Net;
-using ValraLix.Net.API;
-using ValraLix.Net.Connection;
 using System;
 
 public class Loading : MonoBehaviour

@@ -2,6 +2,7 @@ using Belrador.System.API;
 using System;
 using System.Collections;
 using UnityEngine;
+using Belrador.System;
 
 /// <summary>
 /// ログインボーナスシーンメイン

@@ -262,7 +262,7 @@ public class MemberEvolutionSelect : MonoBehaviour
 	public void OnEvoMaterialList()
 	{
 		Unit selectedUnit = m_MemberEvolution.BaseUnit;
-		CommonUIMain.GotoNextScene("Itemlist", addBackStack: false, "Evolution", delegate(BelradorUIMain uiMain)
+		CommonUIMain.GotoNextScene("Itemlist", notReturnToCurrentScene: true, "Evolution", delegate(BelradorUIMain uiMain)
 		{
 			(uiMain as MemberEvolution).SetBaseUnit(selectedUnit);
 		});
@@ -285,7 +285,7 @@ public class MemberEvolutionSelect : MonoBehaviour
 				Weapon weapon = m_MemberEvolution.BaseUnit.Weapon;
 				m_MemberEvolution.BaseUnit = res.Data.Target.ToUnit();
 				m_MemberEvolution.BaseUnit.Weapon = weapon;
-				CommonUIMain.ShowCharacterDetail(base.gameObject, m_MemberEvolution.BaseUnit, negative: false, nextEvolve: false, disableEvolveButton: false, delegate
+				CommonUIMain.ShowCharacterDetail(base.gameObject, m_MemberEvolution.BaseUnit, lockdisp: false, buttondisp: false, evolutionbutton: false, delegate
 				{
 					CommonUIMain.Instance.ReloadUserStatus(delegate
 					{

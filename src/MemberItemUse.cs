@@ -179,7 +179,7 @@ public class MemberItemUse : BelradorUIMain
 
 	private void DestoryIcon()
 	{
-		Transform[] childList = m_Grid.GetChildList();
+		Transform[] childList = m_Grid.GetChildList().ToArray();
 		foreach (Transform transform in childList)
 		{
 			// Detached before Destroy because destruction is deferred to frame end, and Reposition

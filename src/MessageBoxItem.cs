@@ -1,5 +1,4 @@
 using System;
-using Belrador.System.API.Models;
 
 /// <summary>
 /// メッセージボックス アイテム

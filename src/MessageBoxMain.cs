@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Belrador;
 
 /// <summary>
 /// Gift inbox with paged items. States: fetch boxes, then unit count, then weapon count. After a

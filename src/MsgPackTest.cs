@@ -1,9 +1,7 @@
 using UnityEngine;
 using MsgPack;
-using MsgPack.Serialization;
 
 using Belrador.System.API;
-using Boomlagoon.JSON;
 
 /// <summary>
 /// Placeholder; DoTest does nothing yet.

@@ -3,6 +3,7 @@ using System.Data;
 using Belrador.System.Exception;
 using System;
 using System.Text.RegularExpressions;
+using System.Linq;
 
 public class MstContent : UnityAssetBundleBase
 {
@@ -330,7 +331,7 @@ public class MstContent : UnityAssetBundleBase
 	{
 		m_table = new SQLiteTableUtil<MstContent>(
 			tableName: "mst_content",
-			columns: new List<SQLiteTableUtil<MstContent>.ColumnInfo>() {
+			cols: new List<SQLiteTableUtil<MstContent>.ColumnInfo>() {
 				new SQLiteTableUtil<MstContent>.ColumnInfo{Name="code", ColumnType = SQLiteTableUtil<MstContent>.ColType.Text },
 				new SQLiteTableUtil<MstContent>.ColumnInfo{Name="bundle_category", ColumnType = SQLiteTableUtil<MstContent>.ColType.Integer },
 				new SQLiteTableUtil<MstContent>.ColumnInfo{Name="bundle_name", ColumnType = SQLiteTableUtil<MstContent>.ColType.Text, IsPrimaryKey = true},

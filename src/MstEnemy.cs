@@ -4,7 +4,6 @@ using System.Data;
 using Belrador.System;
 using UnityEngine;
 #if UNITY_EDITOR
-using UnityEditor;
 #endif
 
 public class MstEnemy : UnityAssetBundleBase, IIconSource, IIconTexture
@@ -287,7 +286,7 @@ public class MstEnemy : UnityAssetBundleBase, IIconSource, IIconTexture
 	{
 		m_table = new SQLiteTableUtil<MstEnemy>(
 			tableName: "mst_enemy",
-			columns: new List<SQLiteTableUtil<MstEnemy>.ColumnInfo>() {
+			cols: new List<SQLiteTableUtil<MstEnemy>.ColumnInfo>() {
 				new SQLiteTableUtil<MstEnemy>.ColumnInfo{Name="code", ColumnType = SQLiteTableUtil<MstEnemy>.ColType.Text, IsPrimaryKey = true},
 				new SQLiteTableUtil<MstEnemy>.ColumnInfo{Name="name", ColumnType = SQLiteTableUtil<MstEnemy>.ColType.Text },
 				new SQLiteTableUtil<MstEnemy>.ColumnInfo{Name="bundle_category", ColumnType = SQLiteTableUtil<MstEnemy>.ColType.Integer },

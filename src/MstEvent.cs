@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using Belrador.System;
+using System.Linq;
 
 /// <summary>
 /// イベント群

@@ -1,4 +1,4 @@
-using UnityValtalin;using System;using System.Collections.Generic;using System.Collections;using UnityUtil;
+using System;using System.Collections.Generic;using System.Collections;
 
 /// <summary>
 ///  MstShortStory class

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Belrador.System.Exception;
 using UnityEngine;
+using System.Linq;
 
 // master "mst_unit"
 public class MstUnit : UnityAssetBundleBase, INamable, IIconSource, IIconTexture

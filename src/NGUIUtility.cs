@@ -24,7 +24,7 @@ public static class NGUIUtility {
 	/// 指定したGameObjectを一番上に引っ張ってくる
 	/// </summary>
 	/// <param name="go">対象のGameObject</param>
-	public static int MoveToTop( GameObject go ) {
+	public static int MoveToTop( this GameObject go ) {
 		UIPanel parent = go.GetComponent<UIPanel>();
 		// Falls back to the nearest parent panel so any widget inside a panel can be raised.
 		if ( parent == null ) {
@@ -68,7 +68,7 @@ public static class NGUIUtility {
 	/// </summary>
 	/// <param name="target">オブジェクト</param>
 	/// <param name="addition">足す深度</param>
-	public static void AddDepth( GameObject target, int addition ) {
+	public static void AddDepth( this GameObject target, int addition ) {
 		// Includes inactive children, so hidden widgets stay in step when they are later shown.
 		UIWidget[] uiWidgets = target.GetComponentsInChildren<UIWidget>( true );
 		foreach( UIWidget ui in uiWidgets ) {

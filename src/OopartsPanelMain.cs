@@ -81,7 +81,7 @@ public class OopartsPanelMain : BelradorBehaviour
 	{
 		// Runs once, on the first frame after Start; Items must already be set by the opener or
 		// FindAll receives a null array.
-		m_ownedOoparts = Array.FindAll( m_ownedItems, item => item.MstItem.ItemType == MstItem.ItemTypeEnum.Ooparts );
+		m_ownedOoparts = Array.FindAll( m_ownedItems, item => item.MstItem.ItemType == (int)MstItem.Type.Ooparts );
 		m_currentState = State_DrawOoparsList;
 	}
 

@@ -33,6 +33,16 @@ public static class Options
         /// </summary>
         public static AppConfig<int> CameraView = new AppConfig<int>("Options.Battle.CameraView", 1, "近い/ふつう/遠い", v => { return 0 <= v && v < 3; });
         public static AppConfig<bool> SkipShortStory = new AppConfig<bool>("Options.Battle.SkipShortStory", false, "クリア済みのショートストーリーを表示しない", null); 
+
+        /// <summary>
+        /// CameraView の値（Gamemain.E_CAMERA_VIEW と同じ）
+        /// </summary>
+        public static class CAMERA_VIEW
+        {
+            public const int SHORT = (int)Gamemain.E_CAMERA_VIEW.NEAR;
+            public const int MIDDLE = (int)Gamemain.E_CAMERA_VIEW.MIDDLE;
+            public const int LONG = (int)Gamemain.E_CAMERA_VIEW.FAR;
+        }
     }
     public static class BGM
     {

@@ -1,5 +1,4 @@
 using Belrador.System.API;
-using Belrador.System.Entity;
 using System;
 using UnityEngine;
 

@@ -4,9 +4,7 @@ using System.Linq;
 using UnityEngine;
 
 using Belrador.System.API;
-using Protocol;
 
-using Cute;
 
 	/// <summary>
 	/// Screen for the five main teams; m_NowParty is zero-based (0..4) while Party.Index and

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Belrador.System.API;
 
-using Cute;
 
 	/// <summary>
 	/// Screen for the single support team, saved as Party.Index SUB_PARTY_NUMBER + 1 (6).

@@ -5,6 +5,15 @@ using UnityEngine;
 /// </summary>
 public class Party
 {
+	/// <summary>
+	/// メンバーの枠の種類（GetMemberByIndex の番号）
+	/// </summary>
+	public enum MEMBER_CATEGORY
+	{
+		LEADER = 0,
+		MEMBER,
+	}
+
 	private int m_index;
 	/// <summary>
 	/// Fixed three slots; index 0 is party order 1 and also the leader.

@@ -9,6 +9,7 @@ using UnityEngine;
 
 using Belrador.System.Exception;
 using Belrador.System.Crypt;
+using Belrador.System;
 
 /// <summary>
 /// 読み込みスクリプト.

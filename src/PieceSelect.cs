@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Belrador.System.API.Common;
 using Belrador.System.API;
-using Logging;
 
 public class PieceSelect : MonoBehaviour
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using WebAPI.Response;
-using Logging;
 
 public class PieceStrange : BelradorUIMain
 {

@@ -1,8 +1,8 @@
 using Belrador.System;
 using Belrador.System.Exception;
-using Belrador.System.Collections;
 
 using Random = UnityEngine.Random;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// プリンセス

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using Belrador.Conf;
-using Belrador.Util;
 using Belrador.System;
 using Belrador.System.API;
 

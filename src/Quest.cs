@@ -1,3 +1,4 @@
+using Belrador.System;
 public class Quest : System.IComparable<Quest>
 {
 	private string mst_quest_code;

@@ -4,10 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Belrador;
-using Belrador.GameData;
-using Belrador.MasterData;
-using Belrador.SystemData;
 
 /// <summary>
 /// Screen controller for the quest scene; it runs one state action per frame from Update and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using RSG;
 using System;
-using Belrador.GameData;
 
 /// <summary>
 /// 1列のケース

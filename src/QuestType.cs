@@ -2,9 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Belrador;
-using Belrador.GameData;
-using Belrador.MasterData;
 
 /// <summary>
 /// クエスト種類選択のビヘイビア

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Belrador.GameData;
 
 /// <summary>
 /// Shows one raid taken from QuestMain.selectedRaidInfo. Rendering is put off to Update through a

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Belrador.GameData;
 
 /// <summary>
 /// Empty behaviour, inactive by default.

@@ -2,10 +2,7 @@ using RSG;
 using System;
 using UnityEngine;
 using System.Collections;
-using Belrador;
 using System.Collections.Generic;
-using Belrador.GameData;
-using Belrador.MasterData;
 
 /// <summary>
 /// Lists incoming raid rescue requests. The reload button and the row taps share one exclusive

@@ -1,5 +1,6 @@
 using Belrador.System.API.Common;
 using UnityEngine;
+using Belrador.System;
 
 
 /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Belrador.System;
 
 /// <summary>
 /// Result dialog for one raid battle. Open stores the data and wires the buttons; the labels are

@@ -317,10 +317,10 @@ public class RaidResultsListMain : BelradorBehaviour
 
 	private void HideUI()
 	{
-		m_uiState = CommonUIMain.Instance.HideCommonUI (topBar: true, 
-		                                        leftBar: true, 
-		                                        bottomBar: true, 
-		                                        menuButton: true);
+		m_uiState = CommonUIMain.Instance.HideCommonUI (hideStatus: true, 
+		                                        hideBackButton: true, 
+		                                        hideFooter: true, 
+		                                        hideSysMenuButton: true);
 	}
 	
 	private void RestoreUI()

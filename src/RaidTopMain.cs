@@ -1,6 +1,7 @@
 using System.Collections;
 using Belrador.System.API;
 using UnityEngine;
+using Belrador.System;
 
 
 /// <summary>
@@ -207,9 +208,7 @@ public class RaidTopMain : BelradorBehaviour
 													// Raid info is queued for the next Update and not
 													// called here.
 													m_currentState = ()=>State_ShowRaidInfo( false );
-												},
-		                                        reload: false,
-		                                        saveStack: false);
+												});
 	}
 	
 	// 現在のレイド情報を表示
@@ -380,8 +379,8 @@ public class RaidTopMain : BelradorBehaviour
 		}
 		
 		// 上下は隠す
-		CommonUIMain.Instance.HideCommonUI( topBar: true,
-		                                   leftBar: true);
+		CommonUIMain.Instance.HideCommonUI( hideStatus: true,
+		                                   hideBackButton: true);
 		
 		m_raidRescueListPanel.Clear();
 		
@@ -400,8 +399,8 @@ public class RaidTopMain : BelradorBehaviour
 		}
 		
 		// 上下は隠す
-		CommonUIMain.Instance.HideCommonUI( topBar: true,
-		                                   leftBar: true);
+		CommonUIMain.Instance.HideCommonUI( hideStatus: true,
+		                                   hideBackButton: true);
 		
 		m_raidResultsListPanel.Clear();
 		
@@ -473,10 +472,10 @@ public class RaidTopMain : BelradorBehaviour
 	#region
 	private void HideUI()
 	{
-		m_uiState = CommonUIMain.Instance.HideCommonUI (topBar: true, 
-		                                        leftBar: true, 
-		                                        bottomBar: true, 
-		                                        menuButton: true);
+		m_uiState = CommonUIMain.Instance.HideCommonUI (hideStatus: true, 
+		                                        hideBackButton: true, 
+		                                        hideFooter: true, 
+		                                        hideSysMenuButton: true);
 	}
 	
 	/// <summary>
@@ -490,10 +489,10 @@ public class RaidTopMain : BelradorBehaviour
 	{
 		// Shows the bars explicitly rather than restoring a saved state; the menu button stays
 		// hidden.
-		CommonUIMain.Instance.ShowCommonUI( topBar: true, 
-		                                   leftBar: true, 
-		                                   bottomBar: true, 
-		                                   menuButton: false );
+		CommonUIMain.Instance.ShowCommonUI( showStatus: true, 
+		                                   showBackButton: true, 
+		                                   showFooter: true, 
+		                                   showSysMenuButton: false );
 	}
 	#endregion
 }

@@ -1,5 +1,4 @@
 using System.Collections;
-using Belrador;
 using UnityEngine;
 
 /// <summary>

@@ -15,6 +15,7 @@ public class ReinforcementSelectMain : MonoBehaviour
     {
         FRIEND, // 友情ポイント
         EVENT,  // イベントポイント
+        MONEY,  // ゴールド
     }
 
     /// <summary>

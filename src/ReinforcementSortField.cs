@@ -1,5 +1,3 @@
-using Meta.Path.Model.Game;
-
 public class ReinforcementSortField : SortFieldBase
 {
     public ReinforcementSorter.Field reinforcementSortField;

@@ -1,5 +1,6 @@
 using System;
 using Belrador.System.Exception;
+using Belrador.System;
 
 /// <summary>
 /// Sorts helper units. Each comparison builds zero-padded strings and compares them, so ties fall

@@ -1,6 +1,6 @@
 using Belrador.System.API;
 using Belrador.System.API.Common;
-using Belrador.System.API.Common.LevelUps;
+using static Belrador.System.API.Common.LevelUps;
 using RSG;
 using System;
 using System.Collections;

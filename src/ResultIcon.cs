@@ -1,12 +1,27 @@
 using UnityEngine;
 using Belrador.System.API.Common.Rewards;
-using Belrador.RPG.Framework.Card;
 
 /// <summary>
 /// リザルト画面生成時のIconの中身を作成するクラス
 /// </summary>
 public class ResultIcon : MonoBehaviour
 {
+    /// <summary>
+    /// ドロップの種類（reward_type の値。Reward.Types と同じ番号）
+    /// </summary>
+    public enum eDropType
+    {
+        GOLD = Reward.Types.Gold,                           // ゴールド
+        ITEM = Reward.Types.NormalItem,                     // 汎用アイテム
+        ELEMENT = Reward.Types.Element,                     // 属性水晶
+        WEAPON = Reward.Types.Weapon,                       // 武器
+        TREASURE_AUXILIARY = Reward.Types.Ooparts,          // 宝箱（オーパーツ）
+        TREASURE_EMBLEM = Reward.Types.Accessory,           // 宝箱（姫アクセサリ）
+        TREASURE_UNIT = Reward.Types.Unit,                  // 宝箱（ユニット）
+        EVOLVE = Reward.Types.EvolveMaterial,               // 進化素材
+        EVENT_POINT = Reward.Types.EventPoint,              // イベントポイント
+    }
+
     /// <summary>
     /// アイテムのIcon
     /// </summary>

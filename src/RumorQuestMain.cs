@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Linq;
 
 /// <summary>
 /// Quest list of one side-quest section, shown as one row per sub-section.

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
+using Belrador.System;
 
 public class SQLiteTableUtil<T> {
 

@@ -13,6 +13,7 @@ using Belrador.System.API.Internal;
 using Belrador.System.Exception;
 using MsgPack;
 using Debug = UnityEngine.Debug;
+using Belrador.System;
 
 /// <summary>	APIサーバとの通信を担うクラス。	</summary>
 public class Server : MonoBehaviour
@@ -500,7 +501,7 @@ public class Server : MonoBehaviour
 	}
 
 	/// <summary>	/quests/startをpostする。	</summary>
-	public IPromise<QuestStartResponse> QuestsStart(string questCode, int partyIndex, int reinforcementUserId, int? raidId){
+	public IPromise<QuestStartResponse> QuestsStart(string questCode, int partyIndex, int reinforcementUserId, int? raidId = null){
 		var promise = new global::RSG.Promise<QuestStartResponse>();
 		var req = new QuestStartRequest();
 		req.SetParam(questCode, partyIndex, reinforcementUserId, raidId);

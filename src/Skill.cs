@@ -35,6 +35,129 @@ public class Skill {
 		BLESS,
 		MAX
 	}
+
+	/// <summary>
+	/// SkillType / ActionPattern で加護を表す値（SKILL_TYPE.BLESS）
+	/// </summary>
+	public static class SKILLTYPE {
+		public const int BLESS = (int)SKILL_TYPE.BLESS;
+	}
+
+	/// <summary>
+	/// 検索するスキルの種類（SkillType、SKILL_TYPE の値）
+	/// </summary>
+	public static class SEARCH_TYPE {
+		public const int SPECIAL = (int)SKILL_TYPE.SPECIAL;
+	}
+
+	/// <summary>
+	/// パラメータの種別（GetParamCase）。DefineList.PARAMETER_LIST と同じ値で、
+	/// ステータス変更番号として Status.SetStatusChangeAdd に渡る。FIRE_ADD から5つは属性1〜5の攻撃力。
+	/// </summary>
+	public static class PLUS_VALUE {
+		public const int ATK_UP = (int)DefineList.PARAMETER_LIST.Attack;
+		public const int DEF_UP = (int)DefineList.PARAMETER_LIST.Defense;
+		public const int HP = (int)DefineList.PARAMETER_LIST.HitPoint;
+		public const int SP_CHARGE = (int)DefineList.PARAMETER_LIST.SpGauge;
+		public const int MOVE_SPEED_UP = (int)DefineList.PARAMETER_LIST.MoveSpeed;
+		public const int ACT_SPEED_UP = (int)DefineList.PARAMETER_LIST.ActionSpeed;
+		public const int HEALING = (int)DefineList.PARAMETER_LIST.Heal;
+		public const int CRITICAL = (int)DefineList.PARAMETER_LIST.Critical;
+		public const int CRITICAL_DAMAGE = (int)DefineList.PARAMETER_LIST.CriticalDamage;
+		public const int S_SPEED_SPEED_UP = (int)DefineList.PARAMETER_LIST.SpGaugeCharge;
+		public const int GAUGE_DOWN = (int)DefineList.PARAMETER_LIST.SpGaugeAutoCharge;
+		public const int S_DAMAGE_UP = (int)DefineList.PARAMETER_LIST.SpDamage;
+		public const int DAMEGE = (int)DefineList.PARAMETER_LIST.Damage;
+		public const int DAMAGE_CUT = (int)DefineList.PARAMETER_LIST.DamageCut;
+		public const int GARD_DAMEGE_CUT = (int)DefineList.PARAMETER_LIST.DamageCut;
+		public const int FIRE_ADD = (int)DefineList.PARAMETER_LIST.Fire;
+		public const int WATER_ADD = (int)DefineList.PARAMETER_LIST.Water;
+		public const int EARTH_ADD = (int)DefineList.PARAMETER_LIST.Thunder;
+		public const int FIRE_WATER_ADD = (int)DefineList.PARAMETER_LIST.Light;
+		public const int LIGHT_DARK_ADD = (int)DefineList.PARAMETER_LIST.Dark;
+		public const int ELEMENT_ADD = (int)DefineList.PARAMETER_LIST.ElementAll;
+		public const int RESISTANCE = (int)DefineList.PARAMETER_LIST.Resistance;
+		public const int UNIT_SIZE = (int)DefineList.PARAMETER_LIST.Size;
+		public const int FIX_PARA = (int)DefineList.PARAMETER_LIST.Piece;
+		public const int MAGIC_ATK_UP = (int)DefineList.PARAMETER_LIST.Attack_Add;
+		public const int POISON_ADD = (int)DefineList.PARAMETER_LIST.PoizonDamage;
+		public const int HEAT_ADD = (int)DefineList.PARAMETER_LIST.HeatDamage;
+		public const int CURSE_ADD = (int)DefineList.PARAMETER_LIST.CurseDamage;
+		public const int BLIND_PERA = (int)DefineList.PARAMETER_LIST.BlindPara;
+		public const int REGEN_ADD = (int)DefineList.PARAMETER_LIST.RegenHeal;
+		public const int HOLY_WATER_ADD = (int)DefineList.PARAMETER_LIST.HolyHeal;
+		public const int HAPPINESS_ADD = (int)DefineList.PARAMETER_LIST.HappinessHeal;
+		public const int RIES_ADD = (int)DefineList.PARAMETER_LIST.RiesAbso;
+		public const int GAIN_ADD = (int)DefineList.PARAMETER_LIST.GainAbso;
+		public const int BARRIER = (int)DefineList.PARAMETER_LIST.BarrierPower;
+		public const int WIND_PERA = (int)DefineList.PARAMETER_LIST.WindPara;
+		public const int POISON_UP = (int)DefineList.PARAMETER_LIST.PoizonDamageUp;
+		public const int HEAT_UP = (int)DefineList.PARAMETER_LIST.HeatDamageUp;
+		public const int CURSE_UP = (int)DefineList.PARAMETER_LIST.CurseDamageUp;
+	}
+
+	/// <summary>
+	/// 効果の対象のパラメータ種別（GetParamCase）。DefineList.PARAMETER_LIST（MAX まで）の後に続く値。
+	/// </summary>
+	public static class EFFICACY_TARGET {
+		public const int SUBJECTIVITY = (int)DefineList.PARAMETER_LIST.MAX + 1;  // 使った本人
+		public const int DESTINATION = (int)DefineList.PARAMETER_LIST.MAX + 2;   // 当たった相手
+		public const int BATTLE_RESET = (int)DefineList.PARAMETER_LIST.MAX + 3;  // バトルの状態を戻す
+	}
+
+	/// <summary>
+	/// スキルの効果の向き（Target）
+	/// </summary>
+	public static class TARGET {
+		public const int OPPONENT_SIDE = (int)DefineList.TARGET_LIST.EnemyAll;
+		public const int ALLY_SIDE = (int)DefineList.TARGET_LIST.PartyAll;
+		public const int ALL = (int)DefineList.TARGET_LIST.All;
+	}
+
+	/// <summary>
+	/// 押し出しの方向（DefineList.PUSH_LIST）
+	/// </summary>
+	public enum PUSH {
+		PUSH = (int)DefineList.PUSH_LIST.Push,
+		PULL = (int)DefineList.PUSH_LIST.Pull,
+		UP = (int)DefineList.PUSH_LIST.Up,
+		DOWN = (int)DefineList.PUSH_LIST.Down,
+		TOP = (int)DefineList.PUSH_LIST.Top,
+		BOTTOM = (int)DefineList.PUSH_LIST.Bottom,
+	}
+
+	/// <summary>
+	/// 発動条件: 誰の（ConditionalWho、DefineList.CONDITION_WHO_LIST）。0 は指定なし。
+	/// </summary>
+	public static class WHO_CONDITIONS {
+		public const int LEADER = (int)DefineList.CONDITION_WHO_LIST.Self;
+		public const int ENEMY = (int)DefineList.CONDITION_WHO_LIST.Enemy;
+		public const int PARTY = (int)DefineList.CONDITION_WHO_LIST.Party;
+	}
+
+	/// <summary>
+	/// 発動条件: 何を（ConditionalParam）。0 は指定なし。
+	/// </summary>
+	public static class PARAM_CONDITIONS {
+		public const int HP = 1;
+		public const int FIRE_ELEMENT = 2;
+		public const int WATER_ELEMENT = 3;
+		public const int WIND_ELEMENT = 4;
+		public const int LIGHT_ELEMENT = 5;
+		public const int DARK_ELEMENT = 6;
+	}
+
+	/// <summary>
+	/// 発動条件: 比べ方（ConditionalComp、DefineList.CONDITION_COMP_LIST）。0 は指定なし。
+	/// </summary>
+	public static class COMP_CONDITIONS {
+		public const int LESS = (int)DefineList.CONDITION_COMP_LIST.NotMore;
+		public const int MORE_AND_EQUAL = (int)DefineList.CONDITION_COMP_LIST.AndOver;
+		public const int LESS_AND_EQUAL = (int)DefineList.CONDITION_COMP_LIST.Under;
+		public const int MORE = (int)DefineList.CONDITION_COMP_LIST.Over;
+		public const int EQUAL = (int)DefineList.CONDITION_COMP_LIST.Equals;
+		public const int NO_EQUAL = (int)DefineList.CONDITION_COMP_LIST.NotEquals;
+	}
 	
 	/// <summary>
 	/// スキルを使うときのパラメータを指定できる数

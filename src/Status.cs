@@ -1,5 +1,4 @@
 using System;
-using AssemblyCSharp;
 using UnityEngine;
 
 [Serializable]
@@ -8,12 +7,211 @@ public class Status {
 		CHARACTER_UNIT,
 		ENEMY,
 		GIMMICK,
+		BOSS_M,
+		BOSS_L,
+		/// 味方のユニット（CHARACTER_UNIT の別名）
+		CHARACTER = CHARACTER_UNIT,
+		PLAYER = CHARACTER_UNIT,
+		FRIEND = CHARACTER_UNIT,
 	};
 	
 	public enum LOOK{
 		LEFT,
 		RIGHT,
 	};
+
+	/// <summary>
+	/// 悪状態の番号（m_BadState の添字）。DefineList.BAD_STATE_LIST と同じ値で、
+	/// スキルの SupportPattern 1〜16（DefineList.SUPPORT_LIST）がそのまま悪状態の番号になる。
+	/// 9（ノックアウト）は ResetBadStatus で消されない。
+	/// </summary>
+	public static class BAD_STATE {
+		public const int POIZON = (int)DefineList.BAD_STATE_LIST.Poizon;
+		public const int STUN = (int)DefineList.BAD_STATE_LIST.Stun;
+		public const int PARARYSIS = (int)DefineList.BAD_STATE_LIST.Paralysis;
+		public const int SLEEP = (int)DefineList.BAD_STATE_LIST.Sleep;
+		public const int STOP = (int)DefineList.BAD_STATE_LIST.Stop;
+		public const int FREEZE = (int)DefineList.BAD_STATE_LIST.Freez;
+		public const int CARNIVAL = (int)DefineList.BAD_STATE_LIST.Carnival;
+		public const int DOWN = (int)DefineList.BAD_STATE_LIST.KnockOut;
+		public const int HATE_RATING = (int)DefineList.BAD_STATE_LIST.Hate;
+		public const int MOVESPEED_DOWN = (int)DefineList.BAD_STATE_LIST.Delay;
+		public const int ABYSS = (int)DefineList.BAD_STATE_LIST.Dark;
+		public const int BLIND = (int)DefineList.BAD_STATE_LIST.Blind;
+		public const int HEAT = (int)DefineList.BAD_STATE_LIST.Heat;
+		public const int CURSE = (int)DefineList.BAD_STATE_LIST.Curse;
+		public const int MAX = (int)DefineList.BAD_STATE_LIST.MAX;
+	}
+
+	/// <summary>
+	/// 悪状態の SupportPattern（BAD_STATE と同じ番号）
+	/// </summary>
+	public static class BAD {
+		public const int POISON = BAD_STATE.POIZON;
+		public const int CURSE = BAD_STATE.CURSE;
+		public const int HEAT = BAD_STATE.HEAT;
+		public const int BLIND = BAD_STATE.BLIND;
+		public const int CONFUSION = BAD_STATE.CARNIVAL;
+		public const int WIND = BAD_STATE.ABYSS;
+		public const int DEAD = BAD_STATE.DOWN;
+		public const int SEAL = BAD_STATE.STOP;
+		public const int SEAL_SPECIAL = BAD_STATE.PARARYSIS;
+		public const int SEAL_WEAPON = BAD_STATE.STUN;
+		public const int SP_CHARGE_DOWN = BAD_STATE.MOVESPEED_DOWN;
+		public const int STATUSCHANGE = (int)DefineList.BAD_STATE_LIST.Vague;
+	}
+
+	/// <summary>
+	/// 戦闘不能（ノックアウト）
+	/// </summary>
+	public static class BadStatus {
+		public const int DEAD = BAD_STATE.DOWN;
+	}
+
+	/// <summary>
+	/// 罠にかかった状態（浮き）
+	/// </summary>
+	public static class BATTLE_BAD_LIST {
+		public const int TRAP = (int)DefineList.BAD_STATE_LIST.Float;
+	}
+
+	/// <summary>
+	/// 良状態の番号（m_GoodState の添字）。DefineList.GOOD_STATE_LIST と同じ値で、
+	/// スキルの SupportPattern から 100 を引いた値（DefineList.SUPPORT_LIST の良い状態）。
+	/// </summary>
+	public static class GOOD_STATE {
+		public const int REGENERATION = (int)DefineList.GOOD_STATE_LIST.Regen;
+		public const int RIVES = (int)DefineList.GOOD_STATE_LIST.Ries;
+		public const int SPGAIN = (int)DefineList.GOOD_STATE_LIST.Gain;
+		public const int HOLY = (int)DefineList.GOOD_STATE_LIST.Holy;
+		public const int HAPPINESS = (int)DefineList.GOOD_STATE_LIST.Happiness;
+		public const int REVENGE = (int)DefineList.GOOD_STATE_LIST.Revenge;
+		public const int ARMOR = (int)DefineList.GOOD_STATE_LIST.Aegis;
+		public const int TRAP = (int)DefineList.GOOD_STATE_LIST.Cover;
+		public const int REVIVAL = (int)DefineList.GOOD_STATE_LIST.Revival;
+		public const int NOHEAL = (int)DefineList.GOOD_STATE_LIST.Fall;
+		public const int BARRIER = (int)DefineList.GOOD_STATE_LIST.Barrier;
+		public const int WIND = (int)DefineList.GOOD_STATE_LIST.Wind;
+		public const int MAX = (int)DefineList.GOOD_STATE_LIST.MAX;
+	}
+
+	/// <summary>
+	/// 良状態の SupportPattern - 100（GOOD_STATE と同じ番号）
+	/// </summary>
+	public static class GOOD {
+		public const int ATK_UP = (int)DefineList.GOOD_STATE_LIST.Berserk;
+		public const int DEF_UP = (int)DefineList.GOOD_STATE_LIST.Iron;
+		public const int CRITICAL_UP = (int)DefineList.GOOD_STATE_LIST.Pierce;
+		public const int CRITICAL_DAMAGE_UP = (int)DefineList.GOOD_STATE_LIST.Blood;
+		public const int BARRIER = GOOD_STATE.BARRIER;
+		public const int WIND_UP = GOOD_STATE.WIND;
+		public const int POISON_UP = GOOD_STATE.ARMOR;
+		public const int HEAT_UP = GOOD_STATE.TRAP;
+		public const int CURSE_UP = GOOD_STATE.REVIVAL;
+		public const int BLIND_UP = GOOD_STATE.NOHEAL;
+		public const int HYPNOSIS_UP = GOOD_STATE.REVENGE;
+	}
+
+	/// <summary>
+	/// 罠を仕掛けている状態（カバー）
+	/// </summary>
+	public static class BATTLE_GOOD_LIST {
+		public const int TRAP = GOOD_STATE.TRAP;
+	}
+
+	/// <summary>
+	/// 良状態を起こした SupportPattern（DefineList.SUPPORT_LIST）。永続かどうかを調べるのに使う。
+	/// </summary>
+	public static class CHANGE_PATTERN {
+		public const int ATK_UP = (int)DefineList.SUPPORT_LIST.Ries;
+		public const int HIT_UP = (int)DefineList.SUPPORT_LIST.Gain;
+		public const int FLEE_UP = (int)DefineList.SUPPORT_LIST.Holy;
+		public const int MP_UP = (int)DefineList.SUPPORT_LIST.Regen;
+		public const int DEF_UP = (int)DefineList.SUPPORT_LIST.Happiness;
+		/// ステータス変更番号の大きさ（DefineList.PARAMETER_LIST.Size）
+		public const int BODY_SIZE = (int)DefineList.PARAMETER_LIST.Size;
+	}
+
+	/// <summary>
+	/// 上の良状態が変えるステータスの番号（DefineList.PARAMETER_LIST）
+	/// </summary>
+	public static class CONDITION_SKILL {
+		public const int ATK_UP = (int)DefineList.PARAMETER_LIST.RiesAbso;
+		public const int HIT_UP = (int)DefineList.PARAMETER_LIST.GainAbso;
+		public const int FLEE_UP = (int)DefineList.PARAMETER_LIST.HolyHeal;
+		public const int MP_UP = (int)DefineList.PARAMETER_LIST.RegenHeal;
+		public const int DEF_UP = (int)DefineList.PARAMETER_LIST.HappinessHeal;
+	}
+
+	/// <summary>
+	/// 属性（m_ElementLevel の添字、DefineList.ELEMENT_LIST）
+	/// </summary>
+	public static class ELEMENT_TYPE {
+		public const int FIRE = (int)DefineList.ELEMENT_LIST.FIRE;
+		public const int WATER = (int)DefineList.ELEMENT_LIST.WATER;
+		public const int WIND = (int)DefineList.ELEMENT_LIST.THUNDER;
+		public const int LIGHT = (int)DefineList.ELEMENT_LIST.LIGHT;
+		public const int DARK = (int)DefineList.ELEMENT_LIST.DARK;
+	}
+
+	/// <summary>
+	/// スキルの行動パターン（Skill.ActionPattern、DefineList.ACTION_TYPE）。ヒット情報の番号と同じ。
+	/// </summary>
+	public static class ACTION_PATTERN {
+		public const int ATTACK = (int)DefineList.ACTION_TYPE.Attack;
+		public const int ATTACK_TO_STATUS_UP = (int)DefineList.ACTION_TYPE.Defense;
+		public const int STATUS_UP = (int)DefineList.ACTION_TYPE.StatusUp;
+		public const int HP_PANY = (int)DefineList.ACTION_TYPE.StatusDown;
+		public const int HEAL = (int)DefineList.ACTION_TYPE.Heal;
+		public const int DEAD_HEAL = (int)DefineList.ACTION_TYPE.Medical;
+		public const int HEAL_PARTY = (int)DefineList.ACTION_TYPE.All;
+	}
+
+	/// <summary>
+	/// リーダースキルの対象（Skill.Target、DefineList.TARGET_LIST）
+	/// </summary>
+	public static class TARGET {
+		public const int MY = (int)DefineList.TARGET_LIST.Self;
+		public const int ALL = (int)DefineList.TARGET_LIST.PartyAll;
+		public const int ELEMENT = (int)DefineList.TARGET_LIST.PartyElement;
+		/// TARGET_LIST に無い、SPストックを対象にする値
+		public const int SP_STOCK = (int)DefineList.TARGET_LIST.MAX;
+	}
+
+	/// <summary>
+	/// 攻撃・支援スキルの対象（Skill.Target、DefineList.TARGET_LIST）
+	/// </summary>
+	public static class BATTLE_SKILLTARGET_LIST {
+		public const int ONLYONESELF = (int)DefineList.TARGET_LIST.Self;
+		public const int INDICATE = (int)DefineList.TARGET_LIST.Enemy;
+		public const int PARTY = (int)DefineList.TARGET_LIST.PartyErea;
+		public const int RANDOM = (int)DefineList.TARGET_LIST.EnemyErea;
+		public const int PARTYEXCEPTONESELF = (int)DefineList.TARGET_LIST.PartyAll;
+		public const int ALL = (int)DefineList.TARGET_LIST.EnemyAll;
+		public const int ANOTHER_INDICATE = (int)DefineList.TARGET_LIST.TargetEnemyErea;
+		public const int EXCEPTONESELF = (int)DefineList.TARGET_LIST.NotSelfPartyErea;
+		public const int TRAP = (int)DefineList.TARGET_LIST.AllErea;
+	}
+
+	/// <summary>
+	/// 追加効果のパラメータ種別（Skill.GetParamCase、DefineList.PARAMETER_LIST）
+	/// </summary>
+	public static class ADDITIONAL_EFFECT_LIST {
+		public const int PUSH_DIRUCT = (int)DefineList.PARAMETER_LIST.FlipDirecttion;  // 吹き飛ばし方向（PUSH_DECTION）
+		public const int PUSH_DISTANCE = (int)DefineList.PARAMETER_LIST.Flip;          // 吹き飛ばし距離
+	}
+
+	/// <summary>
+	/// 吹き飛ばし方向
+	/// </summary>
+	public static class PUSH_DECTION {
+		public const int FRONT = 1;
+		public const int BACK = 2;
+		public const int RIGHT = 3;
+		public const int LEFT = 4;
+		public const int TOP = 5;
+		public const int BOTTOM = 6;
+	}
 
     /// <summary>
     /// Number of slots for timed or permanent stat changes. A slot whose change number is 0 counts

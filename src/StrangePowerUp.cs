@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Belrador.System.API.Enums;
 
 /// <summary>
 /// 強化ガチャエフェクト.

@@ -461,7 +461,7 @@ public class TitleMain : BelradorUIMain
             {
                 // 失敗
                 CommonUIMain.GotoNextScene(SceneName);
-            }, hideError: false
+            }
         );
     }
 

@@ -18,7 +18,7 @@ public class Tweener : MonoBehaviour
         var tweens = obj.GetComponentsInParent<UITweener>();
         foreach (var tween in tweens)
         {
-            var copyTween = tween.CopyComponent<UITweener>(gameObject);
+            var copyTween = GameObjectUtil.CopyComponent<UITweener>(tween, gameObject);
             copyTween.enabled = isEnabled;
         }
         Destroy(obj);

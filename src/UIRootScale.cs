@@ -1,5 +1,4 @@
 using UnityEngine;
-using Belrador.System.Dialog;
 
 /// <summary>
 /// Runs in the editor too, so the root height tracks the Game view size while editing.

@@ -373,15 +373,19 @@ public class Unit : IEnhanceable,IIconSource,IIconTexture,ISortable
 
 	/// <summary>
 	/// Chains to the id constructor with id -1, so units built this way carry -1 as their ID and
-	/// are told apart by placementCode.
+	/// are told apart by placementCode. Left out, locked is false and levelMax and extLevelCount
+	/// are 0.
 	/// </summary>
-	public Unit(string first, string last, string loadname, string code, string eq, string ai, EntrySkill entry, Parameter para, AttributeData attr, string placementCode, bool locked, int levelMax, int extLevelCount) : this(first, last, loadname, code, eq, ai, entry, para, attr, -1, locked, levelMax, extLevelCount)
+	public Unit(string first, string last, string loadname, string code, string eq, string ai, EntrySkill entry, Parameter para, AttributeData attr, string placementCode, bool locked = false, int levelMax = 0, int extLevelCount = 0) : this(first, last, loadname, code, eq, ai, entry, para, attr, -1, locked, levelMax, extLevelCount)
 	{
 		this.m_placementCode = placementCode;
 		return;
 	}
 
-	public Unit(string first, string last, string loadname, string code, string eq, string ai, EntrySkill entry, Parameter para, AttributeData attr, int id, bool locked, int levelMax, int extLevelCount)
+	/// <summary>
+	/// Left out, levelMax and extLevelCount are 0.
+	/// </summary>
+	public Unit(string first, string last, string loadname, string code, string eq, string ai, EntrySkill entry, Parameter para, AttributeData attr, int id, bool locked, int levelMax = 0, int extLevelCount = 0)
 	{
 		this.m_FirstName = first;
 		this.m_LastName = last;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Belrador.System.API.Enums;
 
 /// <summary>
 /// 武器リスト

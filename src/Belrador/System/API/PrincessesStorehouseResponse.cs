@@ -1,0 +1,39 @@
+using Belrador.System.API.Internal;
+
+namespace Belrador.System.API
+{
+	/// <summary>
+	/// /princesses/storehouse のレスポンス（リクエストは EmptyRequestWithSign）。姫さまの所持アイテム一覧。
+	/// </summary>
+	public class PrincessesStorehouseResponse : APIResponse
+	{
+		public PrincessItemInfo[] data;
+
+		public PrincessItemInfo[] Data { get { return data; } }
+
+		/// <summary>
+		/// 姫さまの所持アイテム1つ
+		/// </summary>
+		public class PrincessItemInfo
+		{
+			public int item_id;
+			public string mst_item_code;
+
+			public int ItemId { get { return item_id; } }
+			public string MstItemCode { get { return mst_item_code; } }
+
+			public Item ToItem()
+			{
+				return new Item {
+					Id = item_id,
+					MstItemCode = mst_item_code
+				};
+			}
+
+			public override string ToString()
+			{
+				return string.Format( "[PrincessItemInfo: item_id={0}, mst_item_code={1}]", item_id, mst_item_code );
+			}
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace Belrador.System.Exception
+{
+  /// <summary>
+  /// CommonUI シーンを読み込んだのに CommonUIMain のインスタンスが見つからないことを表す。
+  /// </summary>
+  public class CommonUIIsNullError : ApplicationError
+  {
+    public CommonUIIsNullError() : base("CommonUIMain is null.") {
+    }
+
+    public CommonUIIsNullError(string message) : base(message) {
+    }
+  }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's immediate-mode GUI: nothing is drawn; depth is kept as set.
+namespace UnityEngine
+{
+	public static class GUI
+	{
+		public static int depth { get; set; }
+
+		public static void Label(Rect position, Texture image, GUIStyle style)
+		{
+		}
+	}
+}

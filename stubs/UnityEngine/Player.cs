@@ -1,0 +1,417 @@
+// Stand-in for Unity's player (the host): loads the first scene, runs frames of fixed game time until Application.Quit, and stands in for screen and touch with commands read from standard input (click, send, type, show, wait, quit).
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public static class Player
+	{
+		/// <summary>Frames run after each command so that its effects show.</summary>
+		public const int FramesAfterCommand = 10;
+
+		static readonly ConcurrentQueue<Action> s_mainThreadQueue = new ConcurrentQueue<Action>();
+		static readonly List<Task> s_backgroundWork = new List<Task>();
+		static readonly object s_backgroundLock = new object();
+		static volatile bool s_quit;
+
+		/// <summary>True once Application.Quit (or the quit command) has run; Boot clears it.</summary>
+		public static bool Quit
+		{
+			get { return s_quit; }
+			internal set { s_quit = value; }
+		}
+
+		/// <summary>Game time a frame waits at most, in real seconds, for background work that is still running.</summary>
+		public static double BackgroundWaitSeconds { get; set; } = 30.0;
+
+		public static int Main(string[] args)
+		{
+			Console.OutputEncoding = Encoding.UTF8;
+			string scene = args.Length > 0 && !string.IsNullOrEmpty(args[0]) ? args[0] : "Title";
+			Boot(scene);
+
+			BlockingCollection<string> lines = new BlockingCollection<string>();
+			Thread reader = new Thread(delegate()
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+				{
+					lines.Add(line);
+				}
+				lines.CompleteAdding();
+			});
+			reader.IsBackground = true;
+			reader.Name = "stdin reader";
+			reader.Start();
+
+			Stopwatch clock = Stopwatch.StartNew();
+			double nextFrameAt = 0.0;
+			while (!Quit)
+			{
+				string line;
+				if (lines.TryTake(out line))
+				{
+					string output = Execute(line);
+					if (output.Length > 0)
+					{
+						Console.Out.Write(output);
+						Console.Out.Flush();
+					}
+					nextFrameAt = clock.Elapsed.TotalSeconds;
+					continue;
+				}
+				// idle: frames at the pace of game time, so the process does not spin
+				double wait = nextFrameAt - clock.Elapsed.TotalSeconds;
+				if (wait > 0 && lines.IsCompleted)
+				{
+					Thread.Sleep(TimeSpan.FromSeconds(wait));
+				}
+				else if (wait > 0)
+				{
+					if (lines.TryTake(out line, TimeSpan.FromSeconds(wait)))
+					{
+						string output = Execute(line);
+						if (output.Length > 0)
+						{
+							Console.Out.Write(output);
+							Console.Out.Flush();
+						}
+						nextFrameAt = clock.Elapsed.TotalSeconds;
+						continue;
+					}
+				}
+				RunFrames(1);
+				nextFrameAt = Math.Max(nextFrameAt + Time.FrameStep, clock.Elapsed.TotalSeconds - 1.0);
+			}
+			return 0;
+		}
+
+		/// <summary>Clears the world (destroys every object, resets time and scene state, forgets queued work) and loads the scene.</summary>
+		public static void Boot(string scene)
+		{
+			EngineWorld.Clear();
+			EngineScenes.Reset();
+			Time.Reset();
+			Application.ResetDataPath();
+			Action dropped;
+			while (s_mainThreadQueue.TryDequeue(out dropped))
+			{
+			}
+			lock (s_backgroundLock)
+			{
+				s_backgroundWork.Clear();
+			}
+			Quit = false;
+			Application.LoadLevel(scene);
+			EngineScenes.ProcessLoads();
+		}
+
+		/// <summary>Runs n frames (fewer if the game quits).</summary>
+		public static void RunFrames(int n)
+		{
+			for (int i = 0; i < n && !Quit; i++)
+			{
+				RunFrame();
+			}
+		}
+
+		/// <summary>Runs frames until done() is true or maxGameSeconds of (unscaled) game time have passed; returns done().</summary>
+		public static bool RunUntil(Func<bool> done, float maxGameSeconds)
+		{
+			float end = Time.unscaledTime + maxGameSeconds;
+			while (!done())
+			{
+				if (Quit || Time.unscaledTime >= end)
+				{
+					return done();
+				}
+				RunFrame();
+			}
+			return true;
+		}
+
+		/// <summary>Queues an action to run on the main loop at the start of the next frame (callable from any thread).</summary>
+		public static void QueueOnMainThread(Action action)
+		{
+			if (action != null)
+			{
+				s_mainThreadQueue.Enqueue(action);
+			}
+		}
+
+		/// <summary>Background work (an HTTP request, a thread's job) that the next frame waits for before it runs, so that
+		/// its result shows on the following frame however long it took in real time.</summary>
+		public static void TrackBackgroundWork(Task work)
+		{
+			if (work == null)
+			{
+				return;
+			}
+			lock (s_backgroundLock)
+			{
+				s_backgroundWork.Add(work);
+			}
+		}
+
+		static void RunFrame()
+		{
+			Task[] pending;
+			lock (s_backgroundLock)
+			{
+				pending = s_backgroundWork.ToArray();
+				s_backgroundWork.Clear();
+			}
+			if (pending.Length > 0)
+			{
+				try
+				{
+					Task.WaitAll(pending, TimeSpan.FromSeconds(BackgroundWaitSeconds));
+				}
+				catch (AggregateException)
+				{
+					// the work's own code reports its failure
+				}
+			}
+			Action action;
+			while (s_mainThreadQueue.TryDequeue(out action))
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+			try
+			{
+				EngineWorld.RunFrame();
+			}
+			catch (Exception e)
+			{
+				// the messages catch their own exceptions; this keeps the player going after a failure of the stand-in itself
+				Debug.LogException(e);
+			}
+		}
+
+		/// <summary>Runs one command line (click, send, type, show, wait, quit) and returns what it printed.</summary>
+		public static string Execute(string commandLine)
+		{
+			StringBuilder output = new StringBuilder();
+			string rest = (commandLine ?? string.Empty).Trim();
+			if (rest.Length == 0 || rest.StartsWith("#", StringComparison.Ordinal))
+			{
+				return string.Empty;
+			}
+			string command = NextToken(ref rest).ToLowerInvariant();
+			switch (command)
+			{
+				case "click":
+				{
+					GameObject target = Target(ref rest, true, output);
+					if (!(target is null))
+					{
+						target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+						RunFrames(FramesAfterCommand);
+					}
+					break;
+				}
+				case "send":
+				{
+					GameObject target = Target(ref rest, false, output);
+					if (target is null)
+					{
+						break;
+					}
+					string method = NextToken(ref rest);
+					if (method.Length == 0)
+					{
+						output.AppendLine("usage: send <object path> <method> [text]");
+						break;
+					}
+					string text = Unquote(rest.Trim());
+					if (text.Length > 0)
+					{
+						target.SendMessage(method, text);
+					}
+					else
+					{
+						target.SendMessage(method);
+					}
+					RunFrames(FramesAfterCommand);
+					break;
+				}
+				case "type":
+				{
+					GameObject target = Target(ref rest, false, output);
+					if (!(target is null))
+					{
+						target.SendMessage("OnPlayerType", Unquote(rest.Trim()));
+						RunFrames(FramesAfterCommand);
+					}
+					break;
+				}
+				case "show":
+					Show(output);
+					break;
+				case "wait":
+				{
+					float seconds;
+					if (!float.TryParse(NextToken(ref rest), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0f)
+					{
+						output.AppendLine("usage: wait <seconds>");
+						break;
+					}
+					int frames = (int)Math.Ceiling(seconds / Time.FrameStep - 1e-4);
+					RunFrames(frames);
+					break;
+				}
+				case "quit":
+				case "exit":
+					Quit = true;
+					break;
+				default:
+					output.AppendLine("unknown command: " + command + " (click, send, type, show, wait, quit)");
+					break;
+			}
+			return output.ToString();
+		}
+
+		// The object named by the next token (or, when wholeRest, the rest of the line): a path from a root as GameObject.Find takes.
+		static GameObject Target(ref string rest, bool wholeRest, StringBuilder output)
+		{
+			string path;
+			if (wholeRest && !rest.StartsWith("\"", StringComparison.Ordinal))
+			{
+				path = rest.Trim();
+				rest = string.Empty;
+			}
+			else
+			{
+				path = NextToken(ref rest);
+			}
+			if (path.Length == 0)
+			{
+				output.AppendLine("an object path is missing");
+				return null;
+			}
+			GameObject go = GameObject.Find(path);
+			if (go is null)
+			{
+				output.AppendLine("no active object at " + path);
+			}
+			return go;
+		}
+
+		static string NextToken(ref string rest)
+		{
+			rest = rest.TrimStart();
+			if (rest.Length == 0)
+			{
+				return string.Empty;
+			}
+			string token;
+			if (rest[0] == '"')
+			{
+				int close = rest.IndexOf('"', 1);
+				if (close < 0)
+				{
+					close = rest.Length;
+				}
+				token = rest.Substring(1, close - 1);
+				rest = close + 1 < rest.Length ? rest.Substring(close + 1) : string.Empty;
+				return token;
+			}
+			int space = 0;
+			while (space < rest.Length && !char.IsWhiteSpace(rest[space]))
+			{
+				space++;
+			}
+			token = rest.Substring(0, space);
+			rest = rest.Substring(space);
+			return token;
+		}
+
+		static string Unquote(string text)
+		{
+			if (text.Length >= 2 && text[0] == '"' && text[text.Length - 1] == '"')
+			{
+				return text.Substring(1, text.Length - 2);
+			}
+			return text;
+		}
+
+		/// <summary>Each active object's path, and the text of each of its components with a public string member named text.</summary>
+		static void Show(StringBuilder output)
+		{
+			foreach (GameObject root in EngineWorld.Roots())
+			{
+				ShowTree(root, root.name, output);
+			}
+		}
+
+		static void ShowTree(GameObject go, string path, StringBuilder output)
+		{
+			if (!go.activeInHierarchy)
+			{
+				return;
+			}
+			output.AppendLine(path);
+			foreach (Component c in go.m_components.ToArray())
+			{
+				string text;
+				if (!c.m_destroyed && TryGetText(c, out text))
+				{
+					output.Append("  ").Append(c.GetType().Name).Append(".text: ")
+						.AppendLine(text == null ? "(null)" : "\"" + text.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r") + "\"");
+				}
+			}
+			foreach (Transform child in go.transform.m_children.ToArray())
+			{
+				ShowTree(child.m_gameObject, path + "/" + child.name, output);
+			}
+		}
+
+		static bool TryGetText(Component c, out string text)
+		{
+			text = null;
+			PropertyInfo p = null;
+			foreach (PropertyInfo candidate in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+			{
+				// the most derived one comes first
+				if (candidate.Name == "text")
+				{
+					p = candidate;
+					break;
+				}
+			}
+			if (p != null && p.PropertyType == typeof(string) && p.GetIndexParameters().Length == 0 && p.CanRead)
+			{
+				try
+				{
+					text = (string)p.GetValue(c, null);
+				}
+				catch (TargetInvocationException e)
+				{
+					text = "(" + (e.InnerException ?? e).Message + ")";
+				}
+				return true;
+			}
+			FieldInfo f = c.GetType().GetField("text", BindingFlags.Instance | BindingFlags.Public);
+			if (f != null && f.FieldType == typeof(string))
+			{
+				text = (string)f.GetValue(c);
+				return true;
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for Unity's Texture: the base of image assets; a blank placeholder is 0 x 0.
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		public virtual int width
+		{
+			get { return 0; }
+		}
+
+		public virtual int height
+		{
+			get { return 0; }
+		}
+	}
+}
