@@ -1,4 +1,4 @@
-// Stand-in for the game's Soomla store assets (StoreItem): the crystal items offered for sale.
+// The game's store assets for the billing service: the crystal items offered for sale.
 using System.Collections.Generic;
 
 public class StoreItem : Soomla.Store.IStoreAssets
