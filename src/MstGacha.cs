@@ -84,22 +84,22 @@ public class MstGacha
 	public string SaleEndAt { get { return sale_end_at; } }
 
 	/// <summary>
-	/// ガチャ種別の表示名。知らない種別は番号をそのまま返す。
+	/// ガチャ種別の API 名 (Server.GACHA_TYPE_*)。知らない種別は番号をそのまま返す。
 	/// </summary>
 	public string GetGachaTypeString()
 	{
 		switch ((GachaTypeEnum)gacha_type)
 		{
 		case GachaTypeEnum.Friend:
-			return "フレンドガチャ";
+			return Server.GACHA_TYPE_FRIEND;
 		case GachaTypeEnum.Event:
-			return "イベントガチャ";
+			return Server.GACHA_TYPE_EVENT;
 		case GachaTypeEnum.ProScout:
-			return "プロスカウト";
+			return Server.GACHA_TYPE_UNIT;
 		case GachaTypeEnum.Weapon:
-			return "武器ガチャ";
+			return Server.GACHA_TYPE_WEAPON;
 		case GachaTypeEnum.Special:
-			return "スペシャルガチャ";
+			return Server.GACHA_TYPE_SPECIAL;
 		default:
 			return gacha_type.ToString();
 		}
