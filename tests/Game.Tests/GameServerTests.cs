@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using Belrador.System;
+using Belrador.System.API;
+using Belrador.System.API.Common;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The client's own Server against the server stand-in, started once in this process on a free port.
+	// Each test begins from the seed player and registers through the calls TitleMain and UserEntryMain make.
+	public class GameServerTests : IDisposable
+	{
+		static StandInServer s_server;
+
+		readonly string m_host;
+
+		public GameServerTests()
+		{
+			if (s_server == null)
+			{
+				StandInServer.LogWriter = null;
+				s_server = new StandInServer();
+				s_server.Start(0);
+			}
+			m_host = "http://127.0.0.1:" + s_server.Port;
+			ServerInfo.APIHost = m_host;
+			ServerInfo.CDNHost = m_host + "/";
+			PlayerPrefs.DeleteAll();
+			Player.Boot("GameServerTestsEmpty");
+			DataManager.Instance.ClearUnitListCache();
+			lock (s_server.State)
+			{
+				s_server.State.Reset();
+			}
+			Register("Alice");
+		}
+
+		public void Dispose()
+		{
+			ServerInfo.SwitchEnv(null);
+		}
+
+		static T Wait<T>(Func<T> get) where T : class
+		{
+			Assert.True(Player.RunUntil(() => get() != null, 10f));
+			return get();
+		}
+
+		// users/init (new_play) -> users/new_play (token kept in ClientInfo) -> users/regist
+		static void Register(string name)
+		{
+			UserInitResponse init = null;
+			Server.Instance.UsersInit().Then(res => { init = res; });
+			Assert.True(Wait(() => init).data.new_play);
+			UserNewPlayResponse newPlay = null;
+			Server.Instance.UserNewPlay().Then(res => { newPlay = res; });
+			Wait(() => newPlay);
+			Assert.Equal(newPlay.data.DecryptedUserToken, ClientInfo.UserToken.Value);
+			UserRegistResponse regist = null;
+			Server.Instance.UserRegist(name, "PRI_001", null, null).Then(res => { regist = res; });
+			Wait(() => regist);
+		}
+
+		static User UserInfo()
+		{
+			UserInfoResponse info = null;
+			Server.Instance.UserInfo(res => { info = res; });
+			return Wait(() => info).Data;
+		}
+
+		static UnitInfo[] Units()
+		{
+			UnitListResponse list = null;
+			Server.Instance.UnitList().Then(res => { list = res; });
+			return Wait(() => list).Data.UnitList;
+		}
+
+		[Fact]
+		public void RegisteredNameIsInUserInfoAndInitKnowsThePlayerAfterwards()
+		{
+			Assert.Equal("Alice", UserInfo().Name);
+			string token = ClientInfo.UserToken.Value;
+			ClientInfo.UserToken.Value = null;
+			UserInitResponse init = null;
+			Server.Instance.UsersInit().Then(res => { init = res; });
+			Assert.False(Wait(() => init).data.new_play);
+			Assert.Equal(token, ClientInfo.UserToken.Value);
+		}
+
+		[Fact]
+		public void RegistWithAnEmptyNameIsRejectedWithTheServersCode()
+		{
+			// a new device: new_play starts the player again, unregistered
+			UserNewPlayResponse newPlay = null;
+			Server.Instance.UserNewPlay().Then(res => { newPlay = res; });
+			Wait(() => newPlay);
+			Exception error = null;
+			Server.Instance.UserRegist("", "PRI_001", null, null).Catch(e => { error = e; });
+			Server.ServerError serverError = Assert.IsType<Server.ServerError>(Wait(() => error));
+			Assert.Equal(Api.ERR_BAD_REQUEST, serverError.errorCode);
+		}
+
+		[Fact]
+		public void EnhanceRaisesTheLevelAndTheMaterialsAreGoneFromTheList()
+		{
+			UnitEnhanceResponse enhance = null;
+			Server.Instance.UnitEnhanceWithUnits(101, new[] { 105, 106 }, res => { enhance = res; });
+			Wait(() => enhance);
+			UnitInfo[] units = Units();
+			UnitInfo target = units.Single(u => u.Id == 101);
+			Assert.True(target.Lv > 1);
+			Assert.Equal(enhance.Data.Unit.Lv, target.Lv);
+			Assert.DoesNotContain(units, u => u.Id == 105 || u.Id == 106);
+		}
+
+		[Fact]
+		public void RetiredUnitLeavesAndItsGoldIsPaid()
+		{
+			int gold = UserInfo().Gold;
+			UnitRetireResponse retire = null;
+			Server.Instance.UnitRetire(new[] { 105 }, 0, res => { retire = res; });
+			Wait(() => retire);
+			Assert.True(retire.Data.Total_gold > 0);
+			Assert.Equal(gold + retire.Data.Total_gold, UserInfo().Gold);
+			Assert.DoesNotContain(Units(), u => u.Id == 105);
+		}
+
+		[Fact]
+		public void QuestStartSpendsApAndQuestEndPaysAndOpensTheNextQuest()
+		{
+			User before = UserInfo();
+			QuestStartResponse start = null;
+			Server.Instance.QuestsStart("Q_1_1_1", 1, 0).Then(res => { start = res; });
+			Wait(() => start);
+			Assert.Equal(before.Stamina - 3, UserInfo().Stamina);
+			QuestEndResponse end = null;
+			Server.Instance.QuestsEnd(start.Data.BattleHistoryId, false, false, false, false, 60, new string[0], 100, res => { end = res; }, null);
+			Wait(() => end);
+			Assert.Equal(before.Gold + end.data.rewards.total_gold, UserInfo().Gold);
+			QuestListResponse list = null;
+			Server.Instance.CurrentQuestList(1, res => { list = res; });
+			Assert.Contains(Wait(() => list).Data.Quests, q => q.MstQuestCode == "Q_1_1_2");
+		}
+
+		[Fact]
+		public void ApShortOnQuestStartRejectsWithItsCodeAndSpendsNothing()
+		{
+			lock (s_server.State)
+			{
+				s_server.State.SetStamina(2);
+			}
+			Exception error = null;
+			Server.Instance.QuestsStart("Q_1_1_1", 1, 0).Catch(e => { error = e; });
+			Server.ServerError serverError = Assert.IsType<Server.ServerError>(Wait(() => error));
+			Assert.Equal(Server.ERR_AP_NOT_SUFFICIENT, serverError.errorCode);
+			Assert.Equal(2, UserInfo().Stamina);
+		}
+
+		[Fact]
+		public void GachaSpendsCrystalsAndTheDrawnUnitJoins()
+		{
+			int crystal = UserInfo().Crystal;
+			int count = Units().Length;
+			GachaResponse gacha = null;
+			Server.Instance.Gacha(Server.GACHA_TYPE_UNIT, "GC_PROSCOUT", 1, 5, false, res => { gacha = res; }, null);
+			Wait(() => gacha);
+			string drawn = gacha.Data.Gacha_prizes.Single().PrizeCode;
+			Assert.Equal(crystal - 5, UserInfo().Crystal);
+			UnitInfo[] units = Units();
+			Assert.Equal(count + 1, units.Length);
+			Assert.Contains(units, u => u.mst_unit_code == drawn);
+		}
+
+		[Fact]
+		public void GachaWithoutEnoughCrystalsCallsTheNoCrystalHandler()
+		{
+			lock (s_server.State)
+			{
+				s_server.State.user.crystal = 4;
+			}
+			bool noCrystal = false;
+			bool drawn = false;
+			Server.Instance.Gacha(Server.GACHA_TYPE_UNIT, "GC_PROSCOUT", 1, 5, false, res => { drawn = true; }, () => { noCrystal = true; });
+			Assert.True(Player.RunUntil(() => noCrystal, 10f));
+			Assert.False(drawn);
+			Assert.Equal(4, UserInfo().Crystal);
+		}
+	}
+}
