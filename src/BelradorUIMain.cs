@@ -188,10 +188,10 @@ public class BelradorUIMain : BelradorUI
 		if (TutorialProgress.IsFinished
 			&& "Title" != CurrentScene
 			&& "UserEntry" != CurrentScene
-			&& "Modelchange" != CurrentScene
+			&& "ModelChange" != CurrentScene
 			&& "LoginBonus" != CurrentScene // Title.cs 内部で遷移される、元イベント扱いでタイトルを差さない
 			&& "DailyWord" != CurrentScene // Title.cs 内部で遷移される、元イベント扱いでタイトルを差さない
-			&& "Annuncements" != CurrentScene // Title.cs 内部で遷移される、元イベント扱いでタイトルを差さない
+			&& "Announcements" != CurrentScene // Title.cs 内部で遷移される、元イベント扱いでタイトルを差さない
 			&& "Maintenance" != CurrentScene) // Title.cs 内部で遷移される、元イベント扱いでタイトルを差さない
 		{
 			// A mismatch in either master version sends the player back to Title with

@@ -11,13 +11,13 @@ public class CommonUIMain : BelradorUI
 {
 	public const string SCENE_HOME = "Home";
 	public const string SCENE_USER_ENTRY = "UserEntry";
-	public const string SCENE_MODEL_CHANGE = "Modelchange";
+	public const string SCENE_MODEL_CHANGE = "ModelChange";
 	public const string SCENE_PRINCESS_ROOM = "PrincessRoom";
 	public const string SCENE_TITLE = "Title";
 	public const string SCENE_DAILY_WORD = "DailyWord";
 	public const string SCENE_USER_REGISTRATION = "UserRegistration";
 	public const string SCENE_LOGIN_BONUS = "LoginBonus";
-	public const string SCENE_ANNOUNCEMENTS = "Annuncements";
+	public const string SCENE_ANNOUNCEMENTS = "Announcements";
 	public const string SCENE_GACHA_MENU = "Gachamenu";
 	public const string SCENE_PARTY_MENU = "PartyMenu";
 	public const string SCENE_FRIEND_MENU = "FriendMenu";

@@ -6,6 +6,7 @@ using UnityEngine;
 
 public class ModelChangeMain : BelradorUIMain
 {
+	public static readonly string SceneName = "ModelChange";
 	[SerializeField]
 	private UIPanel m_mainPanel;
 	[SerializeField]

@@ -1,4 +1,4 @@
-// Stand-in for Unity's scene loading: no scene files; a scene is one root object named after it carrying its controller (the class whose static SceneName is the name, else the MonoBehaviour named <name>Main or <name>), loaded at the end of a frame.
+// Stand-in for Unity's scene loading: no scene files; a scene is one root object named after it carrying its controller (the class whose static SceneName is the name, else the MonoBehaviour named <name>Main or <name>), plus what Resources/Scenes/<name>.json names (EngineSceneViews), loaded at the end of a frame.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -117,7 +117,8 @@ namespace UnityEngine
 				s_loadedLevelName = name;
 				Time.LevelLoadTime = Time.time;
 			}
-			Type controller = ControllerOf(name);
+			Type controller = EngineSceneViews.Controller(name) ?? ControllerOf(name);
+			EngineSceneViews.MakeObjects(name);
 			if (controller == null)
 			{
 				Debug.Log("Scene " + name + " has no controller class: loaded an empty scene");
@@ -125,10 +126,15 @@ namespace UnityEngine
 			else
 			{
 				GameObject root = new GameObject(name);
+				// the scene file's root object carries what the scene's scripts ask of it (a UIRoot, ...)
+				root.m_supplies = true;
+				root.m_sceneRoot = true;
 				Component c = EngineWorld.AddComponentRaw(root, controller);
 				if (!(c is null))
 				{
 					EngineSerialization.FillSerializedFields(c);
+					EngineSceneViews.MakeChildren(name, c);
+					EngineSceneViews.Bind(name, c);
 				}
 				EngineWorld.WakeTree(root);
 			}

@@ -274,7 +274,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in EngineWorld.AllObjects)
 			{
-				if (go.m_destroyed || go.m_fillerMade || go.m_supplies || !(go.transform.m_parent is null))
+				if (go.m_destroyed || go.m_fillerMade || (go.m_supplies && !go.m_sceneRoot) || !(go.transform.m_parent is null))
 				{
 					continue;
 				}

@@ -22,6 +22,8 @@ namespace UnityEngine
 		internal bool m_fillerMade;
 		// How deep below the object that started the filling this object is.
 		internal int m_fillDepth;
+		// The root object a scene load made for the scene (it stands in for the scene file's root object, so it supplies too).
+		internal bool m_sceneRoot;
 
 		public GameObject() : this("New Game Object")
 		{
