@@ -40,22 +40,6 @@ public class DownloadedAsset
 	}
 
 	/// <summary>
-	/// コンテンツの BundleName
-	/// </summary>
-	public string AssetPath
-	{
-		get { return m_assetPath; }
-	}
-
-	/// <summary>
-	/// ダウンロードしたときのコンテンツのバージョン
-	/// </summary>
-	public int Version
-	{
-		get { return m_version; }
-	}
-
-	/// <summary>
 	/// ダウンロードしたデータのMD5（大文字16進）
 	/// </summary>
 	public string Hash

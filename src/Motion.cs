@@ -112,7 +112,6 @@ public class Motion : MonoBehaviour
 	public bool IsSkip
 	{
 		get { return m_isSkip; }
-		set { m_isSkip = value; }
 	}
 
 	/// <summary>

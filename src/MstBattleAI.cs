@@ -6,8 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 public class MstBattleAI
 {
-	public static readonly string PluralName = "MstBattleAIs";
-
 	#region テーブル操作用
 	private static SQLiteTableUtil<AIPatten> m_table;
 

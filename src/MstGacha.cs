@@ -8,8 +8,6 @@ using Belrador.System;
 /// </summary>
 public class MstGacha
 {
-	public static readonly string PluralName = "MstGachas";
-
 	/// <summary>
 	/// gacha_type の値。GachaMain の表示分けと Lot_Moive の並び (Type - 1) に合わせた番号。
 	/// </summary>

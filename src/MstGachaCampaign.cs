@@ -9,8 +9,6 @@ using Belrador.System;
 /// </summary>
 public class MstGachaCampaign
 {
-	public static readonly string PluralName = "MstGachaCampaigns";
-
 	private string code;
 	private string name;
 	private string mst_gacha_code;
@@ -35,15 +33,6 @@ public class MstGachaCampaign
 		this.period_end_at = period_end_at;
 	}
 
-	/// キャンペーンコード
-	public string Code { get { return code; } }
-
-	/// キャンペーン名
-	public string Name { get { return name; } }
-
-	/// 対象のガチャコード
-	public string MstGachaCode { get { return mst_gacha_code; } }
-
 	/// キャンペーン種別。2 は割引 (Price / ChainCount / ChainPrice で置き換える)
 	public int GachaCampaignType { get { return gacha_campaign_type; } }
 
@@ -55,12 +44,6 @@ public class MstGachaCampaign
 
 	/// キャンペーン中の連続価格
 	public int ChainPrice { get { return chain_price; } }
-
-	/// 開始日時 (ISO8601)
-	public string PeriodStartAt { get { return period_start_at; } }
-
-	/// 終了日時 (ISO8601)
-	public string PeriodEndAt { get { return period_end_at; } }
 
 	public override string ToString()
 	{

@@ -6,17 +6,12 @@ using System.Collections.Generic;
 /// </summary>
 public class MstGrowth
 {
-	public static readonly string PluralName = "MstGrowths";
-
 	private string code;
 
 	public MstGrowth(string code)
 	{
 		this.code = code;
 	}
-
-	/// 成長コード
-	public string Code { get { return code; } }
 
 	public override string ToString()
 	{

@@ -7,8 +7,6 @@ using System.Linq;
 /// </summary>
 public class MstPrincessWordDetail
 {
-	public static readonly string PluralName = "MstPrincessWordDetails";
-
 	/// 通常モーション (L2DPrincessController.PlayMotionNormal と同じ番号)
 	public static readonly int MOTION_TYPE_NORMAL = 1;
 
@@ -41,14 +39,8 @@ public class MstPrincessWordDetail
 		this.fluctuation = fluctuation;
 	}
 
-	/// コード
-	public string Code { get { return code; } }
-
 	/// セリフコード (MstPrincessWord.Code)
 	public string MstPrincessWordCode { get { return mst_princess_word_code; } }
-
-	/// 姫コード
-	public string MstPrincessCode { get { return mst_princess_code; } }
 
 	/// 表示テキスト
 	public string Text { get { return text; } }

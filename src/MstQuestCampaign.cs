@@ -9,8 +9,6 @@ using Belrador.System;
 /// </summary>
 public class MstQuestCampaign
 {
-	public static readonly string PluralName = "MstQuestCampaigns";
-
 	private string code;
 	private string name;
 	private string mst_quest_code;
@@ -31,23 +29,14 @@ public class MstQuestCampaign
 		this.period_end_at = period_end_at;
 	}
 
-	/// キャンペーンコード
-	public string Code { get { return code; } }
-
 	/// キャンペーン名
 	public string Name { get { return name; } }
-
-	/// 対象のクエストコード
-	public string MstQuestCode { get { return mst_quest_code; } }
 
 	/// キャンペーン種別。1 は消費APの割引 (CampaignValue が割引率 %)
 	public int QuestCampaignType { get { return quest_campaign_type; } }
 
 	/// キャンペーンの値
 	public float CampaignValue { get { return (float)campaign_value; } }
-
-	/// 開始日時 (ISO8601)
-	public string PeriodStartAt { get { return period_start_at; } }
 
 	/// 終了日時 (ISO8601)
 	public string PeriodEndAt { get { return period_end_at; } }

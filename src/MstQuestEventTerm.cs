@@ -9,8 +9,6 @@ using Belrador.System;
 /// </summary>
 public class MstQuestEventTerm
 {
-	public static readonly string PluralName = "MstQuestEventTerms";
-
 	private string mst_quest_code;
 	private string mst_event_code;
 	private int wday;
@@ -31,17 +29,11 @@ public class MstQuestEventTerm
 		this.time_slot_end_hour = time_slot_end_hour;
 	}
 
-	/// クエストコード
-	public string MstQuestCode { get { return mst_quest_code; } }
-
 	/// イベントコード (MstEvent.Code)
 	public string MstEventCode { get { return mst_event_code; } }
 
 	/// 開催曜日 (0: 日曜〜6: 土曜)
 	public int Wday { get { return wday; } }
-
-	/// 開始日時 (ISO8601)
-	public string PeriodStartAt { get { return period_start_at; } }
 
 	/// 終了日時 (ISO8601)
 	public string PeriodEndAt { get { return period_end_at; } }

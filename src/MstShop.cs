@@ -8,8 +8,6 @@ using Belrador.System;
 /// </summary>
 public class MstShop
 {
-	public static readonly string PluralName = "MstShops";
-
 	/// <summary>
 	/// 課金時の年齢確認の区分 (AgeVerification が選ぶ)。
 	/// </summary>
@@ -43,26 +41,11 @@ public class MstShop
 		this.discount_sale_end_at = discount_sale_end_at;
 	}
 
-	/// 販売品コード
-	public string Code { get { return code; } }
-
-	/// 販売品名
-	public string Name { get { return name; } }
-
 	/// 販売するアイテムのコード
 	public string MstItemCode { get { return mst_item_code; } }
 
 	/// 販売種別。1 はクリスタル、5 はアイテム
 	public int SaleType { get { return sale_type; } }
-
-	/// 価格
-	public int Price { get { return price; } }
-
-	/// 割引販売の開始日時 (ISO8601)。空なら割引なし
-	public string DiscountSaleStartAt { get { return discount_sale_start_at; } }
-
-	/// 割引販売の終了日時 (ISO8601)
-	public string DiscountSaleEndAt { get { return discount_sale_end_at; } }
 
 	public override string ToString()
 	{

@@ -7,8 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class MstSkillSpecial
 {
-	public static readonly string PluralName = "MstSkillSpecials";
-
 	private string code;
 	private string name;
 	private string description;

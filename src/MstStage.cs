@@ -6,8 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 public class MstStage : UnityAssetBundleBase
 {
-	public static readonly string PluralName = "MstStages";
-
 	private string code;
 	private string name;
 	private int timeline_type;

@@ -10,8 +10,6 @@ public class RewardBaseInfo
 	public string reward_code;
 	public int reward_num;
 
-	public int RewardType { get { return reward_type; } }
-	public string RewardCode { get { return reward_code; } }
 	public int RewardNum { get { return reward_num; } }
 
 	/// <summary>

@@ -57,22 +57,6 @@ public class ShopItem : IListItem
 	{
 	}
 
-	public ShopItem(string code, string name, string description, int saleType, int price, int saleNum,
-		string mstItemCode, string mstPrincessCode, string saleEndAt, string discountSaleEndAt, int sortOrder)
-	{
-		this.code = code;
-		this.name = name;
-		this.description = description;
-		this.sale_type = saleType;
-		this.price = price;
-		this.sale_num = saleNum;
-		this.mst_item_code = mstItemCode;
-		this.mst_princess_code = mstPrincessCode;
-		this.sale_end_at = saleEndAt;
-		this.discount_sale_end_at = discountSaleEndAt;
-		this.sort_order = sortOrder;
-	}
-
 	/// <summary>
 	/// ショップマスタのコード
 	/// </summary>

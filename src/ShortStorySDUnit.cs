@@ -8,14 +8,6 @@ public class ShortStorySDUnit : MonoBehaviour
 	private Unit m_unit;
 
 	/// <summary>
-	/// 置いている団員
-	/// </summary>
-	public Unit UnitData
-	{
-		get { return m_unit; }
-	}
-
-	/// <summary>
 	/// 団員の姿をこの下に作る。A figure already here is replaced.
 	/// </summary>
 	public void CreateInstance(Unit unit)

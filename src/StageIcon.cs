@@ -17,22 +17,11 @@ public class StageIcon : MonoBehaviour
 	[SerializeField]
 	private GameObject[] m_weatherIcons;
 
-	private string m_stageCode;
-
-	/// <summary>
-	/// 表示しているステージのコード
-	/// </summary>
-	public string StageCode
-	{
-		get { return m_stageCode; }
-	}
-
 	/// <summary>
 	/// ステージのアイコンを出す
 	/// </summary>
 	public void DispIcon(string code, int timeType, int weatherType)
 	{
-		m_stageCode = code;
 		ShowOne(m_timeIcons, timeType);
 		ShowOne(m_weatherIcons, weatherType);
 	}

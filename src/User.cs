@@ -3,7 +3,7 @@ using Belrador.System;
 
 /// <summary>
 /// プレイヤー（騎士団長）の情報。/users/info のデータ部そのもので、DataManager.ReloadUser が
-/// 取り直して持つ。姫さまは /princesses/lord で別に取り、Princess に入れる。
+/// 取り直して持つ。姫さまも /users/info の princess に入って来る。
 /// </summary>
 public class User
 {
@@ -122,7 +122,7 @@ public class User
 	[NonSerialized]
 	private DateTime m_staminaRecoveredAt;
 
-	[NonSerialized]
+	[MsgPackFieldName("princess")]
 	private Princess m_princess;
 
 	public User()
@@ -130,8 +130,8 @@ public class User
 	}
 
 	/// <summary>
-	/// 取り直したユーザー情報 info を今のユーザーにする。The princess, which /users/info does not
-	/// carry, is taken over from current.
+	/// 取り直したユーザー情報 info を今のユーザーにする。Where info carries no princess, the current
+	/// one is kept.
 	/// </summary>
 	public static User UpdateInfo(User current, User info)
 	{
@@ -175,8 +175,6 @@ public class User
 	public int Lv { get { return lv; } }
 
 	public int LvMax { get { return lv_max; } }
-
-	public int Exp { get { return exp; } }
 
 	public int Crystal { get { return crystal; } }
 
@@ -293,7 +291,7 @@ public class User
 	}
 
 	/// <summary>
-	/// 姫さま。null until /princesses/lord has been read.
+	/// 姫さま。
 	/// </summary>
 	public Princess Princess
 	{

@@ -242,6 +242,10 @@ namespace GameServer
 		public List<string> gacha_free_once_day = new List<string>();
 		public RankingRecord ranking = new RankingRecord();
 		public RaidRecord raid = new RaidRecord();
+		/// <summary>
+		/// /users/info が運ぶ姫さま（State.princess）
+		/// </summary>
+		public PrincessRecord princess;
 
 		// サーバだけの値
 		public int event_point;

@@ -1,4 +1,4 @@
-// Stand-in for the gesture helper's Gesture: the swipe events that SwipeDetector raises.
+// Stand-in for the gesture helper's Gesture: the swipe events the game listens to (nothing here feeds swipes).
 public static class Gesture
 {
 	public delegate void SwipeHandler(SwipeInfo info);
@@ -18,33 +18,5 @@ public static class Gesture
 	public static void SetSwipeHandler(SwipeEndHandler handler)
 	{
 		s_swipeHandler = handler;
-	}
-
-	internal static void SwipeStart(SwipeInfo info)
-	{
-		if (onSwipeStartE != null)
-		{
-			onSwipeStartE(info);
-		}
-	}
-
-	internal static void Swipe(SwipeInfo info)
-	{
-		if (onSwipeE != null)
-		{
-			onSwipeE(info);
-		}
-	}
-
-	internal static void SwipeEnd(SwipeInfo info)
-	{
-		if (onSwipeEndE != null)
-		{
-			onSwipeEndE(info);
-		}
-		if (s_swipeHandler != null)
-		{
-			s_swipeHandler(info);
-		}
 	}
 }

@@ -158,11 +158,6 @@ public class EventDelegate
 		return del;
 	}
 
-	public static void Add(List<EventDelegate> list, EventDelegate ev)
-	{
-		Add(list, ev, ev.oneShot);
-	}
-
 	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
 	{
 		Add(list, ev.m_callback, oneShot);

@@ -18,15 +18,6 @@ public class UIPanel : UIRect
 	}
 
 	/// <summary>
-	/// Centre (x, y) and size (z, w) of the clip area, in the panel's space, before the offset.
-	/// </summary>
-	public Vector4 baseClipRegion
-	{
-		get { return m_clipRegion; }
-		set { m_clipRegion = value; }
-	}
-
-	/// <summary>
 	/// How far the clip area has been moved (a scroll view moves it against its own motion).
 	/// </summary>
 	public Vector2 clipOffset

@@ -221,11 +221,6 @@ public abstract class UITweener : MonoBehaviour
 		EventDelegate.Set(onFinished, del);
 	}
 
-	public void SetOnFinished(EventDelegate del)
-	{
-		EventDelegate.Set(onFinished, del);
-	}
-
 	/// <summary>
 	/// A tween of that type on the object (added when there is none), set to play once forward from the start
 	/// over the duration.

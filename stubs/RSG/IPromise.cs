@@ -21,8 +21,6 @@ namespace RSG
 		IPromise Catch(Action<Exception> onRejected);
 
 		/// <summary>Ends the chain: an unhandled rejection goes to Promise.UnhandledException.</summary>
-		void Done();
-		void Done(Action<PromisedT> onResolved);
 		void Done(Action<PromisedT> onResolved, Action<Exception> onRejected);
 	}
 
@@ -36,7 +34,6 @@ namespace RSG
 		IPromise<ConvertedT> Then<ConvertedT>(Func<IPromise<ConvertedT>> onResolved);
 		IPromise Catch(Action<Exception> onRejected);
 		void Done();
-		void Done(Action onResolved);
 		void Done(Action onResolved, Action<Exception> onRejected);
 	}
 

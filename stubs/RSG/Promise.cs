@@ -21,26 +21,8 @@ namespace RSG
 		private List<Action> m_resolveHandlers = new List<Action>();
 		private List<Action<Exception>> m_rejectHandlers = new List<Action<Exception>>();
 
-		public PromiseState CurState { get { return m_state; } }
-
 		public Promise()
 		{
-		}
-
-		/// <summary>
-		/// Runs resolver at once with this promise's Resolve and Reject; an exception it throws
-		/// rejects the promise.
-		/// </summary>
-		public Promise(Action<Action, Action<Exception>> resolver)
-		{
-			try
-			{
-				resolver(Resolve, Reject);
-			}
-			catch (Exception ex)
-			{
-				Reject(ex);
-			}
 		}
 
 		public void Resolve()
@@ -190,11 +172,6 @@ namespace RSG
 			AddHandlers(() => { }, ex => PropagateUnhandledException(this, ex));
 		}
 
-		public void Done(Action onResolved)
-		{
-			Done(onResolved, ex => PropagateUnhandledException(this, ex));
-		}
-
 		public void Done(Action onResolved, Action<Exception> onRejected)
 		{
 			AddHandlers(() =>
@@ -240,13 +217,6 @@ namespace RSG
 			return promise;
 		}
 
-		public static IPromise Rejected(Exception ex)
-		{
-			var promise = new Promise();
-			promise.Reject(ex);
-			return promise;
-		}
-
 		/// <summary>
 		/// Calls each function after the promise of the one before has resolved; rejects with the
 		/// first rejection and skips the rest.
@@ -264,79 +234,6 @@ namespace RSG
 				chain = chain.Then(fn);
 			}
 			return chain;
-		}
-
-		/// <summary>
-		/// Resolves when every promise has resolved; rejects with the first rejection.
-		/// </summary>
-		public static IPromise All(params IPromise[] promises)
-		{
-			return All((IEnumerable<IPromise>)promises);
-		}
-
-		public static IPromise All(IEnumerable<IPromise> promises)
-		{
-			var list = promises.ToList();
-			var result = new Promise();
-			var remaining = list.Count;
-			if (remaining == 0)
-			{
-				result.Resolve();
-				return result;
-			}
-			foreach (var promise in list)
-			{
-				promise.Done(() =>
-				{
-					remaining--;
-					if (remaining == 0 && result.CurState == PromiseState.Pending)
-					{
-						result.Resolve();
-					}
-				}, ex =>
-				{
-					if (result.CurState == PromiseState.Pending)
-					{
-						result.Reject(ex);
-					}
-				});
-			}
-			return result;
-		}
-
-		/// <summary>
-		/// Settles as the first of the promises to settle.
-		/// </summary>
-		public static IPromise Race(params IPromise[] promises)
-		{
-			return Race((IEnumerable<IPromise>)promises);
-		}
-
-		public static IPromise Race(IEnumerable<IPromise> promises)
-		{
-			var list = promises.ToList();
-			if (list.Count == 0)
-			{
-				throw new InvalidOperationException("At least 1 input promise must be provided for Race");
-			}
-			var result = new Promise();
-			foreach (var promise in list)
-			{
-				promise.Done(() =>
-				{
-					if (result.CurState == PromiseState.Pending)
-					{
-						result.Resolve();
-					}
-				}, ex =>
-				{
-					if (result.CurState == PromiseState.Pending)
-					{
-						result.Reject(ex);
-					}
-				});
-			}
-			return result;
 		}
 	}
 }

@@ -17,26 +17,8 @@ namespace RSG
 		private List<Action<PromisedT>> m_resolveHandlers = new List<Action<PromisedT>>();
 		private List<Action<Exception>> m_rejectHandlers = new List<Action<Exception>>();
 
-		public PromiseState CurState { get { return m_state; } }
-
 		public Promise()
 		{
-		}
-
-		/// <summary>
-		/// Runs resolver at once with this promise's Resolve and Reject; an exception it throws
-		/// rejects the promise.
-		/// </summary>
-		public Promise(Action<Action<PromisedT>, Action<Exception>> resolver)
-		{
-			try
-			{
-				resolver(Resolve, Reject);
-			}
-			catch (Exception ex)
-			{
-				Reject(ex);
-			}
 		}
 
 		public void Resolve(PromisedT value)
@@ -182,16 +164,6 @@ namespace RSG
 			return result;
 		}
 
-		public void Done()
-		{
-			AddHandlers(value => { }, ex => Promise.PropagateUnhandledException(this, ex));
-		}
-
-		public void Done(Action<PromisedT> onResolved)
-		{
-			Done(onResolved, ex => Promise.PropagateUnhandledException(this, ex));
-		}
-
 		public void Done(Action<PromisedT> onResolved, Action<Exception> onRejected)
 		{
 			AddHandlers(value =>
@@ -222,90 +194,6 @@ namespace RSG
 			var promise = new Promise<PromisedT>();
 			promise.Resolve(value);
 			return promise;
-		}
-
-		public static IPromise<PromisedT> Rejected(Exception ex)
-		{
-			var promise = new Promise<PromisedT>();
-			promise.Reject(ex);
-			return promise;
-		}
-
-		/// <summary>
-		/// Resolves with all the values, in the order of the promises, when every promise has
-		/// resolved; rejects with the first rejection.
-		/// </summary>
-		public static IPromise<IEnumerable<PromisedT>> All(params IPromise<PromisedT>[] promises)
-		{
-			return All((IEnumerable<IPromise<PromisedT>>)promises);
-		}
-
-		public static IPromise<IEnumerable<PromisedT>> All(IEnumerable<IPromise<PromisedT>> promises)
-		{
-			var list = promises.ToList();
-			var result = new Promise<IEnumerable<PromisedT>>();
-			var values = new PromisedT[list.Count];
-			var remaining = list.Count;
-			if (remaining == 0)
-			{
-				result.Resolve(values);
-				return result;
-			}
-			for (var i = 0; i < list.Count; i++)
-			{
-				var index = i;
-				list[i].Done(value =>
-				{
-					values[index] = value;
-					remaining--;
-					if (remaining == 0 && result.CurState == PromiseState.Pending)
-					{
-						result.Resolve(values);
-					}
-				}, ex =>
-				{
-					if (result.CurState == PromiseState.Pending)
-					{
-						result.Reject(ex);
-					}
-				});
-			}
-			return result;
-		}
-
-		/// <summary>
-		/// Settles as the first of the promises to settle.
-		/// </summary>
-		public static IPromise<PromisedT> Race(params IPromise<PromisedT>[] promises)
-		{
-			return Race((IEnumerable<IPromise<PromisedT>>)promises);
-		}
-
-		public static IPromise<PromisedT> Race(IEnumerable<IPromise<PromisedT>> promises)
-		{
-			var list = promises.ToList();
-			if (list.Count == 0)
-			{
-				throw new InvalidOperationException("At least 1 input promise must be provided for Race");
-			}
-			var result = new Promise<PromisedT>();
-			foreach (var promise in list)
-			{
-				promise.Done(value =>
-				{
-					if (result.CurState == PromiseState.Pending)
-					{
-						result.Resolve(value);
-					}
-				}, ex =>
-				{
-					if (result.CurState == PromiseState.Pending)
-					{
-						result.Reject(ex);
-					}
-				});
-			}
-			return result;
 		}
 	}
 }

@@ -37,14 +37,6 @@ namespace Soomla.Store
 				StoreEvents.OnMarketPurchaseCancelled(productId);
 			}
 		}
-
-		/// <summary>
-		/// For tests only: makes BuyMarketItem answer paid.
-		/// </summary>
-		public static void SetPaidForTest(bool paid)
-		{
-			s_paidForTest = paid;
-		}
 	}
 
 	public static class StoreEvents

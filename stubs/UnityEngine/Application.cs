@@ -4,18 +4,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
-	}
-
 	public static class Application
 	{
 		static string s_persistentDataPath;
@@ -36,33 +24,11 @@ namespace UnityEngine
 			EngineScenes.Request(name, true, null);
 		}
 
-		public static void LoadLevelAdditive(int index)
-		{
-			EngineScenes.Request(EngineScenes.NameOf(index), true, null);
-		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			AsyncOperation op = new AsyncOperation();
-			EngineScenes.Request(name, false, op);
-			return op;
-		}
-
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			return LoadLevelAsync(EngineScenes.NameOf(index));
-		}
-
 		public static AsyncOperation LoadLevelAdditiveAsync(string name)
 		{
 			AsyncOperation op = new AsyncOperation();
 			EngineScenes.Request(name, true, op);
 			return op;
-		}
-
-		public static AsyncOperation LoadLevelAdditiveAsync(int index)
-		{
-			return LoadLevelAdditiveAsync(EngineScenes.NameOf(index));
 		}
 
 		/// <summary>The index of the last scene loaded non-additively (scenes get indexes in the order they are first loaded,
@@ -77,11 +43,6 @@ namespace UnityEngine
 			get { return EngineScenes.LoadedLevelName; }
 		}
 
-		public static bool isLoadingLevel
-		{
-			get { return EngineScenes.IsLoading; }
-		}
-
 		public static bool isPlaying
 		{
 			get { return true; }
@@ -90,11 +51,6 @@ namespace UnityEngine
 		public static bool isEditor
 		{
 			get { return false; }
-		}
-
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.LinuxPlayer; }
 		}
 
 		/// <summary>The program's folder (Resources/ and StreamingAssets/ sit in it).</summary>
@@ -151,19 +107,10 @@ namespace UnityEngine
 			set { s_targetFrameRate = value; }
 		}
 
-		public static bool runInBackground { get; set; }
-
 		/// <summary>No browser here: the URL is logged.</summary>
 		public static void OpenURL(string url)
 		{
 			Debug.Log("OpenURL: " + url);
-		}
-
-		/// <summary>Ends the player's run after the current frame.</summary>
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
-			Player.Quit = true;
 		}
 	}
 }

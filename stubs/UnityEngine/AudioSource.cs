@@ -14,19 +14,12 @@ namespace UnityEngine
 
 		public float volume { get; set; }
 
-		public bool loop { get; set; }
-
 		/// <summary>True from Play (with a clip) until Stop.</summary>
 		public bool isPlaying { get; private set; }
 
 		public void Play()
 		{
 			isPlaying = clip != null;
-		}
-
-		public void Stop()
-		{
-			isPlaying = false;
 		}
 
 		/// <summary>Fills samples with what is being played: silence.</summary>

@@ -3,11 +3,6 @@ namespace UnityEngine
 {
 	public class Collision
 	{
-		public Collision(Collider collider)
-		{
-			this.collider = collider;
-		}
-
 		public Collider collider { get; private set; }
 
 		public GameObject gameObject

@@ -68,24 +68,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(string type)
-		{
-			return m_gameObject.GetComponent(type);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return m_gameObject.GetComponentInChildren<T>();
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			return m_gameObject.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return m_gameObject.GetComponentInChildren(type);
 		}
 
 		public T GetComponentInParent<T>()
@@ -93,19 +78,9 @@ namespace UnityEngine
 			return m_gameObject.GetComponentInParent<T>();
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			return m_gameObject.GetComponentInParent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_gameObject.GetComponents<T>();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_gameObject.GetComponents(type);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -118,21 +93,6 @@ namespace UnityEngine
 			return m_gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return m_gameObject.GetComponentsInChildren(type, includeInactive);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return m_gameObject.GetComponentsInParent<T>();
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return m_gameObject.GetComponentsInParent<T>(includeInactive);
-		}
-
 		public void SendMessage(string methodName)
 		{
 			m_gameObject.SendMessage(methodName);
@@ -143,60 +103,15 @@ namespace UnityEngine
 			m_gameObject.SendMessage(methodName, value);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_gameObject.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			m_gameObject.SendMessage(methodName, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			m_gameObject.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_gameObject.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			m_gameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			m_gameObject.BroadcastMessage(methodName, options);
-		}
-
 		// Unity 4's shortcut properties: the GameObject's component of that kind.
 		public Renderer renderer
 		{
 			get { return m_gameObject.renderer; }
 		}
 
-		public Collider collider
-		{
-			get { return m_gameObject.collider; }
-		}
-
 		public Rigidbody rigidbody
 		{
 			get { return m_gameObject.rigidbody; }
-		}
-
-		public ParticleSystem particleSystem
-		{
-			get { return m_gameObject.particleSystem; }
 		}
 	}
 
@@ -222,11 +137,6 @@ namespace UnityEngine
 		internal void SetEnabledRaw(bool value)
 		{
 			m_enabled = value;
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_enabled && !(m_gameObject is null) && m_gameObject.activeInHierarchy; }
 		}
 
 		internal override bool IsEnabledForLifecycle

@@ -67,25 +67,11 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_isDone;
-		int m_priority;
 
 		public bool isDone
 		{
 			get { return m_isDone; }
 		}
-
-		public float progress
-		{
-			get { return m_isDone ? 1f : 0f; }
-		}
-
-		public int priority
-		{
-			get { return m_priority; }
-			set { m_priority = value; }
-		}
-
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	internal static class EngineCoroutines

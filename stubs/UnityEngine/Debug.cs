@@ -42,17 +42,7 @@ namespace UnityEngine
 			Write("[error] ", message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			Write("[error] ", message);
-		}
-
 		public static void LogException(Exception exception)
-		{
-			Write("[exception] ", exception);
-		}
-
-		public static void LogException(Exception exception, Object context)
 		{
 			Write("[exception] ", exception);
 		}

@@ -1,4 +1,4 @@
-// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name), the objects the scene holds ("objects": component type names, each a root object of that name; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them) and the handlers its inspector binds ("bindings": field path of the controller -> the controller's method, added to that event list).
+// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name), the objects the scene holds ("objects": component type names, each a root object of that name; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries, a path part naming a field, a field of one of the object's components, or a child object) and the handlers its inspector binds ("bindings": field path of the controller -> the controller's method, added to that event list).
 using System;
 using System.Collections;
 using System.IO;
@@ -81,8 +81,7 @@ namespace UnityEngine
 			}
 			foreach (JsonProperty parent in children.EnumerateObject())
 			{
-				object owner = Resolve(controller, parent.Name);
-				GameObject go = owner is GameObject ? (GameObject)owner : owner is Component ? ((Component)owner).gameObject : null;
+				GameObject go = AsGameObject(Resolve(controller, parent.Name));
 				if (go is null)
 				{
 					Debug.LogWarning("Scene " + scene + ": no object at " + parent.Name);
@@ -91,6 +90,32 @@ namespace UnityEngine
 				foreach (JsonElement name in parent.Value.EnumerateArray())
 				{
 					EngineSerialization.SupplyChild(go, name.GetString());
+				}
+			}
+		}
+
+		/// <summary>Puts on each object named by a path from the controller the components the scene file gives it (before the scene wakes).</summary>
+		internal static void AddComponents(string scene, Component controller)
+		{
+			JsonElement? view = Read(scene);
+			JsonElement components;
+			if (view == null || !view.Value.TryGetProperty("components", out components))
+			{
+				return;
+			}
+			foreach (JsonProperty entry in components.EnumerateObject())
+			{
+				GameObject go = AsGameObject(Resolve(controller, entry.Name));
+				foreach (JsonElement e in entry.Value.EnumerateArray())
+				{
+					Type type = EngineWorld.FindTypeByName(e.GetString());
+					Component c = go is null || type == null || !typeof(Component).IsAssignableFrom(type) ? null : EngineWorld.AddComponentRaw(go, type);
+					if (c is null)
+					{
+						Debug.LogWarning("Scene " + scene + ": cannot put " + e.GetString() + " at " + entry.Name);
+						continue;
+					}
+					EngineSerialization.FillSerializedFields(c);
 				}
 			}
 		}
@@ -118,7 +143,8 @@ namespace UnityEngine
 			}
 		}
 
-		// The value at a field path (names joined by '.') from the controller.
+		// The value at a path (names joined by '.') from the controller: each name a field of what was reached, else a field
+		// of one of its object's components, else a child object of that name.
 		static object Resolve(object owner, string path)
 		{
 			foreach (string part in path.Split('.'))
@@ -128,9 +154,38 @@ namespace UnityEngine
 					return null;
 				}
 				FieldInfo f = FindField(owner.GetType(), part);
-				owner = f == null ? null : f.GetValue(owner);
+				owner = f != null ? f.GetValue(owner) : Step(AsGameObject(owner), part);
 			}
 			return owner;
+		}
+
+		static object Step(GameObject go, string name)
+		{
+			if (go is null)
+			{
+				return null;
+			}
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				FieldInfo f = FindField(c.GetType(), name);
+				if (f != null)
+				{
+					return f.GetValue(c);
+				}
+			}
+			foreach (Transform child in go.transform)
+			{
+				if (child.name == name)
+				{
+					return child.gameObject;
+				}
+			}
+			return null;
+		}
+
+		static GameObject AsGameObject(object o)
+		{
+			return o is GameObject ? (GameObject)o : o is Component ? ((Component)o).gameObject : null;
 		}
 
 		static FieldInfo FindField(Type type, string name)

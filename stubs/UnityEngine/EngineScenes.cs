@@ -31,11 +31,6 @@ namespace UnityEngine
 			get { return s_loadedLevelName; }
 		}
 
-		internal static bool IsLoading
-		{
-			get { return s_requests.Count > 0; }
-		}
-
 		internal static int IndexOf(string name)
 		{
 			int i = s_sceneNames.IndexOf(name);
@@ -134,6 +129,7 @@ namespace UnityEngine
 				{
 					EngineSerialization.FillSerializedFields(c);
 					EngineSceneViews.MakeChildren(name, c);
+					EngineSceneViews.AddComponents(name, c);
 					EngineSceneViews.Bind(name, c);
 				}
 				EngineWorld.WakeTree(root);

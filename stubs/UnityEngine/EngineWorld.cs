@@ -44,11 +44,6 @@ namespace UnityEngine
 			return roots;
 		}
 
-		internal static int RootIndex(Transform t)
-		{
-			return Roots().IndexOf(t.m_gameObject);
-		}
-
 		/// <summary>Live scene objects of the type: GameObjects, or components (on active GameObjects when activeOnly).</summary>
 		internal static List<Object> FindObjects(Type type, bool activeOnly)
 		{
@@ -517,24 +512,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
 			return received;
-		}
-
-		internal static void BroadcastMessage(GameObject go, string methodName, object value, bool withArgument, SendMessageOptions options)
-		{
-			List<GameObject> tree = new List<GameObject>();
-			CollectTree(go, tree);
-			bool received = false;
-			foreach (GameObject node in tree)
-			{
-				if (node.activeInHierarchy)
-				{
-					received |= SendMessage(node, methodName, value, withArgument, SendMessageOptions.DontRequireReceiver);
-				}
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
 		}
 
 		// ---- destruction ----

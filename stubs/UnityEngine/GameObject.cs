@@ -33,14 +33,6 @@ namespace UnityEngine
 		{
 		}
 
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
-
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -100,13 +92,6 @@ namespace UnityEngine
 				}
 				return !m_destroyed && !m_isAsset;
 			}
-		}
-
-		[Obsolete("use activeSelf / SetActive")]
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		/// <summary>Activating runs Awake (first time) and OnEnable on the components that become active;
@@ -179,32 +164,9 @@ namespace UnityEngine
 			return (T)(object)GetComponent(typeof(T));
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-			{
-				if (!c.m_destroyed && c.GetType().Name == type)
-				{
-					return c;
-				}
-			}
-			Type t = EngineWorld.FindTypeByName(type);
-			return t != null && m_supplies ? GetComponent(t) : null;
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), false);
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
 		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -306,48 +268,9 @@ namespace UnityEngine
 			EngineWorld.SendMessage(this, methodName, value, true, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			EngineWorld.SendMessage(this, methodName, value, true, options);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			EngineWorld.SendMessage(this, methodName, null, false, options);
-		}
-
-		/// <summary>SendMessage to this object and then each of its parents.</summary>
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = m_transform; !(t is null); t = t.m_parent)
-			{
-				received |= EngineWorld.SendMessage(t.m_gameObject, methodName, value, value != null, SendMessageOptions.DontRequireReceiver);
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			EngineWorld.BroadcastMessage(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			EngineWorld.BroadcastMessage(this, methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			EngineWorld.BroadcastMessage(this, methodName, parameter, true, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			EngineWorld.BroadcastMessage(this, methodName, null, false, options);
 		}
 
 		// Unity 4's shortcut properties: the component of that kind, null when there is none.

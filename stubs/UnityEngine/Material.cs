@@ -10,11 +10,6 @@ namespace UnityEngine
 			renderQueue = 2000;
 		}
 
-		public Material(Shader shader) : this()
-		{
-			this.shader = shader;
-		}
-
 		public Material(Material source)
 		{
 			shader = source.shader;

@@ -23,56 +23,9 @@ namespace UnityEngine
 			return EngineCoroutines.Start(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo method = EngineWorld.FindMessage(GetType(), methodName, value != null, value);
-			if (method == null || !typeof(IEnumerator).IsAssignableFrom(method.ReturnType))
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator routine = (IEnumerator)EngineWorld.InvokeRaw(this, method, value);
-			if (routine == null)
-			{
-				return null;
-			}
-			Coroutine c = StartCoroutine(routine);
-			if (c != null)
-			{
-				c.m_methodName = methodName;
-			}
-			return c;
-		}
-
-		[Obsolete("use StartCoroutine")]
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public void StopCoroutine(IEnumerator routine)
 		{
 			EngineCoroutines.Stop(this, routine, null, null);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			EngineCoroutines.Stop(this, null, routine, null);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			EngineCoroutines.Stop(this, null, null, methodName);
-		}
-
-		public void StopAllCoroutines()
-		{
-			EngineCoroutines.StopAll(this);
 		}
 
 		public static void print(object message)

@@ -140,19 +140,9 @@ namespace UnityEngine
 			EngineWorld.DestroyNow(obj);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
-		}
-
 		public static void DestroyObject(Object obj)
 		{
 			Destroy(obj, 0f);
-		}
-
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
 		}
 
 		/// <summary>Keeps the object's whole hierarchy (from its root) alive across non-additive scene loads.</summary>
@@ -182,16 +172,6 @@ namespace UnityEngine
 			return EngineSerialization.Instantiate(original, null, false, position, rotation);
 		}
 
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return EngineSerialization.Instantiate(original, parent, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return EngineSerialization.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-		}
-
 		/// <summary>The first live object of the type in the scene, on an active GameObject; null when there is none.</summary>
 		public static Object FindObjectOfType(Type type)
 		{
@@ -205,11 +185,6 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			return FindObjectOfType(typeof(T)) as T;
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return EngineWorld.FindObjects(type, true).ToArray();
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

@@ -192,15 +192,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Writes the values to the file (they are already written on every change).</summary>
-		public static void Save()
-		{
-			lock (s_lock)
-			{
-				Write();
-			}
-		}
-
 		/// <summary>Stand-in only: forgets the values held in memory, so the next use reads the file again
 		/// (as a new process would).</summary>
 		public static void ForgetCache()

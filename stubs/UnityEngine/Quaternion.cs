@@ -156,17 +156,6 @@ namespace UnityEngine
 			return v + t * q.w + Vector3.Cross(qv, t);
 		}
 
-		public static bool operator ==(Quaternion a, Quaternion b)
-		{
-			float dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-			return dot > 0.999999f;
-		}
-
-		public static bool operator !=(Quaternion a, Quaternion b)
-		{
-			return !(a == b);
-		}
-
 		public override bool Equals(object other)
 		{
 			if (!(other is Quaternion))

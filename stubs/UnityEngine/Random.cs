@@ -6,15 +6,6 @@ namespace UnityEngine
 		static System.Random s_random = new System.Random();
 		static readonly object s_lock = new object();
 
-		/// <summary>Restarts the sequence from a seed, so the same seed gives the same numbers.</summary>
-		public static void InitState(int seed)
-		{
-			lock (s_lock)
-			{
-				s_random = new System.Random(seed);
-			}
-		}
-
 		/// <summary>A float in 0..1, both ends included.</summary>
 		public static float value
 		{

@@ -81,59 +81,6 @@ namespace UnityEngine
 			return EngineSerialization.BlankAsset(type, name);
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
-		/// <summary>The files of the folder (recursively) that load as the type.</summary>
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> found = new List<Object>();
-			string dir = FindDirectory(path);
-			if (dir != null)
-			{
-				List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
-				files.Sort(StringComparer.Ordinal);
-				foreach (string f in files)
-				{
-					if (f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
-					{
-						continue;
-					}
-					string rel = Path.GetRelativePath(RootFolder, f).Replace('\\', '/');
-					string withoutExtension = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-					Object o = Load(withoutExtension, systemTypeInstance);
-					if (!(o is null))
-					{
-						found.Add(o);
-					}
-				}
-			}
-			return found.ToArray();
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> found = new List<T>();
-			foreach (Object o in LoadAll(path, typeof(T)))
-			{
-				found.Add((T)o);
-			}
-			return found.ToArray();
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
-
-		public static AsyncOperation UnloadUnusedAssets()
-		{
-			AsyncOperation op = new AsyncOperation();
-			op.m_isDone = true;
-			return op;
-		}
-
 		static string LastPart(string path)
 		{
 			string p = path.TrimEnd('/');

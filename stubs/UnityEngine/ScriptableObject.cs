@@ -9,26 +9,6 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			ScriptableObject so = CreateRaw(type);
-			if (so != null)
-			{
-				so.Wake();
-			}
-			return so;
-		}
-
-		public static ScriptableObject CreateInstance(string className)
-		{
-			return CreateInstance(EngineWorld.FindTypeByName(className));
-		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
-		}
-
 		/// <summary>The instance before its Awake/OnEnable (so that loaded field values are in place first).</summary>
 		internal static ScriptableObject CreateRaw(Type type)
 		{
@@ -167,12 +147,6 @@ namespace UnityEngine
 		{
 			m_bytes = new byte[0];
 			m_text = string.Empty;
-		}
-
-		public TextAsset(string text)
-		{
-			m_text = text ?? string.Empty;
-			m_bytes = System.Text.Encoding.UTF8.GetBytes(m_text);
 		}
 
 		internal static TextAsset FromFile(string file, string name)

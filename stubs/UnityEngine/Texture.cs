@@ -3,14 +3,5 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public virtual int width
-		{
-			get { return 0; }
-		}
-
-		public virtual int height
-		{
-			get { return 0; }
-		}
 	}
 }

@@ -19,25 +19,10 @@ namespace UnityEngine
 			m_pixels = new Color[width * height];
 		}
 
-		public override int width
-		{
-			get { return m_width; }
-		}
-
-		public override int height
-		{
-			get { return m_height; }
-		}
-
 		/// <summary>Coordinates outside the texture wrap around (Unity's default repeat mode).</summary>
 		public void SetPixel(int x, int y, Color color)
 		{
 			m_pixels[Index(x, y)] = color;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			return m_pixels[Index(x, y)];
 		}
 
 		/// <summary>Unity uploads the pixels to the GPU here; there is none, so this does nothing.</summary>

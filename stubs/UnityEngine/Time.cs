@@ -14,22 +14,6 @@ namespace UnityEngine
 			get { return FrameStep * s_timeScale; }
 		}
 
-		public static float unscaledDeltaTime
-		{
-			get { return FrameStep; }
-		}
-
-		public static float smoothDeltaTime
-		{
-			get { return deltaTime; }
-		}
-
-		public static float fixedDeltaTime
-		{
-			get { return FrameStep; }
-			set { }
-		}
-
 		/// <summary>Game seconds since the start (scaled by timeScale).</summary>
 		public static float time
 		{
@@ -52,20 +36,9 @@ namespace UnityEngine
 			get { return unscaledTime; }
 		}
 
-		public static float timeSinceLevelLoad
-		{
-			get { return time - LevelLoadTime; }
-		}
-
 		internal static float LevelLoadTime { get; set; }
 
 		public static int frameCount { get; internal set; }
-
-		public static float timeScale
-		{
-			get { return s_timeScale; }
-			set { s_timeScale = value < 0f ? 0f : value; }
-		}
 
 		internal static void Reset()
 		{

@@ -29,11 +29,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
-		}
-
 		/// <summary>Moves this object under parent (null: to the scene root), keeping its world placement when worldPositionStays.</summary>
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -131,19 +126,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in new List<Transform>(m_children))
-			{
-				child.SetParent(null, true);
-			}
-		}
-
-		public int GetSiblingIndex()
-		{
-			return m_parent is null ? EngineWorld.RootIndex(this) : m_parent.m_children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_parent is null)
@@ -153,16 +135,6 @@ namespace UnityEngine
 			List<Transform> siblings = m_parent.m_children;
 			siblings.Remove(this);
 			siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
 		}
 
 		/// <summary>The descendant at a path of child names joined by '/', inactive ones included; null when there is none.
@@ -291,32 +263,10 @@ namespace UnityEngine
 			get { return rotation * new Vector3(0f, 0f, 1f); }
 		}
 
-		public Vector3 up
-		{
-			get { return rotation * new Vector3(0f, 1f, 0f); }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * new Vector3(1f, 0f, 0f); }
-		}
-
 		/// <summary>Local point to world: the world position plus the point scaled by the world scale.</summary>
 		public Vector3 TransformPoint(Vector3 position)
 		{
 			return this.position + Vector3.Scale(lossyScale, position);
-		}
-
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
-		public Vector3 InverseTransformPoint(Vector3 position)
-		{
-			Vector3 offset = position - this.position;
-			Vector3 s = lossyScale;
-			return new Vector3(Div(offset.x, s.x), Div(offset.y, s.y), Div(offset.z, s.z));
 		}
 
 		public Vector3 TransformDirection(Vector3 direction)
@@ -324,19 +274,9 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Inverse(rotation) * direction;
-		}
-
 		public Matrix4x4 localToWorldMatrix
 		{
 			get { return Matrix4x4.TRS(position, rotation, lossyScale); }
-		}
-
-		public Matrix4x4 worldToLocalMatrix
-		{
-			get { return localToWorldMatrix.inverse; }
 		}
 
 		public void Translate(Vector3 translation)
@@ -347,16 +287,6 @@ namespace UnityEngine
 		public void Translate(Vector3 translation, Space relativeTo)
 		{
 			position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
 		}
 
 		public void Rotate(Vector3 eulerAngles)
@@ -380,31 +310,6 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, new Vector3(0f, 1f, 0f));
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			LookAt(worldPosition, new Vector3(0f, 1f, 0f));
 		}
 
 		/// <summary>Turns the forward axis towards the point.</summary>

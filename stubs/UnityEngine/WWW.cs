@@ -23,10 +23,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, byte[] postData) : this(url, postData, null)
-		{
-		}
-
 		/// <summary>Starts the request: a POST of postData when it is given, else a GET; the headers go with it
 		/// (Content-Type among them sets the body's type, else it is application/x-www-form-urlencoded as in Unity).</summary>
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
@@ -130,11 +126,6 @@ namespace UnityEngine
 				int start = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
 				return Encoding.UTF8.GetString(data, start, data.Length - start);
 			}
-		}
-
-		public Dictionary<string, string> responseHeaders
-		{
-			get { return m_isDone ? m_responseHeaders : new Dictionary<string, string>(); }
 		}
 
 		/// <summary>Aborts the request if it is still running.</summary>

@@ -55,11 +55,6 @@ namespace live2d
 			return updated;
 		}
 
-		public bool isFinished()
-		{
-			return m_entries.Count == 0;
-		}
-
 		public bool isFinished(int motionQueueEntNo)
 		{
 			return !m_entries.Exists(e => e.No == motionQueueEntNo);

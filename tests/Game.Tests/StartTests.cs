@@ -66,6 +66,15 @@ namespace Game.Tests
 			return sawEntry;
 		}
 
+		// The princess choice, then the movies of a first start, each skipped.
+		static void ChoosePrincessAndSkipMovies()
+		{
+			Command("send SelectPrincess OnSelect PRI_001", "SelectPrincess");
+			Command("click OpeningMovie/m_skipButton", "OpeningMovie/m_skipButton");
+			Command("click PRI_001_introduction/m_skipButton", "PRI_001_introduction/m_skipButton");
+			Command("click Ruru_introduction/m_skipButton", "Ruru_introduction/m_skipButton");
+		}
+
 		[Fact]
 		public void NewPlayerRegistersAndReachesHome_SecondStartSkipsRegistration()
 		{
@@ -88,12 +97,7 @@ namespace Game.Tests
 			// a name, then the princess choice
 			Command("type UserEntry/m_userName Tester");
 			Command("send UserEntry OnSubmit");
-			Command("send SelectPrincess OnSelect PRI_001", "SelectPrincess");
-
-			// the movies of a first start, each skipped
-			Command("click OpeningMovie/m_skipButton", "OpeningMovie/m_skipButton");
-			Command("click PRI_001_introduction/m_skipButton", "PRI_001_introduction/m_skipButton");
-			Command("click Ruru_introduction/m_skipButton", "Ruru_introduction/m_skipButton");
+			ChoosePrincessAndSkipMovies();
 			RunUntilHome();
 
 			lock (m_server.State)
@@ -119,6 +123,46 @@ namespace Game.Tests
 			Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
 			Assert.False(RunUntilHome());
 			Assert.Equal("Tester", Label("CommonUI/m_userName"));
+		}
+
+		[Fact]
+		public void FinishedTutorialPlayerStartsThroughLoginBonusAndDailyWordToHome()
+		{
+			Player.Boot("Title");
+			Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Command("send Title OnStartButtonClicked");
+			Command("type UserEntry/m_userName Tester", "UserEntry/m_userName");
+			Command("send UserEntry OnSubmit");
+			ChoosePrincessAndSkipMovies();
+			RunUntilHome();
+			int gold;
+			lock (m_server.State)
+			{
+				gold = m_server.State.user.gold;
+				Assert.Equal(0, m_server.State.user.login_days);
+			}
+
+			// the next start of a player past the tutorial: today's login bonus, the princess's word, the announcements, Home
+			TutorialProgress.Finish();
+			CommonUIMain.Destroy();
+			Player.Boot("Title");
+			Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginBonus/m_dailyBonusDialog") != null, 60f), "no login bonus");
+			Assert.Equal("1", Label("LoginBonus/m_dailyBonusDialog/m_dayNum"));
+			int bonus = int.Parse(Label("LoginBonus/m_dailyBonusDialog/m_rewardNum"));
+			Command("send LoginBonus/m_dailyBonusDialog OkButton_OnClick");
+			Assert.True(Player.RunUntil(() => GameObject.Find("DailyWord/m_serifFrame/m_serifLabel") != null
+				&& Label("DailyWord/m_serifFrame/m_serifLabel").Length > 0, 30f), "no word of the day");
+			Command("click DailyWord/m_serifFrame");
+			Command("send Announcements OnClose", "Announcements");
+			Assert.False(RunUntilHome());
+
+			lock (m_server.State)
+			{
+				Assert.Equal(1, m_server.State.user.login_days);
+				Assert.Equal(gold + bonus, m_server.State.user.gold);
+				Assert.Equal((gold + bonus).ToString(), Label("CommonUI/m_gold"));
+			}
 		}
 	}
 }

@@ -14,8 +14,6 @@ namespace Belrador.System.API
 			m_count = material.Num;
 		}
 
-		public EvolveMaterial EvolveMaterial { get { return m_material; } }
-
 		public IIconSource IconSource { get { return m_material.MstEvolveMaterial; } }
 		public string Name { get { return m_material.MstEvolveMaterial.Name; } }
 		public string Description { get { return m_material.MstEvolveMaterial.Description; } }

@@ -22,8 +22,6 @@ namespace Belrador.System.API
 	public class FriendsFriendsResponse : APIResponse
 	{
 		public FriendInfo[] data;
-
-		public FriendInfo[] Data { get { return data; } }
 	}
 
 	/// <summary>
@@ -32,8 +30,6 @@ namespace Belrador.System.API
 	public class FriendsOfferedsResponse : APIResponse
 	{
 		public FriendInfo[] data;
-
-		public FriendInfo[] Data { get { return data; } }
 	}
 
 	/// <summary>

@@ -53,15 +53,6 @@ namespace Belrador.System.API
 			{
 			}
 
-			public ResponseData( MissionInfo[] missions, int page, int max_page, int count, int per_page )
-			{
-				this.missions = missions;
-				this.page = page;
-				this.max_page = max_page;
-				this.count = count;
-				this.per_page = per_page;
-			}
-
 			public MissionInfo[] Missions { get { return missions; } }
 		}
 	}
@@ -85,8 +76,6 @@ namespace Belrador.System.API
 	public class MissionsReceiveResponse : APIResponse
 	{
 		public MissionRewardInfo data;
-
-		public MissionRewardInfo Data { get { return data; } }
 	}
 
 	/// <summary>
@@ -95,7 +84,5 @@ namespace Belrador.System.API
 	public class MissionsReceiveAllResponse : APIResponse
 	{
 		public MissionRewardInfo[] data;
-
-		public MissionRewardInfo[] Data { get { return data; } }
 	}
 }

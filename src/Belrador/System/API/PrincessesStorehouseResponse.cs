@@ -19,7 +19,6 @@ namespace Belrador.System.API
 			public int item_id;
 			public string mst_item_code;
 
-			public int ItemId { get { return item_id; } }
 			public string MstItemCode { get { return mst_item_code; } }
 
 			public Item ToItem()

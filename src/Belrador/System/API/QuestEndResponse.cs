@@ -44,8 +44,6 @@ namespace Belrador.System.API
 	{
 		public ResponseData data;
 
-		public ResponseData Data { get { return data; } }
-
 		public class ResponseData
 		{
 			public string mst_quest_code;
@@ -73,8 +71,6 @@ namespace Belrador.System.API
 	public class QuestsLoseResponse : APIResponse
 	{
 		public QuestEndResponse.ResponseData data;
-
-		public QuestEndResponse.ResponseData Data { get { return data; } }
 	}
 
 	/// <summary>
@@ -83,7 +79,5 @@ namespace Belrador.System.API
 	public class QuestsRetireResponse : APIResponse
 	{
 		public QuestEndResponse.ResponseData data;
-
-		public QuestEndResponse.ResponseData Data { get { return data; } }
 	}
 }

@@ -81,15 +81,6 @@ namespace Belrador.System.API
 			{
 			}
 
-			public ResponseData( RaidResultDetailInfo[] results, int page, int max_page, int count, int per_page )
-			{
-				this.results = results;
-				this.page = page;
-				this.max_page = max_page;
-				this.count = count;
-				this.per_page = per_page;
-			}
-
 			public RaidResultDetailInfo[] Results { get { return results; } }
 		}
 	}

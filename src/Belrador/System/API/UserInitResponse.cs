@@ -10,8 +10,6 @@ namespace Belrador.System.API
 	{
 		public ResponseData data;
 
-		public ResponseData Data { get { return data; } }
-
 		public class ResponseData
 		{
 			/// <summary>

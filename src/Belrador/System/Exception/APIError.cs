@@ -5,14 +5,7 @@ namespace Belrador.System.Exception
   /// </summary>
   public class APIError : ApplicationError
   {
-    public APIError() {
-    }
-
     public APIError(string message) : base(message) {
-    }
-
-    public APIError(string message, global::System.Exception innerException)
-      : base(message, innerException) {
     }
   }
 }

@@ -5,14 +5,7 @@ namespace Belrador.System.Exception
   /// </summary>
   public class ApplicationError : global::System.Exception
   {
-    public ApplicationError() {
-    }
-
     public ApplicationError(string message) : base(message) {
-    }
-
-    public ApplicationError(string message, global::System.Exception innerException)
-      : base(message, innerException) {
     }
   }
 }

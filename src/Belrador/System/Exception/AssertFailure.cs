@@ -5,14 +5,7 @@ namespace Belrador.System.Exception
   /// </summary>
   public class AssertFailure : ApplicationError
   {
-    public AssertFailure() {
-    }
-
     public AssertFailure(string message) : base(message) {
-    }
-
-    public AssertFailure(string message, global::System.Exception innerException)
-      : base(message, innerException) {
     }
   }
 }

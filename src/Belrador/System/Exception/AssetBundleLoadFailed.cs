@@ -5,14 +5,7 @@ namespace Belrador.System.Exception
   /// </summary>
   public class AssetBundleLoadFailed : ApplicationError
   {
-    public AssetBundleLoadFailed() {
-    }
-
     public AssetBundleLoadFailed(string message) : base(message) {
-    }
-
-    public AssetBundleLoadFailed(string message, global::System.Exception innerException)
-      : base(message, innerException) {
     }
   }
 }

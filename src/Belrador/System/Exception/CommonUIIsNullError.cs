@@ -7,8 +7,5 @@ namespace Belrador.System.Exception
   {
     public CommonUIIsNullError() : base("CommonUIMain is null.") {
     }
-
-    public CommonUIIsNullError(string message) : base(message) {
-    }
   }
 }

@@ -5,14 +5,7 @@ namespace Belrador.System.Exception
   /// </summary>
   public class FluctuationBufferExpiredException : ApplicationError
   {
-    public FluctuationBufferExpiredException() {
-    }
-
     public FluctuationBufferExpiredException(string message) : base(message) {
-    }
-
-    public FluctuationBufferExpiredException(string message, global::System.Exception innerException)
-      : base(message, innerException) {
     }
   }
 }

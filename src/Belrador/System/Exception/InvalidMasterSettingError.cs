@@ -5,14 +5,7 @@ namespace Belrador.System.Exception
   /// </summary>
   public class InvalidMasterSettingError : ApplicationError
   {
-    public InvalidMasterSettingError() {
-    }
-
     public InvalidMasterSettingError(string message) : base(message) {
-    }
-
-    public InvalidMasterSettingError(string message, global::System.Exception innerException)
-      : base(message, innerException) {
     }
   }
 }

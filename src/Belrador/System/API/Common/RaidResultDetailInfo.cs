@@ -26,8 +26,6 @@ namespace Belrador.System.API.Common
 		public RewardBaseInfo[] join_rewards;
 		public RewardBaseInfo[] final_rewards;
 
-		public string MstQuestCode { get { return mst_quest_code; } }
-		public string MstEnemyCode { get { return mst_enemy_code; } }
 		public int BossLv { get { return boss_lv; } }
 		public bool Defeated { get { return defeated; } }
 		public DateTime FinishedDateTime { get { return finished_at.ToDateTime(); } }

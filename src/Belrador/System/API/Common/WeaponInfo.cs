@@ -28,7 +28,6 @@ namespace Belrador.System.API.Common
 		/// </summary>
 		public string created_at;
 
-		public int Id { get { return id; } }
 		public string MstItemCode { get { return mst_item_code; } }
 		public int UnitId { get { return unit_id; } }
 		public int Real_max_lv { get { return real_max_lv; } }
