@@ -1,6 +1,6 @@
 // The game server's stand-in: the CDN paths that TitleMain and SysLoad download — the server
 // status JSON, the bootstrap JSON, contents.csv.zip (zipped with the project's CsvPass) and the
-// asset bundles, which are blank placeholders.
+// asset bundles, which are blank placeholders but for the prefabs that cdn.json describes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,9 @@ namespace GameServer
 	/// CDN の応答。配るアセットの一覧は実行ファイルの隣の cdn.json:
 	/// {"bootstrap": [[カテゴリ番号, "名前", "パス"], ...], "contents": ["パス", ...]}。
 	/// パスは "Icon/Face/UNIT_001" のようにカテゴリのフォルダから始まり、拡張子と機種名は付けない。
-	/// どのパスも "_Android.zip" / "_iPhone.zip" を付けて、"名前.unity3d" の空のエントリ1つの zip を返す。
+	/// どのパスも "_Android.zip" / "_iPhone.zip" を付けて、"名前.unity3d" のエントリ1つの zip を返す。エントリは空、
+	/// cdn.json の "prefabs" にそのパスがあれば、そこに書かれたプレハブの記述（アセット名 -> 記述の JSON。
+	/// AssetBundle の代役が読む形）。
 	/// </summary>
 	public class Cdn
 	{
@@ -28,6 +30,7 @@ namespace GameServer
 		private List<object[]> m_bootstrap = new List<object[]>();
 		private List<string> m_contents = new List<string>();
 		private Dictionary<string, byte[]> m_bundles = new Dictionary<string, byte[]>();
+		private Dictionary<string, string> m_prefabs = new Dictionary<string, string>();
 		private byte[] m_contentsCsvZip;
 
 		public Cdn() : this(Path.Combine(AppContext.BaseDirectory, "cdn.json"))
@@ -47,6 +50,14 @@ namespace GameServer
 					foreach (var entry in doc.RootElement.GetProperty("contents").EnumerateArray())
 					{
 						m_contents.Add(entry.GetString());
+					}
+					JsonElement prefabs;
+					if (doc.RootElement.TryGetProperty("prefabs", out prefabs))
+					{
+						foreach (var entry in prefabs.EnumerateObject())
+						{
+							m_prefabs[entry.Name] = entry.Value.GetRawText();
+						}
 					}
 				}
 			}
@@ -110,7 +121,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// 空のアセットバンドルの zip。"Icon/Face/UNIT_001_Android.zip" なら "UNIT_001.unity3d" が1つ。
+		/// アセットバンドルの zip。"Icon/Face/UNIT_001_Android.zip" なら "UNIT_001.unity3d" が1つ（空か、プレハブの記述）。
 		/// 同じパスには同じバイト列を返す（ハッシュが変わらないように）。
 		/// </summary>
 		private byte[] Bundle(string path)
@@ -120,8 +131,10 @@ namespace GameServer
 				byte[] bytes;
 				if (!m_bundles.TryGetValue(path, out bytes))
 				{
-					var name = Path.GetFileName(path);
-					name = name.Substring(0, name.Length - PLATFORMS.First(p => name.EndsWith(p)).Length);
+					var content = path.Substring(0, path.Length - PLATFORMS.First(p => path.EndsWith(p)).Length);
+					var name = Path.GetFileName(content);
+					string prefab;
+					m_prefabs.TryGetValue(content, out prefab);
 					using (var stream = new MemoryStream())
 					{
 						using (var zip = new ZipOutputStream(stream))
@@ -129,6 +142,11 @@ namespace GameServer
 							zip.IsStreamOwner = false;
 							zip.UseZip64 = UseZip64.Off;
 							zip.PutNextEntry(new ZipEntry(name + ".unity3d") { DateTime = ENTRY_TIME });
+							if (prefab != null)
+							{
+								var data = Encoding.UTF8.GetBytes(prefab);
+								zip.Write(data, 0, data.Length);
+							}
 							zip.CloseEntry();
 						}
 						bytes = stream.ToArray();

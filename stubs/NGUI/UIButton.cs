@@ -220,7 +220,6 @@ public class UICamera : MonoBehaviour
 	{
 		None,
 		Always,
-		BasedOnDelta,
 	}
 
 	/// <summary>

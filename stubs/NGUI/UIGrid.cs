@@ -12,7 +12,6 @@ public class UIGrid : UIWidgetContainer
 	public enum Arrangement
 	{
 		Horizontal,
-		Vertical,
 	}
 
 	public enum Sorting

@@ -134,7 +134,6 @@ public class UIRoot : MonoBehaviour
 	{
 		PixelPerfect,
 		FixedSize,
-		FixedSizeOnMobiles,
 	}
 
 	public Scaling scalingStyle = Scaling.PixelPerfect;

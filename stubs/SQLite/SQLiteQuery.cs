@@ -15,7 +15,6 @@ public class SQLiteQuery
 	/// <summary>The storage classes GetFieldType answers, as SQLite numbers them.</summary>
 	public const int INTEGER = raw.SQLITE_INTEGER;
 	public const int DOUBLE = raw.SQLITE_FLOAT;
-	public const int TEXT = raw.SQLITE_TEXT;
 	public const int BLOB = raw.SQLITE_BLOB;
 	public const int NULL = raw.SQLITE_NULL;
 

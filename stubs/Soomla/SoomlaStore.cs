@@ -12,30 +12,18 @@ namespace Soomla.Store
 
 	public static class SoomlaStore
 	{
-		private static bool s_paidForTest;
-
-		public static bool Initialized { get; private set; }
-
 		public static bool Initialize(IStoreAssets storeAssets)
 		{
-			Initialized = true;
 			return true;
 		}
 
 		/// <summary>
 		/// Asks the market to sell productId. Nothing is paid here, so the answer is
-		/// StoreEvents.OnMarketPurchaseCancelled, unless a test has called SetPaidForTest(true).
+		/// StoreEvents.OnMarketPurchaseCancelled.
 		/// </summary>
 		public static void BuyMarketItem(string productId, string payload)
 		{
-			if (s_paidForTest)
-			{
-				StoreEvents.OnMarketPurchase(productId, payload);
-			}
-			else
-			{
-				StoreEvents.OnMarketPurchaseCancelled(productId);
-			}
+			StoreEvents.OnMarketPurchaseCancelled(productId);
 		}
 	}
 

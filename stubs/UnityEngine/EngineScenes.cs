@@ -110,7 +110,6 @@ namespace UnityEngine
 				}
 				s_loadedLevel = IndexOf(name);
 				s_loadedLevelName = name;
-				Time.LevelLoadTime = Time.time;
 			}
 			Type controller = EngineSceneViews.Controller(name) ?? ControllerOf(name);
 			EngineSceneViews.MakeObjects(name);

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -193,12 +194,13 @@ namespace UnityEngine
 			{
 				return BlankAsset(ft, fieldName);
 			}
-			return EmptyValue(ft, 0);
+			return EmptyValue(ft, 0, true);
 		}
 
 		/// <summary>What Unity's deserializer leaves in a field that holds nothing: "" for a string, an empty array or list,
-		/// a new instance of a serializable class.</summary>
-		static object EmptyValue(Type ft, int depth)
+		/// a new instance of a serializable class (whose asset fields, when it fills a component's field, get blank
+		/// placeholders as the component's own do, a few levels deep).</summary>
+		static object EmptyValue(Type ft, int depth, bool blankAssets)
 		{
 			if (ft == typeof(string))
 			{
@@ -217,26 +219,63 @@ namespace UnityEngine
 				object o = NewInstance(ft);
 				if (o != null)
 				{
-					FillPlainObject(o, depth + 1);
+					FillPlainObject(o, depth + 1, blankAssets);
 				}
 				return o;
 			}
 			return null;
 		}
 
-		internal static void FillPlainObject(object o, int depth)
+		internal static void FillPlainObject(object o, int depth, bool blankAssets = false)
 		{
 			foreach (FieldInfo f in SerializedFields(o.GetType()))
 			{
-				if (f.GetValue(o) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+				if (blankAssets && !(f.GetValue(o) is null))
 				{
-					object v = EmptyValue(f.FieldType, depth);
+					FillNested(f.GetValue(o), depth + 1);
+				}
+				else if (f.GetValue(o) is null && blankAssets && depth <= MaxFillDepth && IsAssetType(f.FieldType))
+				{
+					f.SetValue(o, BlankAsset(f.FieldType, f.Name));
+				}
+				else if (f.GetValue(o) == null && !typeof(Object).IsAssignableFrom(f.FieldType))
+				{
+					object v = EmptyValue(f.FieldType, depth, blankAssets);
 					if (v != null)
 					{
 						f.SetValue(o, v);
 					}
 				}
 			}
+		}
+
+		/// <summary>What a described prefab's field values leave out, in the serializable-class values they hold (and the items
+		/// of their lists): filled as a component's own fields are.</summary>
+		static void FillNested(object v, int depth)
+		{
+			if (v == null || v is Object || v is string || v.GetType().IsValueType || depth > MaxValueDepth)
+			{
+				return;
+			}
+			IList list = v as IList;
+			if (list != null)
+			{
+				foreach (object item in list)
+				{
+					FillNested(item, depth);
+				}
+				return;
+			}
+			if (IsSerializableType(v.GetType(), 0))
+			{
+				FillPlainObject(v, depth, true);
+			}
+		}
+
+		/// <summary>An engine asset (texture, clip, text, ...), not an object of the scene.</summary>
+		static bool IsAssetType(Type t)
+		{
+			return typeof(Object).IsAssignableFrom(t) && t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t);
 		}
 
 		static object NewInstance(Type t)
@@ -342,6 +381,51 @@ namespace UnityEngine
 			GameObject go = new GameObject(name, true);
 			go.m_supplies = true;
 			return go;
+		}
+
+		/// <summary>A prefab that an asset bundle describes: its components with the field values given (the rest filled as a
+		/// placeholder's are) and its children, each a placeholder that still supplies what is asked of it.</summary>
+		internal static GameObject MakeDescribedPrefab(string name, JsonElement description)
+		{
+			GameObject go = MakePrefabPlaceholder(name);
+			Describe(go, description);
+			return go;
+		}
+
+		static void Describe(GameObject go, JsonElement description)
+		{
+			JsonElement components;
+			if (description.TryGetProperty("components", out components))
+			{
+				foreach (JsonProperty p in components.EnumerateObject())
+				{
+					Type type = EngineWorld.FindTypeByName(p.Name);
+					if (type == null || !typeof(Component).IsAssignableFrom(type))
+					{
+						Debug.LogWarning("Prefab " + go.name + ": no component type " + p.Name);
+						continue;
+					}
+					Component c = EngineWorld.AddComponentRaw(go, type);
+					if (c is null)
+					{
+						continue;
+					}
+					EngineJson.SetFields(c, p.Value);
+					Fill(c, go.m_fillDepth);
+					foreach (FieldInfo f in SerializedFields(type))
+					{
+						FillNested(f.GetValue(c), 1);
+					}
+				}
+			}
+			JsonElement children;
+			if (description.TryGetProperty("children", out children))
+			{
+				foreach (JsonElement child in children.EnumerateArray())
+				{
+					Describe(SupplyChild(go, child.GetProperty("name").GetString()), child);
+				}
+			}
 		}
 
 		/// <summary>The component asked of a placeholder object: added, its serialized fields filled, then woken.</summary>

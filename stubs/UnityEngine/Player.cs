@@ -1,4 +1,4 @@
-// Stand-in for Unity's player (the host): loads the first scene, runs frames of fixed game time until Application.Quit, and stands in for screen and touch with commands read from standard input (click, send, type, show, wait, quit).
+// Stand-in for Unity's player (the host): loads the first scene, runs frames of fixed game time until the quit command, and stands in for screen and touch with commands read from standard input (click, send, type, show, wait, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ namespace UnityEngine
 		static readonly object s_backgroundLock = new object();
 		static volatile bool s_quit;
 
-		/// <summary>True once Application.Quit (or the quit command) has run; Boot clears it.</summary>
+		/// <summary>True once the quit command has run; Boot clears it.</summary>
 		public static bool Quit
 		{
 			get { return s_quit; }

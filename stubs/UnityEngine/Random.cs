@@ -1,4 +1,4 @@
-// Stand-in for Unity's Random: engine-wide random numbers from one System.Random, seedable with InitState.
+// Stand-in for Unity's Random: engine-wide random numbers from one System.Random.
 namespace UnityEngine
 {
 	public static class Random

@@ -1,4 +1,4 @@
-// Stand-in for Unity's ScriptableObject: a data asset made with CreateInstance (Awake and OnEnable run as in Unity), read by Resources from a small JSON file naming its class and field values.
+// Stand-in for Unity's ScriptableObject: a data asset (Awake and OnEnable run as in Unity), read by Resources from a small JSON file naming its class and field values.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -36,8 +36,6 @@ namespace UnityEngine
 			get { return unscaledTime; }
 		}
 
-		internal static float LevelLoadTime { get; set; }
-
 		public static int frameCount { get; internal set; }
 
 		internal static void Reset()
@@ -45,7 +43,6 @@ namespace UnityEngine
 			s_time = 0.0;
 			s_unscaledTime = 0.0;
 			frameCount = 0;
-			LevelLoadTime = 0f;
 			s_timeScale = 1f;
 		}
 

@@ -16,7 +16,6 @@ namespace UnityEngine
 		readonly CancellationTokenSource m_cancel = new CancellationTokenSource();
 		byte[] m_bytes = new byte[0];
 		string m_error;
-		Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>();
 		volatile bool m_isDone;
 
 		public WWW(string url) : this(url, null, null)
@@ -59,18 +58,6 @@ namespace UnityEngine
 				using (HttpResponseMessage response = await s_client.SendAsync(request, m_cancel.Token))
 				{
 					byte[] body = await response.Content.ReadAsByteArrayAsync(m_cancel.Token);
-					// Unity gives the header names in upper case, with the status line as "STATUS".
-					Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
-					responseHeaders["STATUS"] = string.Format("HTTP/{0} {1} {2}", response.Version, (int)response.StatusCode, response.ReasonPhrase);
-					foreach (KeyValuePair<string, IEnumerable<string>> header in response.Headers)
-					{
-						responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-					}
-					foreach (KeyValuePair<string, IEnumerable<string>> header in response.Content.Headers)
-					{
-						responseHeaders[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
-					}
-					m_responseHeaders = responseHeaders;
 					m_bytes = body;
 					if (!response.IsSuccessStatusCode)
 					{
