@@ -1161,7 +1161,7 @@ public class CommonUIMain : BelradorUI
 		{
 			return;
 		}
-		GotoNextScene("CrystalShop");
+		GotoNextScene(SCENE_CRYSTAL_SHOP);
 	}
 	#endregion
 	

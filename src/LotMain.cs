@@ -5,5 +5,8 @@ using UnityEngine;
 /// </summary>
 public class LotMain : BelradorUIMain
 {
-
+	/// <summary>
+	/// シーン名定義
+	/// </summary>
+	public static readonly string SceneName = "Gachamenu";
 }

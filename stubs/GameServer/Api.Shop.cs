@@ -91,10 +91,11 @@ namespace GameServer
 				return null;
 			});
 
-			On<PresentBoxesListResponse>("present_boxes/list", () => State.presents.Where(p => p.received_at == null).ToArray());
+			// 受け取り済みも消すまで残る（クライアントは暗く出し、削除だけできる）
+			On<PresentBoxesListResponse>("present_boxes/list", () => State.presents.ToArray());
 			On<PresentBoxesReceiveRequest, PresentBoxesReceiveResponse>("present_boxes/receive", r => Receive(State.presents.FirstOrDefault(p => p.id == r.id && p.received_at == null)));
 			On<PresentBoxesBulkReceiveFromLatestResponse>("present_boxes/bulk_receive_from_latest", () =>
-				State.presents.Where(p => p.received_at == null).OrderByDescending(p => p.id).ToList().Select(Receive).ToArray());
+				State.presents.Where(p => p.received_at == null).OrderByDescending(p => p.id).Take(10).ToList().Select(Receive).ToArray());
 			On<PresentBoxesRemoveRequest, PresentBoxesRemoveResponse>("present_boxes/remove", r => {
 				Require(State.presents.RemoveAll(p => p.id == r.id) > 0, ERR_BAD_REQUEST, "プレゼントがありません: " + r.id);
 				return null;

@@ -58,7 +58,8 @@ namespace GameServer
 				}
 				var levelUps = AddUnitExp(unit, exp);
 				Progress("enhance");
-				return new { unit = WithWeapon(unit), success = 1, total_exp = exp, level_ups = levelUps, skilllevelups = new string[0], limit_breaks = new { ext_lv_count = new int[0] } };
+				// 奥義レベルも限界突破も上がらない: どちらも無し（null）で返す（クライアントは null で演出と反映を飛ばす）
+				return new { unit = WithWeapon(unit), success = 1, total_exp = exp, level_ups = levelUps, skilllevelups = (string[])null, limit_breaks = (object)null };
 			});
 			// 売却: 団員がいなくなり、Unit.RetireGold と同じ額が入る。
 			On<UnitRetireRequest, UnitRetireResponse>("units/retire", r => {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's AssetBundle: a bundle file opens as a bundle whose assets are blank placeholders of the asked type, but for the prefabs its file describes (JSON: asset name -> {"components": {type name: {field: value}}, "children": [{"name": ..., "components": ..., "children": ...}]}).
+// Stand-in for Unity's AssetBundle: a bundle file opens as a bundle whose assets are blank placeholders of the asked type, but for the prefabs its file describes (JSON: asset name -> {"tag": ..., "components": {type name: {field: value}}, "children": [{"name": ..., "tag": ..., "components": ..., "children": ...}]}).
 using System;
 using System.IO;
 using System.Text.Json;

@@ -1,4 +1,4 @@
-// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name), the objects the scene holds ("objects": component type names, each a root object of that name; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries, a path part naming a field, a field of one of the object's components, or a child object) and the handlers its inspector binds ("bindings": field path of the controller -> the controller's method, added to that event list).
+// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds) the handlers its inspector binds ("bindings": field path of the controller -> the controller's method, added to that event list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
 using System;
 using System.Collections;
 using System.IO;
@@ -42,6 +42,14 @@ namespace UnityEngine
 			return type;
 		}
 
+		/// <summary>The name of the object that carries the scene's controller: the view's "root", else the scene's name.</summary>
+		internal static string RootName(string scene)
+		{
+			JsonElement? view = Read(scene);
+			JsonElement root;
+			return view != null && view.Value.TryGetProperty("root", out root) ? root.GetString() : scene;
+		}
+
 		/// <summary>Makes the objects the scene holds (before its controller wakes, as a scene's objects all exist then).</summary>
 		internal static void MakeObjects(string scene)
 		{
@@ -53,6 +61,14 @@ namespace UnityEngine
 			}
 			foreach (JsonElement e in objects.EnumerateArray())
 			{
+				if (e.ValueKind == JsonValueKind.Object)
+				{
+					// an object described as a prefab is ({"name", "components": type -> field values, "children"})
+					GameObject described = new GameObject(e.GetProperty("name").GetString());
+					EngineSerialization.Describe(described, e);
+					EngineWorld.WakeTree(described);
+					continue;
+				}
 				string typeName = e.GetString();
 				Type type = EngineWorld.FindTypeByName(typeName);
 				if (type == null || !typeof(Component).IsAssignableFrom(type))
@@ -115,8 +131,95 @@ namespace UnityEngine
 						Debug.LogWarning("Scene " + scene + ": cannot put " + e.GetString() + " at " + entry.Name);
 						continue;
 					}
+					if (EngineSerialization.IsDefaultInactive(type))
+					{
+						go.SetActiveRaw(false);
+					}
+					// a script the scene puts on an object has its fields filled as a scene's are, however deep the object lies
+					go.m_fillDepth = 0;
 					EngineSerialization.FillSerializedFields(c);
 				}
+			}
+		}
+
+		/// <summary>Fills each named array field (after the components are put) with child objects laid out under the object holding it.</summary>
+		internal static void FillArrays(string scene, Component controller)
+		{
+			JsonElement? view = Read(scene);
+			JsonElement arrays;
+			if (view == null || !view.Value.TryGetProperty("arrays", out arrays))
+			{
+				return;
+			}
+			foreach (JsonProperty entry in arrays.EnumerateObject())
+			{
+				int dot = entry.Name.LastIndexOf('.');
+				object owner = dot < 0 ? controller : Resolve(controller, entry.Name.Substring(0, dot));
+				string name = entry.Name.Substring(dot + 1);
+				FieldInfo f = owner == null ? null : FindField(owner.GetType(), name);
+				if (f == null && AsGameObject(owner) != null)
+				{
+					foreach (Component c in AsGameObject(owner).GetComponents<Component>())
+					{
+						f = FindField(c.GetType(), name);
+						if (f != null)
+						{
+							owner = c;
+							break;
+						}
+					}
+				}
+				if (f == null || !f.FieldType.IsArray || AsGameObject(owner) is null)
+				{
+					Debug.LogWarning("Scene " + scene + ": no array at " + entry.Name);
+					continue;
+				}
+				Type et = f.FieldType.GetElementType();
+				Array array = Array.CreateInstance(et, entry.Value.GetArrayLength());
+				int i = 0;
+				foreach (JsonElement e in entry.Value.EnumerateArray())
+				{
+					GameObject child = EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
+					array.SetValue(et == typeof(GameObject) ? (object)child : child.GetComponent(et), i++);
+				}
+				f.SetValue(owner, array);
+			}
+		}
+
+		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference.</summary>
+		internal static void Link(string scene, Component controller)
+		{
+			JsonElement? view = Read(scene);
+			JsonElement links;
+			if (view == null || !view.Value.TryGetProperty("links", out links))
+			{
+				return;
+			}
+			foreach (JsonProperty link in links.EnumerateObject())
+			{
+				int dot = link.Name.LastIndexOf('.');
+				object owner = dot < 0 ? controller : Resolve(controller, link.Name.Substring(0, dot));
+				FieldInfo f = owner == null ? null : FindField(owner.GetType(), link.Name.Substring(dot + 1));
+				if (f == null && AsGameObject(owner) != null)
+				{
+					// a field of one of the object's components
+					foreach (Component c in AsGameObject(owner).GetComponents<Component>())
+					{
+						f = FindField(c.GetType(), link.Name.Substring(dot + 1));
+						if (f != null)
+						{
+							owner = c;
+							break;
+						}
+					}
+				}
+				object value = Resolve(controller, link.Value.GetString());
+				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
+				{
+					Debug.LogWarning("Scene " + scene + ": cannot link " + link.Name + " to " + link.Value.GetString());
+					continue;
+				}
+				f.SetValue(owner, value);
 			}
 		}
 
@@ -147,6 +250,10 @@ namespace UnityEngine
 		// of one of its object's components, else a child object of that name.
 		static object Resolve(object owner, string path)
 		{
+			if (path.Length == 0)
+			{
+				return owner;
+			}
 			foreach (string part in path.Split('.'))
 			{
 				if (owner == null)

@@ -119,7 +119,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				GameObject root = new GameObject(name);
+				GameObject root = new GameObject(EngineSceneViews.RootName(name));
 				// the scene file's root object carries what the scene's scripts ask of it (a UIRoot, ...)
 				root.m_supplies = true;
 				root.m_sceneRoot = true;
@@ -129,6 +129,8 @@ namespace UnityEngine
 					EngineSerialization.FillSerializedFields(c);
 					EngineSceneViews.MakeChildren(name, c);
 					EngineSceneViews.AddComponents(name, c);
+					EngineSceneViews.FillArrays(name, c);
+					EngineSceneViews.Link(name, c);
 					EngineSceneViews.Bind(name, c);
 				}
 				EngineWorld.WakeTree(root);

@@ -295,7 +295,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool IsDefaultInactive(Type t)
+		internal static bool IsDefaultInactive(Type t)
 		{
 			foreach (object a in t.GetCustomAttributes(true))
 			{
@@ -383,7 +383,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>A prefab that an asset bundle describes: its components with the field values given (the rest filled as a
+		/// <summary>A prefab that an asset bundle describes: its tag, its components with the field values given (the rest filled as a
 		/// placeholder's are) and its children, each a placeholder that still supplies what is asked of it.</summary>
 		internal static GameObject MakeDescribedPrefab(string name, JsonElement description)
 		{
@@ -392,8 +392,13 @@ namespace UnityEngine
 			return go;
 		}
 
-		static void Describe(GameObject go, JsonElement description)
+		internal static void Describe(GameObject go, JsonElement description)
 		{
+			JsonElement tag;
+			if (description.TryGetProperty("tag", out tag))
+			{
+				go.tag = tag.GetString();
+			}
 			JsonElement components;
 			if (description.TryGetProperty("components", out components))
 			{
@@ -484,6 +489,8 @@ namespace UnityEngine
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject root = CopyTree(source, map, pairs);
 			root.name = source.name + "(Clone)";
+			// a copy is a root of its own: what it supplies is filled as a prefab's would be, however deep its original lay
+			root.m_fillDepth = 0;
 			foreach (KeyValuePair<Component, Component> pair in pairs)
 			{
 				CopyFields(pair.Key, pair.Value, map);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources: loads from the Resources/ folder next to the program. A file is a TextAsset, or a ScriptableObject when it is JSON naming its class; a prefab is a blank placeholder; other art is a blank asset.
+// Stand-in for Unity's Resources: loads from the Resources/ folder next to the program. A file is a TextAsset, or a ScriptableObject when it is JSON naming its class; a prefab is a blank placeholder, or the prefab a JSON file describes ("prefab"); other art is a blank asset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,13 +65,13 @@ namespace UnityEngine
 			{
 				if (file != null)
 				{
-					return (Object)ScriptableObjectFromFile(file, name) ?? TextAsset.FromFile(file, name);
+					return (Object)ScriptableObjectFromFile(file, name) ?? (Object)PrefabFromFile(file, name) ?? TextAsset.FromFile(file, name);
 				}
 				return Load(path, typeof(GameObject));
 			}
 			if (type == typeof(GameObject))
 			{
-				return EngineSerialization.MakePrefabPlaceholder(name);
+				return (file == null ? null : PrefabFromFile(file, name)) ?? EngineSerialization.MakePrefabPlaceholder(name);
 			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
@@ -142,6 +142,31 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		/// <summary>A prefab from a JSON file of the form {"prefab": {"components": {...}, "children": [...]}} (described as an asset bundle's are); null for any other file.</summary>
+		static GameObject PrefabFromFile(string file, string name)
+		{
+			if (!file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+			{
+				return null;
+			}
+			try
+			{
+				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllBytes(file)))
+				{
+					JsonElement prefab;
+					if (doc.RootElement.ValueKind != JsonValueKind.Object || !doc.RootElement.TryGetProperty("prefab", out prefab))
+					{
+						return null;
+					}
+					return EngineSerialization.MakeDescribedPrefab(name, prefab);
+				}
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
 		}
 
 		/// <summary>A ScriptableObject from a JSON file of the form {"class": "Name", "fields": {...}}; null for any other file.</summary>
