@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,37 +10,20 @@ namespace Game.Tests
 	// after the list closes the status panel and the server show what the draw took and gave.
 	public class GachaJobTests : IDisposable
 	{
-		readonly StandInServer m_server;
-
 		public GachaJobTests()
 		{
-			string data = File.Exists(Path.Combine(AppContext.BaseDirectory, "seed.json"))
-				? AppContext.BaseDirectory
-				: Path.Combine(AppContext.BaseDirectory, "GameServerData");
-			StandInServer.LogWriter = null;
-			m_server = new StandInServer(PlayerState.Load(Path.Combine(data, "seed.json")), Masters.Load(Path.Combine(data, "masters")));
-			ServerInfo.APIHost = "http://127.0.0.1:" + m_server.Start(0);
-			ServerInfo.CDNHost = ServerInfo.APIHost + "/";
-			PlayerPrefs.DeleteAll();
-			CommonUIMain.Destroy();
+			Walk.Start();
 		}
 
 		public void Dispose()
 		{
-			m_server.Stop();
-			ServerInfo.SwitchEnv(null);
+			Walk.Stop();
 		}
 
+		// Runs frames until the object is there and a few more, then runs the command.
 		static void Command(string line, string waitFor)
 		{
-			Assert.True(Player.RunUntil(() => GameObject.Find(waitFor) != null, 60f), "no " + waitFor + " before: " + line);
-			Player.RunFrames(10);
-			Assert.Equal("", Player.Execute(line));
-		}
-
-		static string Label(string path)
-		{
-			return GameObject.Find(path).GetComponent<UILabel>().text;
+			Walk.Command(line, waitFor, 10);
 		}
 
 		// One draw from the confirm dialog to the closed result list; the drawn unit's code.
@@ -62,46 +43,35 @@ namespace Game.Tests
 		public void ProScoutDrawsWithTheTicketThenWithCrystals()
 		{
 			// a registered player past the tutorial, on Home
-			Player.Boot("Title");
-			Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
-			Command("send Title OnStartButtonClicked", "Title");
-			Command("type UserEntry/m_userName Tester", "UserEntry/m_userName");
-			Command("send UserEntry OnSubmit", "UserEntry");
-			Command("send SelectPrincess OnSelect PRI_001", "SelectPrincess");
-			Command("click OpeningMovie/m_skipButton", "OpeningMovie/m_skipButton");
-			Command("click PRI_001_introduction/m_skipButton", "PRI_001_introduction/m_skipButton");
-			Command("click Ruru_introduction/m_skipButton", "Ruru_introduction/m_skipButton");
-			Assert.True(Player.RunUntil(() => UnityEngine.Object.FindObjectOfType<HomeMain>() != null, 120f), "Home was not reached");
-			TutorialProgress.Finish();
-			CommonUIMain.Destroy();
-			Player.Boot("Home");
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndBootHome();
 
 			// the footer's Gacha button, then the pro scout's banner on the gacha menu
 			Command("click CommonUI/m_gatchaButton", "CommonUI/m_gatchaButton");
 			Command("click GC_PROSCOUT", "GC_PROSCOUT");
-			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_ProScoutTotalTicketLabel") != null && Label("Gacha/m_ProScoutTotalTicketLabel") != "", 60f), "no pro scout");
+			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_ProScoutTotalTicketLabel") != null && Walk.Label("Gacha/m_ProScoutTotalTicketLabel") != "", 60f), "no pro scout");
 			int crystal, units;
-			lock (m_server.State)
+			lock (Walk.Server.State)
 			{
-				crystal = m_server.State.user.crystal;
-				units = m_server.State.units.Count;
-				Assert.Equal(m_server.State.items.Count(i => i.mst_item_code == "ITEM_PROSCOUT_TICKET").ToString(), Label("Gacha/m_ProScoutTotalTicketLabel"));
+				crystal = Walk.Server.State.user.crystal;
+				units = Walk.Server.State.units.Count;
+				Assert.Equal(Walk.Server.State.items.Count(i => i.mst_item_code == "ITEM_PROSCOUT_TICKET").ToString(), Walk.Label("Gacha/m_ProScoutTotalTicketLabel"));
 			}
-			Assert.Equal("1", Label("Gacha/m_ProScoutTotalTicketLabel"));
+			Assert.Equal("1", Walk.Label("Gacha/m_ProScoutTotalTicketLabel"));
 
 			// the owned ticket pays the first draw, crystals the second
 			string first = Draw();
-			Assert.Equal("0", Label("Gacha/m_ProScoutTotalTicketLabel"));
-			Assert.Equal(crystal.ToString(), Label("CommonUI/m_crystal"));
+			Assert.Equal("0", Walk.Label("Gacha/m_ProScoutTotalTicketLabel"));
+			Assert.Equal(crystal.ToString(), Walk.Label("CommonUI/m_crystal"));
 			string second = Draw();
-			int price = int.Parse(Label("Gacha/m_ProScoutCrystalLabel"));
-			lock (m_server.State)
+			int price = int.Parse(Walk.Label("Gacha/m_ProScoutCrystalLabel"));
+			lock (Walk.Server.State)
 			{
-				Assert.Equal(crystal - price, m_server.State.user.crystal);
-				Assert.Equal((crystal - price).ToString(), Label("CommonUI/m_crystal"));
-				Assert.Equal(0, m_server.State.items.Count(i => i.mst_item_code == "ITEM_PROSCOUT_TICKET"));
-				Assert.Equal(units + 2, m_server.State.units.Count);
-				Assert.Equal(new[] { first, second }, m_server.State.units.Skip(units).Select(u => u.mst_unit_code).ToArray());
+				Assert.Equal(crystal - price, Walk.Server.State.user.crystal);
+				Assert.Equal((crystal - price).ToString(), Walk.Label("CommonUI/m_crystal"));
+				Assert.Equal(0, Walk.Server.State.items.Count(i => i.mst_item_code == "ITEM_PROSCOUT_TICKET"));
+				Assert.Equal(units + 2, Walk.Server.State.units.Count);
+				Assert.Equal(new[] { first, second }, Walk.Server.State.units.Skip(units).Select(u => u.mst_unit_code).ToArray());
 			}
 		}
 	}

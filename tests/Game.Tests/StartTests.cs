@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -12,45 +10,14 @@ namespace Game.Tests
 	// status; a second start with the same data skips registration.
 	public class StartTests : IDisposable
 	{
-		readonly StandInServer m_server;
-
 		public StartTests()
 		{
-			string data = File.Exists(Path.Combine(AppContext.BaseDirectory, "seed.json"))
-				? AppContext.BaseDirectory
-				: Path.Combine(AppContext.BaseDirectory, "GameServerData");
-			StandInServer.LogWriter = null;
-			m_server = new StandInServer(PlayerState.Load(Path.Combine(data, "seed.json")), Masters.Load(Path.Combine(data, "masters")));
-			int port = m_server.Start(0);
-			ServerInfo.APIHost = "http://127.0.0.1:" + port;
-			ServerInfo.CDNHost = ServerInfo.APIHost + "/";
-			// an empty data folder: nothing registered, downloaded or checked yet; a new process: no common UI yet
-			PlayerPrefs.DeleteAll();
-			CommonUIMain.Destroy();
+			Walk.Start();
 		}
 
 		public void Dispose()
 		{
-			m_server.Stop();
-			ServerInfo.SwitchEnv(null);
-		}
-
-		// Runs frames until the object is there (an HTTP answer or a scene load may take some), then runs the command.
-		static void Command(string line, string waitFor = null)
-		{
-			if (waitFor != null)
-			{
-				Assert.True(Player.RunUntil(() => GameObject.Find(waitFor) != null, 30f), "no " + waitFor + " before: " + line);
-			}
-			string output = Player.Execute(line);
-			Assert.True(output.Length == 0, line + ": " + output);
-		}
-
-		static string Label(string path)
-		{
-			GameObject go = GameObject.Find(path);
-			Assert.NotNull(go);
-			return go.GetComponent<UILabel>().text;
+			Walk.Stop();
 		}
 
 		// Runs frames until Home's controller exists; true if the registration scene showed on the way.
@@ -66,50 +33,41 @@ namespace Game.Tests
 			return sawEntry;
 		}
 
-		// The princess choice, then the movies of a first start, each skipped.
-		static void ChoosePrincessAndSkipMovies()
-		{
-			Command("send SelectPrincess OnSelect PRI_001", "SelectPrincess");
-			Command("click OpeningMovie/m_skipButton", "OpeningMovie/m_skipButton");
-			Command("click PRI_001_introduction/m_skipButton", "PRI_001_introduction/m_skipButton");
-			Command("click Ruru_introduction/m_skipButton", "Ruru_introduction/m_skipButton");
-		}
-
 		[Fact]
 		public void NewPlayerRegistersAndReachesHome_SecondStartSkipsRegistration()
 		{
 			Player.Boot("Title");
 			// first start: the storage notice, then a tap on the title
-			Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
-			Command("send Title OnStartButtonClicked");
+			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Walk.Command("send Title OnStartButtonClicked");
 
 			// registration refuses an empty name and stays where it is
-			Command("type UserEntry/m_userName \"\"", "UserEntry/m_userName");
-			Command("send UserEntry OnSubmit");
-			Assert.Equal("騎士団長名を入力してください", Label("ErrorDialog(Clone)/m_descriptionLable"));
+			Walk.Command("type UserEntry/m_userName \"\"", "UserEntry/m_userName");
+			Walk.Command("send UserEntry OnSubmit");
+			Assert.Equal("騎士団長名を入力してください", Walk.Label("ErrorDialog(Clone)/m_descriptionLable"));
 			Assert.Null(GameObject.Find("SelectPrincess"));
-			Command("click ErrorDialog(Clone)/m_okButton");
-			lock (m_server.State)
+			Walk.Command("click ErrorDialog(Clone)/m_okButton");
+			lock (Walk.Server.State)
 			{
-				Assert.False(m_server.State.registered);
+				Assert.False(Walk.Server.State.registered);
 			}
 
 			// a name, then the princess choice
-			Command("type UserEntry/m_userName Tester");
-			Command("send UserEntry OnSubmit");
-			ChoosePrincessAndSkipMovies();
+			Walk.Command("type UserEntry/m_userName Tester");
+			Walk.Command("send UserEntry OnSubmit");
+			Walk.ChoosePrincessAndSkipMovies();
 			RunUntilHome();
 
-			lock (m_server.State)
+			lock (Walk.Server.State)
 			{
-				Assert.True(m_server.State.registered);
-				Assert.Equal("Tester", m_server.State.user.name);
-				Assert.Equal("PRI_001", m_server.State.princess.mst_princess_code);
-				Assert.Equal("Tester", Label("CommonUI/m_userName"));
-				Assert.Equal(m_server.State.user.lv.ToString(), Label("CommonUI/m_level"));
-				Assert.Equal(m_server.State.user.gold.ToString(), Label("CommonUI/m_gold"));
-				Assert.Equal(m_server.State.user.crystal.ToString(), Label("CommonUI/m_crystal"));
-				Assert.Equal(m_server.State.user.max_stamina.ToString(), Label("CommonUI/m_maxStamina"));
+				Assert.True(Walk.Server.State.registered);
+				Assert.Equal("Tester", Walk.Server.State.user.name);
+				Assert.Equal("PRI_001", Walk.Server.State.princess.mst_princess_code);
+				Assert.Equal("Tester", Walk.Label("CommonUI/m_userName"));
+				Assert.Equal(Walk.Server.State.user.lv.ToString(), Walk.Label("CommonUI/m_level"));
+				Assert.Equal(Walk.Server.State.user.gold.ToString(), Walk.Label("CommonUI/m_gold"));
+				Assert.Equal(Walk.Server.State.user.crystal.ToString(), Walk.Label("CommonUI/m_crystal"));
+				Assert.Equal(Walk.Server.State.user.max_stamina.ToString(), Walk.Label("CommonUI/m_maxStamina"));
 			}
 			// the master data is in the local SQLite file
 			Assert.True(ClientInfo.IsMasterDownloaded.Value);
@@ -120,48 +78,36 @@ namespace Game.Tests
 			// second start with the same data: no registration
 			CommonUIMain.Destroy();
 			Player.Boot("Title");
-			Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
+			Walk.Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
 			Assert.False(RunUntilHome());
-			Assert.Equal("Tester", Label("CommonUI/m_userName"));
+			Assert.Equal("Tester", Walk.Label("CommonUI/m_userName"));
 		}
 
 		[Fact]
 		public void FinishedTutorialPlayerStartsThroughLoginBonusAndDailyWordToHome()
 		{
-			Player.Boot("Title");
-			Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
-			Command("send Title OnStartButtonClicked");
-			Command("type UserEntry/m_userName Tester", "UserEntry/m_userName");
-			Command("send UserEntry OnSubmit");
-			ChoosePrincessAndSkipMovies();
-			RunUntilHome();
+			Walk.NewPlayerToHome("Tester");
 			int gold;
-			lock (m_server.State)
+			lock (Walk.Server.State)
 			{
-				gold = m_server.State.user.gold;
-				Assert.Equal(0, m_server.State.user.login_days);
+				gold = Walk.Server.State.user.gold;
+				Assert.Equal(0, Walk.Server.State.user.login_days);
 			}
 
 			// the next start of a player past the tutorial: today's login bonus, the princess's word, the announcements, Home
-			TutorialProgress.Finish();
-			CommonUIMain.Destroy();
-			Player.Boot("Title");
-			Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
+			Walk.FinishTutorialAndStartAgain();
 			Assert.True(Player.RunUntil(() => GameObject.Find("LoginBonus/m_dailyBonusDialog") != null, 60f), "no login bonus");
-			Assert.Equal("1", Label("LoginBonus/m_dailyBonusDialog/m_dayNum"));
-			int bonus = int.Parse(Label("LoginBonus/m_dailyBonusDialog/m_rewardNum"));
-			Command("send LoginBonus/m_dailyBonusDialog OkButton_OnClick");
-			Assert.True(Player.RunUntil(() => GameObject.Find("DailyWord/m_serifFrame/m_serifLabel") != null
-				&& Label("DailyWord/m_serifFrame/m_serifLabel").Length > 0, 30f), "no word of the day");
-			Command("click DailyWord/m_serifFrame");
-			Command("send Announcements OnClose", "Announcements");
+			Assert.Equal("1", Walk.Label("LoginBonus/m_dailyBonusDialog/m_dayNum"));
+			int bonus = int.Parse(Walk.Label("LoginBonus/m_dailyBonusDialog/m_rewardNum"));
+			Walk.Command("send LoginBonus/m_dailyBonusDialog OkButton_OnClick");
+			Walk.DailyWordAndAnnouncements();
 			Assert.False(RunUntilHome());
 
-			lock (m_server.State)
+			lock (Walk.Server.State)
 			{
-				Assert.Equal(1, m_server.State.user.login_days);
-				Assert.Equal(gold + bonus, m_server.State.user.gold);
-				Assert.Equal((gold + bonus).ToString(), Label("CommonUI/m_gold"));
+				Assert.Equal(1, Walk.Server.State.user.login_days);
+				Assert.Equal(gold + bonus, Walk.Server.State.user.gold);
+				Assert.Equal((gold + bonus).ToString(), Walk.Label("CommonUI/m_gold"));
 			}
 		}
 	}
