@@ -1,8 +1,10 @@
-// Stand-in for Unity's colliders (Collider, BoxCollider, CapsuleCollider, TerrainCollider): shapes kept as set; there is no physics.
+// Stand-in for Unity's colliders (Collider, BoxCollider, CapsuleCollider, TerrainCollider): shapes kept as set (fields, so prefab descriptions fill them); EnginePhysics overlaps them for the trigger messages.
 namespace UnityEngine
 {
 	public class Collider : Component
 	{
+		public bool isTrigger;
+
 		public Collider()
 		{
 			enabled = true;
@@ -13,27 +15,18 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public BoxCollider()
-		{
-			size = Vector3.one;
-		}
+		public Vector3 center;
 
-		public Vector3 center { get; set; }
-
-		public Vector3 size { get; set; }
+		public Vector3 size = Vector3.one;
 	}
 
 	public class CapsuleCollider : Collider
 	{
-		public CapsuleCollider()
-		{
-			radius = 0.5f;
-			height = 2f;
-		}
+		public Vector3 center;
 
-		public float radius { get; set; }
+		public float radius = 0.5f;
 
-		public float height { get; set; }
+		public float height = 2f;
 	}
 
 	public class TerrainCollider : Collider

@@ -438,6 +438,7 @@ namespace UnityEngine
 		{
 			if (type == null || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface
 				|| type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour) || type == typeof(Transform)
+				|| type == typeof(TerrainCollider) // asked only to tell the ground apart; a supplied one would make any object ground
 				|| go.m_destroyed)
 			{
 				return null;

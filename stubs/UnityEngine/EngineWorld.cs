@@ -687,11 +687,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>One frame: Start, Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads.</summary>
+		/// <summary>One frame: Start, the physics step (trigger and contact messages), Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads.</summary>
 		internal static void RunFrame()
 		{
 			Time.Advance();
 			RunStarts();
+			EnginePhysics.Step();
 			RunUpdates("Update");
 			EngineCoroutines.Run(false);
 			RunUpdates("LateUpdate");
