@@ -153,22 +153,8 @@ namespace UnityEngine
 			}
 			foreach (JsonProperty entry in arrays.EnumerateObject())
 			{
-				int dot = entry.Name.LastIndexOf('.');
-				object owner = dot < 0 ? controller : Resolve(controller, entry.Name.Substring(0, dot));
-				string name = entry.Name.Substring(dot + 1);
-				FieldInfo f = owner == null ? null : FindField(owner.GetType(), name);
-				if (f == null && AsGameObject(owner) != null)
-				{
-					foreach (Component c in AsGameObject(owner).GetComponents<Component>())
-					{
-						f = FindField(c.GetType(), name);
-						if (f != null)
-						{
-							owner = c;
-							break;
-						}
-					}
-				}
+				object owner;
+				FieldInfo f = FieldAt(controller, entry.Name, out owner);
 				if (f == null || !f.FieldType.IsArray || AsGameObject(owner) is null)
 				{
 					Debug.LogWarning("Scene " + scene + ": no array at " + entry.Name);
@@ -197,22 +183,8 @@ namespace UnityEngine
 			}
 			foreach (JsonProperty link in links.EnumerateObject())
 			{
-				int dot = link.Name.LastIndexOf('.');
-				object owner = dot < 0 ? controller : Resolve(controller, link.Name.Substring(0, dot));
-				FieldInfo f = owner == null ? null : FindField(owner.GetType(), link.Name.Substring(dot + 1));
-				if (f == null && AsGameObject(owner) != null)
-				{
-					// a field of one of the object's components
-					foreach (Component c in AsGameObject(owner).GetComponents<Component>())
-					{
-						f = FindField(c.GetType(), link.Name.Substring(dot + 1));
-						if (f != null)
-						{
-							owner = c;
-							break;
-						}
-					}
-				}
+				object owner;
+				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
@@ -244,6 +216,29 @@ namespace UnityEngine
 				}
 				list.Add(entry);
 			}
+		}
+
+		// The field that a path from the controller names (its last name), and the owner that holds it: what the path
+		// before it reaches, else one of that object's components.
+		static FieldInfo FieldAt(Component controller, string path, out object owner)
+		{
+			int dot = path.LastIndexOf('.');
+			string name = path.Substring(dot + 1);
+			owner = dot < 0 ? controller : Resolve(controller, path.Substring(0, dot));
+			FieldInfo f = owner == null ? null : FindField(owner.GetType(), name);
+			if (f == null && AsGameObject(owner) != null)
+			{
+				foreach (Component c in AsGameObject(owner).GetComponents<Component>())
+				{
+					f = FindField(c.GetType(), name);
+					if (f != null)
+					{
+						owner = c;
+						break;
+					}
+				}
+			}
+			return f;
 		}
 
 		// The value at a path (names joined by '.') from the controller: each name a field of what was reached, else a field

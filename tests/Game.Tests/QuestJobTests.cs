@@ -6,7 +6,8 @@ namespace Game.Tests
 {
 	// A quest as a player plays it, in-process: from Home the footer's Quest button, a chapter, a quest and its first
 	// level, a helper, the party, the start (AP spent on the server), the battle scene, a retire from the pause menu,
-	// and the Result scene with the server's battle closed.
+	// and the Result scene with the server's battle closed; or the battle won by the party by itself (the engine's
+	// trigger and contact messages), then Result with the server's gold paid and the next quest opened.
 	public class QuestJobTests : IDisposable
 	{
 		public QuestJobTests()
@@ -77,6 +78,39 @@ namespace Game.Tests
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(gold, Walk.Server.State.user.gold);
+			}
+		}
+
+		[Fact]
+		public void QuestFromHomeIsWonToResultWithTheRewardsPaid()
+		{
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndReturnHome();
+			int gold;
+			lock (Walk.Server.State)
+			{
+				gold = Walk.Server.State.user.gold;
+				Assert.Null(Walk.Server.State.Quest("Q_1_1_2"));
+			}
+			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
+			Command("send Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone) OnChapterClick", "Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)");
+			Command("send Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone) OnSelect", "Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_labelName");
+			Command("send Quest/m_questType/m_questDetailPanel TransitionToHelperSelectLevel1", "Quest/m_questType/m_questDetailPanel/m_Level1");
+			Command("send Quest/HelperSelect/m_grid/m_listItemPrefab(Clone) RowSelected", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
+			Command("send Quest/PartySelect GoBattle", "Quest/PartySelect/m_GotoQuestButton");
+			Walk.UntilScene<BattleMain>();
+
+			// no input: the party fights until the enemies are beaten, and the win ends the quest on the server
+			Walk.UntilScene<Result>(300f);
+			Assert.Equal("草原の入口 ノーマル", Label("Result/m_Title"));
+			int paid = int.Parse(Label("Result/m_Gold"));
+			Assert.True(paid >= 150, "paid " + paid);
+			Assert.True(Player.RunUntil(() => { lock (Walk.Server.State) { return Walk.Server.State.battle == null; } }, 30f), "the battle was not closed");
+			lock (Walk.Server.State)
+			{
+				Assert.Equal(gold + paid, Walk.Server.State.user.gold);
+				Assert.Equal(1, Walk.Server.State.Quest("Q_1_1_1").cleared_times);
+				Assert.NotNull(Walk.Server.State.Quest("Q_1_1_2"));
 			}
 		}
 	}
