@@ -1,10 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// 画面のタッチ。1フレームごとにタッチの段階（押した・離した・押している）を持ち、
-/// 各画面がそれを問い合わせる。この実行環境では画面に触れないので、プレイヤーから
-/// "send GameTouch Tap [オブジェクトのパス]" でタップを送る。タップは次のフレームで押され、
-/// その次のフレームで離される。パスを付けるとそのオブジェクトに触れたことになる。
+/// 画面のタッチ。指（Input のタッチ 0）の段階（押した・離した・押している）と、
+/// 指の下のオブジェクト（UICamera.hoveredObject）を各画面が問い合わせる。
 /// </summary>
 public class GameTouch : MonoBehaviour
 {
@@ -31,78 +29,23 @@ public class GameTouch : MonoBehaviour
 	/// </summary>
 	public const float FLICK_TIME = 0.3f;
 
-	private const int PHASE_NONE = -1;
+	/// <summary>
+	/// はじきと見なす指の移動量（画面座標）
+	/// </summary>
+	private const float FLICK_DISTANCE = 20f;
 
-	private static GameTouch s_instance;
-
-	private static int s_phase = PHASE_NONE;
-	private static GameObject s_target;
-	private static Vector3 s_inputPosition;
 	private static bool s_flickMode;
 	private static float s_flickTime;
+	private static Vector2 s_flickFrom;
 
-	private bool m_tapRequested;
-	private GameObject m_tapTarget;
-
-	/// <summary>
-	/// タッチを受け取るオブジェクト "GameTouch"（最初の問い合わせで作られ、シーンをまたいで残る）
-	/// </summary>
-	private static GameTouch Instance
+	private static GameObject s_target
 	{
-		get
-		{
-			if (s_instance == null)
-			{
-				var obj = new GameObject("GameTouch");
-				DontDestroyOnLoad(obj);
-				s_instance = obj.AddComponent<GameTouch>();
-			}
-			return s_instance;
-		}
+		get { return Input.touchCount > 0 ? UICamera.hoveredObject : null; }
 	}
 
-	/// <summary>
-	/// プレイヤーからのタップ。path は触れたオブジェクト（空なら何も無いところ）。
-	/// </summary>
-	public void Tap(string path)
+	private static Vector3 s_inputPosition
 	{
-		m_tapRequested = true;
-		m_tapTarget = string.IsNullOrEmpty(path) ? null : GameObject.Find(path);
-	}
-
-	public void Tap()
-	{
-		Tap(null);
-	}
-
-	void Update()
-	{
-		if (m_tapRequested)
-		{
-			m_tapRequested = false;
-			s_target = m_tapTarget;
-			s_inputPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-			s_phase = (int)TouchInfo.PHASE.BEGAN;
-		}
-		else if (s_phase == (int)TouchInfo.PHASE.BEGAN)
-		{
-			s_phase = (int)TouchInfo.PHASE.ENDED;
-			s_flickMode = false;
-		}
-		else if (s_phase == (int)TouchInfo.PHASE.ENDED)
-		{
-			s_phase = PHASE_NONE;
-			s_target = null;
-		}
-
-		if (s_flickMode)
-		{
-			s_flickTime += Time.deltaTime;
-			if (s_flickTime > FLICK_TIME)
-			{
-				s_flickMode = false;
-			}
-		}
+		get { return Input.mousePosition; }
 	}
 
 	/// <summary>
@@ -110,12 +53,20 @@ public class GameTouch : MonoBehaviour
 	/// </summary>
 	private static bool IsPhase(int phase)
 	{
-		var touch = Instance;
+		if (Input.touchCount == 0)
+		{
+			return false;
+		}
+		TouchPhase now = Input.GetTouch(0).phase;
 		if (phase == (int)TouchInfo.PHASE.MOVED)
 		{
-			return s_phase != PHASE_NONE;
+			return true;
 		}
-		return s_phase == phase;
+		if (phase == (int)TouchInfo.PHASE.BEGAN)
+		{
+			return now == TouchPhase.Began;
+		}
+		return now == TouchPhase.Ended || now == TouchPhase.Canceled;
 	}
 
 	private static bool IsTouching(GameObject obj)
@@ -244,9 +195,9 @@ public class GameTouch : MonoBehaviour
 	/// </summary>
 	public static void TouchStart()
 	{
-		var touch = Instance;
 		s_flickMode = true;
-		s_flickTime = 0f;
+		s_flickTime = Time.time;
+		s_flickFrom = Input.mousePosition;
 	}
 
 	/// <summary>
@@ -262,15 +213,27 @@ public class GameTouch : MonoBehaviour
 	/// </summary>
 	public static bool FlickMode
 	{
-		get { return s_flickMode; }
+		get { return s_flickMode && Time.time - s_flickTime <= FLICK_TIME && Input.touchCount > 0; }
 	}
 
 	/// <summary>
-	/// はじいたら向きを pos に入れて true。タップには動きが無いので、ここでは はじきにならない。
+	/// FLICK_TIME のうちに指を動かして離したら、触れたオブジェクトのワールド座標から
+	/// 動いた向き（画面の x を x、y を z）へ進めた点を pos に入れて true
 	/// </summary>
 	public static bool Flick(ref Vector3 pos)
 	{
-		return false;
+		if (!FlickMode || !IsPhase((int)TouchInfo.PHASE.ENDED))
+		{
+			return false;
+		}
+		Vector2 moved = (Vector2)Input.mousePosition - s_flickFrom;
+		if (moved.magnitude < FLICK_DISTANCE)
+		{
+			return false;
+		}
+		s_flickMode = false;
+		pos = (s_target != null ? s_target.transform.position : Vector3.zero) + new Vector3(moved.x, 0f, moved.y);
+		return true;
 	}
 
 	#endregion

@@ -211,8 +211,8 @@ public class UIKeyBinding : MonoBehaviour
 }
 
 /// <summary>
-/// The UI's event system. The player's commands reach the objects directly, so only the touch being handled
-/// is held (none outside a touch).
+/// The UI's event system. The player's touch commands send the events (OnPress, OnDrag, OnClick) to the object
+/// under the finger themselves, so only the touch being handled (none outside an event) and that object are held.
 /// </summary>
 public class UICamera : MonoBehaviour
 {
@@ -234,4 +234,12 @@ public class UICamera : MonoBehaviour
 	/// The touch being handled, null outside a touch.
 	/// </summary>
 	public static MouseOrTouch currentTouch;
+
+	/// <summary>
+	/// The object under the finger, null when no finger is on the screen.
+	/// </summary>
+	public static GameObject hoveredObject
+	{
+		get { return Input.TouchedObject; }
+	}
 }

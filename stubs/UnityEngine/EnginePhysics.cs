@@ -49,7 +49,8 @@ namespace UnityEngine
 			s_touching = touching;
 			foreach ((Collider a, Collider b) in last)
 			{
-				if (!touching.Contains((a, b)))
+				// a destroyed side gets no message, and none names it
+				if (!touching.Contains((a, b)) && !a.m_destroyed && !b.m_destroyed)
 				{
 					Send(a, b, "Exit");
 				}

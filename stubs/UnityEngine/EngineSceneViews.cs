@@ -1,4 +1,4 @@
-// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds) the handlers its inspector binds ("bindings": field path of the controller -> the controller's method, added to that event list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
+// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds, or, for a plain serializable class, which lay out one element each), the values it sets ("values": path of a field or property -> value; "inactive": paths of the objects that start hidden), the handlers its inspector binds ("bindings": path of an event list -> "Method", "path:Method" or "Method(arguments)", or a list of them, added to that list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
 using System;
 using System.Collections;
 using System.IO;
@@ -166,10 +166,96 @@ namespace UnityEngine
 				foreach (JsonElement e in entry.Value.EnumerateArray())
 				{
 					GameObject child = EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
-					array.SetValue(et == typeof(GameObject) ? (object)child : child.GetComponent(et), i++);
+					array.SetValue(et == typeof(GameObject) ? child : typeof(Component).IsAssignableFrom(et) ? child.GetComponent(et) : PlainValue(et, child), i++);
 				}
 				f.SetValue(owner, array);
 			}
+		}
+
+		// An element of a plain serializable class laid out as the object: its scene objects (components, GameObjects) are
+		// children named after its fields, its other fields empty values.
+		static object PlainValue(Type type, GameObject go)
+		{
+			object value = Activator.CreateInstance(type, true);
+			foreach (FieldInfo f in type.GetFields(AnyInstance))
+			{
+				if (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))
+				{
+					GameObject child = EngineSerialization.SupplyChild(go, f.Name);
+					f.SetValue(value, f.FieldType == typeof(GameObject) ? child : (object)child.GetComponent(f.FieldType));
+				}
+			}
+			EngineSerialization.FillPlainObject(value, 0);
+			return value;
+		}
+
+		/// <summary>Sets what the scene file sets besides objects (before the scene wakes): each "values" path from the controller,
+		/// its last part a field or property of the object reached or of one of its components, to the value given; each object of
+		/// "inactive" starts hidden.</summary>
+		internal static void SetValues(string scene, Component controller)
+		{
+			JsonElement? view = Read(scene);
+			JsonElement values;
+			if (view != null && view.Value.TryGetProperty("values", out values))
+			{
+				foreach (JsonProperty entry in values.EnumerateObject())
+				{
+					object owner;
+					FieldInfo f = FieldAt(controller, entry.Name, out owner);
+					PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(entry.Name)), entry.Name.Substring(entry.Name.LastIndexOf('.') + 1), out owner);
+					if (f != null)
+					{
+						f.SetValue(owner, EngineJson.Convert(entry.Value, f.FieldType));
+					}
+					else if (p != null)
+					{
+						p.SetValue(owner, EngineJson.Convert(entry.Value, p.PropertyType), null);
+					}
+					else
+					{
+						Debug.LogWarning("Scene " + scene + ": no value at " + entry.Name);
+					}
+				}
+			}
+			JsonElement inactive;
+			if (view != null && view.Value.TryGetProperty("inactive", out inactive))
+			{
+				foreach (JsonElement path in inactive.EnumerateArray())
+				{
+					GameObject go = AsGameObject(Resolve(controller, path.GetString()));
+					if (go is null)
+					{
+						Debug.LogWarning("Scene " + scene + ": no object at " + path.GetString());
+						continue;
+					}
+					go.SetActiveRaw(false);
+				}
+			}
+		}
+
+		static string Parent(string path)
+		{
+			int dot = path.LastIndexOf('.');
+			return dot < 0 ? string.Empty : path.Substring(0, dot);
+		}
+
+		static PropertyInfo PropertyAt(object o, string name, out object owner)
+		{
+			owner = o;
+			PropertyInfo p = o == null ? null : o.GetType().GetProperty(name, AnyInstance);
+			if (p == null && AsGameObject(o) != null)
+			{
+				foreach (Component c in AsGameObject(o).GetComponents<Component>())
+				{
+					p = c.GetType().GetProperty(name, AnyInstance);
+					if (p != null && p.CanWrite)
+					{
+						owner = c;
+						break;
+					}
+				}
+			}
+			return p != null && p.CanWrite ? p : null;
 		}
 
 		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference.</summary>
@@ -195,7 +281,9 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Adds to each named event list of the controller the entry the inspector binds: a callback of the controller's method.</summary>
+		/// <summary>Adds to each named event list (a field path from the controller: a button's onClick, a tween's onFinished, an
+		/// input's onChange) the entries the inspector binds: "Method", "path:Method" (a method of a component of the object at the
+		/// path), either with arguments as "Method(a, b)", each converted to its parameter's type; one or a list of them.</summary>
 		internal static void Bind(string scene, Component controller)
 		{
 			JsonElement? view = Read(scene);
@@ -208,13 +296,16 @@ namespace UnityEngine
 			{
 				IList list = Resolve(controller, binding.Name) as IList;
 				Type entryType = list == null || !list.GetType().IsGenericType ? null : list.GetType().GetGenericArguments()[0];
-				object entry = entryType == null ? null : NewEntry(entryType, controller, binding.Value.GetString());
-				if (entry == null)
+				foreach (JsonElement e in binding.Value.ValueKind == JsonValueKind.Array ? (System.Collections.Generic.IEnumerable<JsonElement>)binding.Value.EnumerateArray() : new JsonElement[] { binding.Value })
 				{
-					Debug.LogWarning("Scene " + scene + ": cannot bind " + binding.Name + " to " + binding.Value.GetString());
-					continue;
+					object entry = entryType == null ? null : NewEntry(entryType, controller, e.GetString());
+					if (entry == null)
+					{
+						Debug.LogWarning("Scene " + scene + ": cannot bind " + binding.Name + " to " + e.GetString());
+						continue;
+					}
+					list.Add(entry);
 				}
-				list.Add(entry);
 			}
 		}
 
@@ -303,20 +394,49 @@ namespace UnityEngine
 			return null;
 		}
 
-		// An entry of the list's type made from its constructor that takes one callback, calling the method on the target.
-		static object NewEntry(Type entryType, object target, string method)
+		// An entry of the list's type made from its constructor that takes one callback, calling the bound method with its arguments.
+		static object NewEntry(Type entryType, Component controller, string binding)
 		{
+			int colon = binding.IndexOf(':');
+			object at = colon < 0 ? controller : Resolve(controller, binding.Substring(0, colon));
+			string call = binding.Substring(colon + 1);
+			int open = call.IndexOf('(');
+			string method = (open < 0 ? call : call.Substring(0, open)).Trim();
+			string[] words = open < 0 ? new string[0] : call.Substring(open + 1).TrimEnd().TrimEnd(')').Split(',');
+			for (int i = 0; i < words.Length; i++)
+			{
+				words[i] = words[i].Trim().Trim('"');
+			}
+			object target = null;
+			MethodInfo m = null;
+			object[] args = null;
+			foreach (object candidate in at is Component ? new object[] { at } : AsGameObject(at) is null ? new object[0] : (object[])AsGameObject(at).GetComponents<Component>())
+			{
+				for (Type t = candidate.GetType(); t != null && m == null; t = t.BaseType)
+				{
+					foreach (MethodInfo mi in t.GetMethods(AnyInstance | BindingFlags.DeclaredOnly))
+					{
+						args = mi.Name == method ? EngineWorld.ConvertWords(words, mi.GetParameters()) : null;
+						if (args != null)
+						{
+							m = mi;
+							target = candidate;
+							break;
+						}
+					}
+				}
+			}
+			if (m == null)
+			{
+				return null;
+			}
+			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, args); };
 			foreach (ConstructorInfo ctor in entryType.GetConstructors())
 			{
 				ParameterInfo[] ps = ctor.GetParameters();
-				if (ps.Length != 1 || !typeof(Delegate).IsAssignableFrom(ps[0].ParameterType))
+				if (ps.Length == 1 && typeof(Delegate).IsAssignableFrom(ps[0].ParameterType))
 				{
-					continue;
-				}
-				Delegate call = Delegate.CreateDelegate(ps[0].ParameterType, target, method, false, false);
-				if (call != null)
-				{
-					return ctor.Invoke(new object[] { call });
+					return ctor.Invoke(new object[] { Delegate.CreateDelegate(ps[0].ParameterType, invoke.Target, invoke.Method) });
 				}
 			}
 			return null;

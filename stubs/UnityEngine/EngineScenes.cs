@@ -131,6 +131,7 @@ namespace UnityEngine
 					EngineSceneViews.AddComponents(name, c);
 					EngineSceneViews.FillArrays(name, c);
 					EngineSceneViews.Link(name, c);
+					EngineSceneViews.SetValues(name, c);
 					EngineSceneViews.Bind(name, c);
 				}
 				EngineWorld.WakeTree(root);

@@ -72,18 +72,21 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>GameObject.Find: a name, or a path of names from a root joined by '/'; active objects only.</summary>
+		/// <summary>GameObject.Find: a name, or a path of names from a root joined by '/'; active objects only. A name may end in
+		/// "#n", the n-th (from 1) of the active objects of that name that lie side by side (list rows, icons).</summary>
 		internal static GameObject FindGameObject(string name)
 		{
 			if (string.IsNullOrEmpty(name))
 			{
 				return null;
 			}
+			int n;
 			if (name.IndexOf('/') < 0)
 			{
+				name = SplitIndex(name, out n);
 				foreach (GameObject go in s_objects)
 				{
-					if (!go.m_destroyed && go.name == name && go.activeInHierarchy)
+					if (!go.m_destroyed && go.name == name && go.activeInHierarchy && --n <= 0)
 					{
 						return go;
 					}
@@ -91,14 +94,15 @@ namespace UnityEngine
 				return null;
 			}
 			string[] parts = name.TrimStart('/').Split('/');
+			string rootName = SplitIndex(parts[0], out n);
 			foreach (GameObject root in Roots())
 			{
-				if (root.name != parts[0] || !root.activeInHierarchy)
+				if (root.name != rootName || !root.activeInHierarchy || --n > 0)
 				{
 					continue;
 				}
 				GameObject hit = FindPath(root.transform, parts, 1);
-				if (!(hit is null))
+				if (!(hit is null) || n == 0)
 				{
 					return hit;
 				}
@@ -112,18 +116,32 @@ namespace UnityEngine
 			{
 				return t.m_gameObject;
 			}
+			int n;
+			string name = SplitIndex(parts[index], out n);
 			foreach (Transform child in t.m_children)
 			{
-				if (child.name == parts[index] && child.m_gameObject.activeSelf)
+				if (child.name == name && child.m_gameObject.activeSelf && --n <= 0)
 				{
 					GameObject hit = FindPath(child, parts, index + 1);
-					if (!(hit is null))
+					if (!(hit is null) || n == 0)
 					{
 						return hit;
 					}
 				}
 			}
 			return null;
+		}
+
+		// "name#n" -> name, and n (0 when the name gives none: the first that leads on)
+		static string SplitIndex(string part, out int n)
+		{
+			int hash = part.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(part.Substring(hash + 1), out n) && n > 0)
+			{
+				return part.Substring(0, hash);
+			}
+			n = 0;
+			return part;
 		}
 
 		internal static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> found, bool firstOnly)
@@ -514,6 +532,101 @@ namespace UnityEngine
 			return received;
 		}
 
+		/// <summary>A message with arguments given as text (the player's send, a scene's binding): each component's method of
+		/// that name whose parameters take the words, each converted to its parameter's type (a single string parameter takes
+		/// the whole text). True when one received it.</summary>
+		internal static bool SendMessageText(GameObject go, string methodName, string text, string[] words)
+		{
+			bool received = false;
+			foreach (Component c in go.m_components.ToArray())
+			{
+				if (c.m_destroyed || c is Transform)
+				{
+					continue;
+				}
+				if (words.Length == 0)
+				{
+					received |= CallMessage(c, methodName);
+					continue;
+				}
+				MethodInfo found = null;
+				for (Type t = c.GetType(); t != null && t != typeof(object) && found == null; t = t.BaseType)
+				{
+					object[] args = null;
+					foreach (MethodInfo m in t.GetMethods(DeclaredInstance))
+					{
+						ParameterInfo[] ps = m.GetParameters();
+						if (m.Name != methodName || m.IsGenericMethodDefinition || ps.Length == 0)
+						{
+							continue;
+						}
+						args = ps.Length == 1 && ps[0].ParameterType == typeof(string) ? new object[] { text } : ConvertWords(words, ps);
+						if (args != null)
+						{
+							found = m;
+							break;
+						}
+					}
+					if (found != null)
+					{
+						received = true;
+						IEnumerator routine = InvokeArgs(c, found, args) as IEnumerator;
+						if (routine != null && c is MonoBehaviour && !c.m_destroyed)
+						{
+							((MonoBehaviour)c).StartCoroutine(routine);
+						}
+					}
+				}
+				if (found == null)
+				{
+					// a method without parameters takes the message whatever its text, as SendMessage does
+					received |= CallMessage(c, methodName);
+				}
+			}
+			if (!received)
+			{
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			}
+			return received;
+		}
+
+		internal static object[] ConvertWords(string[] words, ParameterInfo[] ps)
+		{
+			if (words.Length != ps.Length)
+			{
+				return null;
+			}
+			object[] args = new object[words.Length];
+			for (int i = 0; i < words.Length; i++)
+			{
+				Type pt = ps[i].ParameterType;
+				try
+				{
+					args[i] = pt == typeof(string) ? words[i]
+						: pt.IsEnum ? Enum.Parse(pt, words[i], true)
+						: Convert.ChangeType(words[i], pt, System.Globalization.CultureInfo.InvariantCulture);
+				}
+				catch (Exception)
+				{
+					return null;
+				}
+			}
+			return args;
+		}
+
+		internal static object InvokeArgs(object target, MethodInfo method, object[] args)
+		{
+			try
+			{
+				return method.Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				Debug.LogException(e.InnerException ?? e);
+				return null;
+			}
+		}
+
 		// ---- destruction ----
 
 		internal static void ScheduleDestroy(Object obj, float delay)
@@ -687,7 +800,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>One frame: Start, the physics step (trigger and contact messages), Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads.</summary>
+		/// <summary>One frame: Start, the physics step (trigger and contact messages), Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads, the finger's next phase.</summary>
 		internal static void RunFrame()
 		{
 			Time.Advance();
@@ -701,6 +814,7 @@ namespace UnityEngine
 			ProcessDestroys();
 			EngineScenes.ProcessLoads();
 			ProcessDestroys();
+			Input.EndFrame();
 		}
 
 		/// <summary>Destroys every object (running OnDisable/OnDestroy) and forgets pending work.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's player (the host): loads the first scene, runs frames of fixed game time until the quit command, and stands in for screen and touch with commands read from standard input (click, send, type, show, wait, quit).
+// Stand-in for Unity's player (the host): loads the first scene, runs frames of fixed game time until the quit command, and stands in for screen and touch with commands read from standard input (click, press, flick, send, type, show, wait, quit).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -108,6 +108,7 @@ namespace UnityEngine
 			{
 				s_backgroundWork.Clear();
 			}
+			Input.Reset();
 			Quit = false;
 			Application.LoadLevel(scene);
 			EngineScenes.ProcessLoads();
@@ -202,7 +203,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs one command line (click, send, type, show, wait, quit) and returns what it printed.</summary>
+		/// <summary>Runs one command line (click, press, flick, send, type, show, wait, quit) and returns what it printed.</summary>
 		public static string Execute(string commandLine)
 		{
 			StringBuilder output = new StringBuilder();
@@ -215,12 +216,39 @@ namespace UnityEngine
 			switch (command)
 			{
 				case "click":
+				case "press":
+				case "flick":
 				{
-					GameObject target = Target(ref rest, true, output);
-					if (!(target is null))
+					// click: a tap; press <path> [seconds]: a held finger (1 s); flick <path> <dx> <dy>: a quick move and release
+					float seconds = 0f;
+					Vector2 move = Vector2.zero;
+					if (command == "press")
 					{
-						target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-						RunFrames(FramesAfterCommand);
+						string path = NextToken(ref rest);
+						if (!float.TryParse(rest.Trim().Length == 0 ? "1" : rest.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+						{
+							output.AppendLine("usage: press <object path> [seconds]");
+							break;
+						}
+						rest = path;
+					}
+					else if (command == "flick")
+					{
+						string path = NextToken(ref rest);
+						string[] d = rest.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+						if (d.Length != 2 || !float.TryParse(d[0], NumberStyles.Float, CultureInfo.InvariantCulture, out move.x)
+							|| !float.TryParse(d[1], NumberStyles.Float, CultureInfo.InvariantCulture, out move.y))
+						{
+							output.AppendLine("usage: flick <object path> <dx> <dy>");
+							break;
+						}
+						rest = path;
+					}
+					// a click with no path taps the screen where no object is
+					GameObject target = rest.Trim().Length == 0 && command == "click" ? null : Target(ref rest, true, output);
+					if (!(target is null) || rest.Trim().Length == 0 && command == "click")
+					{
+						Touch(target, seconds, move);
 					}
 					break;
 				}
@@ -234,18 +262,16 @@ namespace UnityEngine
 					string method = NextToken(ref rest);
 					if (method.Length == 0)
 					{
-						output.AppendLine("usage: send <object path> <method> [text]");
+						output.AppendLine("usage: send <object path> <method> [arguments]");
 						break;
 					}
 					string text = Unquote(rest.Trim());
-					if (text.Length > 0)
+					List<string> words = new List<string>();
+					for (string word = NextToken(ref rest); word.Length > 0; word = NextToken(ref rest))
 					{
-						target.SendMessage(method, text);
+						words.Add(word);
 					}
-					else
-					{
-						target.SendMessage(method);
-					}
+					EngineWorld.SendMessageText(target, method, text, words.ToArray());
 					RunFrames(FramesAfterCommand);
 					break;
 				}
@@ -279,10 +305,55 @@ namespace UnityEngine
 					Quit = true;
 					break;
 				default:
-					output.AppendLine("unknown command: " + command + " (click, send, type, show, wait, quit)");
+					output.AppendLine("unknown command: " + command + " (click, press, flick, send, type, show, wait, quit)");
 					break;
 			}
 			return output.ToString();
+		}
+
+		/// <summary>A finger on the object (none: on the screen where no object is), as NGUI's event system passes it on: OnPress(true)
+		/// and a frame, a move (OnDragStart, OnDrag, OnDragEnd) and a frame, frames while held, then OnPress(false) and, unless a
+		/// handler cancelled it or the finger moved, OnClick.</summary>
+		static void Touch(GameObject target, float seconds, Vector2 move)
+		{
+			UICamera.MouseOrTouch touch = new UICamera.MouseOrTouch();
+			Input.Down(target, new Vector2(Screen.width / 2f, Screen.height / 2f));
+			Notify(target, touch, "OnPress", true);
+			RunFrames(1);
+			if (move != Vector2.zero)
+			{
+				touch.clickNotification = UICamera.ClickNotification.None;
+				Input.Move(move);
+				Notify(target, touch, "OnDragStart", null);
+				Notify(target, touch, "OnDrag", move);
+				Notify(target, touch, "OnDragEnd", null);
+				RunFrames(1);
+			}
+			RunFrames((int)Math.Ceiling(seconds / Time.FrameStep - 1e-4));
+			Input.Up();
+			Notify(target, touch, "OnPress", false);
+			if (touch.clickNotification != UICamera.ClickNotification.None)
+			{
+				Notify(target, touch, "OnClick", null);
+			}
+			RunFrames(FramesAfterCommand);
+		}
+
+		static void Notify(GameObject target, UICamera.MouseOrTouch touch, string message, object argument)
+		{
+			if (target is null || target.m_destroyed)
+			{
+				return;
+			}
+			UICamera.currentTouch = touch;
+			try
+			{
+				EngineWorld.SendMessage(target, message, argument, argument != null, SendMessageOptions.DontRequireReceiver);
+			}
+			finally
+			{
+				UICamera.currentTouch = null;
+			}
 		}
 
 		// The object named by the next token (or, when wholeRest, the rest of the line): a path from a root as GameObject.Find takes.
@@ -352,10 +423,30 @@ namespace UnityEngine
 		/// <summary>Each active object's path, and the text of each of its components with a public string member named text.</summary>
 		static void Show(StringBuilder output)
 		{
-			foreach (GameObject root in EngineWorld.Roots())
+			List<GameObject> roots = EngineWorld.Roots();
+			foreach (GameObject root in roots)
 			{
-				ShowTree(root, root.name, output);
+				ShowTree(root, Named(root, roots), output);
 			}
+		}
+
+		// The object's name, with "#n" when active objects beside it share the name (the n-th of them, as a path takes it).
+		static string Named(GameObject go, List<GameObject> beside)
+		{
+			int n = 0;
+			int count = 0;
+			foreach (GameObject other in beside)
+			{
+				if (other.name == go.name && other.activeSelf)
+				{
+					count++;
+					if (ReferenceEquals(other, go))
+					{
+						n = count;
+					}
+				}
+			}
+			return count > 1 ? go.name + "#" + n : go.name;
 		}
 
 		static void ShowTree(GameObject go, string path, StringBuilder output)
@@ -374,9 +465,14 @@ namespace UnityEngine
 						.AppendLine(text == null ? "(null)" : "\"" + text.Replace("\\", "\\\\").Replace("\n", "\\n").Replace("\r", "\\r") + "\"");
 				}
 			}
-			foreach (Transform child in go.transform.m_children.ToArray())
+			List<GameObject> children = new List<GameObject>();
+			foreach (Transform child in go.transform.m_children)
 			{
-				ShowTree(child.m_gameObject, path + "/" + child.name, output);
+				children.Add(child.m_gameObject);
+			}
+			foreach (GameObject child in children)
+			{
+				ShowTree(child, path + "/" + Named(child, children), output);
 			}
 		}
 

@@ -71,7 +71,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		static object Convert(JsonElement e, Type t)
+		internal static object Convert(JsonElement e, Type t)
 		{
 			if (e.ValueKind == JsonValueKind.Null || e.ValueKind == JsonValueKind.Undefined)
 			{

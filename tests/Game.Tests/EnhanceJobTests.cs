@@ -61,7 +61,7 @@ namespace Game.Tests
 			// the result dialog counts the exp up, then a tap returns to the material choice
 			Assert.True(Player.RunUntil(() => GameObject.Find("StrangePowerUp(Clone)/m_BaseUnitNextLv") != null
 				&& Walk.Label("StrangePowerUp(Clone)/m_BaseUnitNextLv") == (toNext - givenExp).ToString(), 30f), "no exp shown");
-			Walk.Command("send GameTouch Tap");
+			Walk.Command("click");
 			Assert.True(Player.RunUntil(() => GameObject.Find("StrangePowerUp(Clone)") == null
 				&& GameObject.Find("MemberStrange/m_MemberSelect/m_BaseUnitNextLv") != null, 30f), "the result dialog stays");
 			Assert.Equal((toNext - givenExp).ToString(), Walk.Label("MemberStrange/m_MemberSelect/m_BaseUnitNextLv"));
