@@ -125,8 +125,8 @@ public static class TweenManager
 
 	private static void Play(GameObject target, UITweener[] tweens, bool forward, bool disableOnFinished, Action callback, bool resetOnPlay)
 	{
-		// 表示するときは対象を有効にしておく（非アクティブではトゥイーンが進まない）
-		if (forward && !target.activeSelf)
+		// 対象を有効にしておく（非アクティブではトゥイーンが進まない。戻るときも前のパネルを再び表示する）
+		if (!target.activeSelf)
 		{
 			target.SetActive(true);
 		}
