@@ -1,4 +1,4 @@
-// The game server's stand-in: quests/*, reinforcements/*, raid/*, rankings/* — a quest opens,
+// The game server's stand-in: quests/*, reinforcements/* — a quest opens,
 // is started for AP, ends paying its rewards and opening the quests that require it.
 using System;
 using System.Collections.Generic;
@@ -22,14 +22,14 @@ namespace GameServer
 				quests = State.quests.Where(q => Masters.Int(Masters.Find("mst_quest", q.mst_quest_code), "quest_type") == r.quest_type).ToArray(),
 			});
 			On<QuestStartRequest, QuestStartResponse>("quests/start", r => {
-				Require(!r.raid_battle_id.HasValue, global::Server.ERR_RAID_INVALID, "出撃できないレイドです。");
+				var raid = r.raid_battle_id.HasValue ? JoinRaid(r.raid_battle_id.Value) : null;
 				var quest = State.Quest(r.mst_quest_code);
 				Require(quest != null, ERR_BAD_REQUEST, "開いていないクエストです: " + r.mst_quest_code);
-				var cost = Masters.Int(Masters.Find("mst_quest", r.mst_quest_code), "cost");
+				var cost = Masters.Int(Masters.Find("mst_quest", r.mst_quest_code), raid != null && raid.user_id != State.user.user_id ? "raid_rescue_cost" : "cost");
 				var stamina = State.Stamina();
 				Require(stamina >= cost, ERR_AP_NOT_SUFFICIENT, "APが足りません。");
 				State.SetStamina(stamina - cost);
-				State.battle = new BattleRecord { battle_history_id = State.NextId(), mst_quest_code = r.mst_quest_code, party_index = r.party_index, reinforcement_user_id = r.reinforcement_user_id };
+				State.battle = new BattleRecord { battle_history_id = State.NextId(), mst_quest_code = r.mst_quest_code, party_index = r.party_index, reinforcement_user_id = r.reinforcement_user_id, raid_battle_id = r.raid_battle_id };
 				var data = BattleData(State.battle, quest);
 				quest.fresh = false;
 				return data;
@@ -85,13 +85,13 @@ namespace GameServer
 					mst_quest_code = battle.mst_quest_code,
 					rewards = new { total_gold = gold, total_user_exp = Masters.Int(mst, "user_exp"), total_unit_exp = unitExp, drops = drops, specials = specials, sole_reward = sole, quest_rewards = new object[0] },
 					level_ups = new { user = userLevelUps, unit = unitLevelUps },
-					raid = (object)null, ranking = (object)null,
+					raid = RaidEnd(battle, r.remain_hp), ranking = RankingEnd(battle.mst_quest_code, Masters.Int(mst, "event_point")),
 				};
 			});
 			On<QuestStatusResponse>("quests/status", () => new { status = State.battle != null, battle_history_id = State.battle == null ? 0 : State.battle.battle_history_id });
 			// 撤退・敗北: 戦闘が終わり、報酬はない。
-			On<QuestsBattleHistoryRequest, QuestsRetireResponse>("quests/retire", r => EndWithoutRewards(r.battle_history_id));
-			On<QuestsBattleHistoryRequest, QuestsLoseResponse>("quests/lose", r => EndWithoutRewards(r.battle_history_id));
+			On<QuestsBattleHistoryRequest, QuestsRetireResponse>("quests/retire", r => EndWithoutRewards(r.battle_history_id, null));
+			On<QuestsBattleHistoryRequest, QuestsLoseResponse>("quests/lose", r => EndWithoutRewards(r.battle_history_id, r.remain_hp));
 			On<QuestsBattleHistoryRequest, QuestsContinueResponse>("quests/resume", r => {
 				CurrentBattle(r.battle_history_id);
 				return null;
@@ -135,22 +135,6 @@ namespace GameServer
 				player.protect = r.protect;
 				return null;
 			});
-
-			// レイドはこのスタンドインでは起きない: 待機中の空のレイドと、空の一覧を返す。
-			On<RaidInfoRequest, RaidInfoResponse>("raid/info", r => new {
-				raid = new { user_id = State.user.user_id, battle_status = 0, rescue_status = 0, start_time = PlayerState.Now(), limit_time = PlayerState.Now(), boss_lv = 0, boss_hp = 0, remain_hp = 0, member_limit = 0, confirmed = true, members_count = 0, remain_members_count = 0, rescue_list_type = 0 },
-				rewards = new object[0],
-			});
-			On<RaidRescuesResponse>("raid/rescues", () => new object[0]);
-			On<RaidResultsRequest, RaidResultsResponse>("raid/results", r => new { results = new object[0], page = Math.Max(1, r.page), max_page = 1, count = 0, per_page = 10 });
-			On<RaidRequestRescueRequest, EmptyResponse>("raid/request_rescue", r => {
-				throw new ApiError(global::Server.ERR_RAID_BATTLE_NOT_JOINED, "レイドバトルに参加していません。");
-			});
-
-			On<RankingQuestHighRankersRequest, RankingQuestHighRankersResponse>("rankings/quests/high_rankers", r => new { ranker_entries = new object[0], updated_at = PlayerState.Now() });
-			On<RankingQuestAchieveRewardsRequest, RankingQuestAchieveRewardsResponse>("rankings/quests/achieve_rewards", r => new { point_reward_entries = new object[0] });
-			On<RankingQuestHistoriesRequest, RankingQuestHistoriesResponse>("rankings/quests/histories", r => new { ranking_histories = new object[0] });
-			On<RankingJiiyaListResponse>("rankings/jiiyas/list", () => new { rankings = new object[0] });
 		}
 
 		private void OpenQuest(string code)
@@ -198,7 +182,7 @@ namespace GameServer
 				{ "assist_party_members", members(6) },
 				{ "enemies", Masters.Rows(QUEST_ENEMIES).Where(e => Masters.Str(e, "mst_quest_code") == battle.mst_quest_code).Select(Enemy).ToArray() },
 				{ "quest_flags", new { played = !quest.fresh, cleared = quest.cleared_times > 0 } },
-				{ "raid", null },
+				{ "raid", RaidShortInfo(battle) },
 			};
 		}
 
@@ -213,7 +197,7 @@ namespace GameServer
 			};
 		}
 
-		private object EndWithoutRewards(int battleHistoryId)
+		private object EndWithoutRewards(int battleHistoryId, int? remainHp)
 		{
 			var battle = CurrentBattle(battleHistoryId);
 			State.battle = null;
@@ -221,6 +205,7 @@ namespace GameServer
 				mst_quest_code = battle.mst_quest_code,
 				rewards = new { total_gold = 0, total_user_exp = 0, total_unit_exp = 0, drops = new object[0], specials = new object[0], sole_reward = new { exists = false }, quest_rewards = new object[0] },
 				level_ups = new { user = new { level = new { level_up = false, level_up_params = new object[0] } }, unit = new object[0] },
+				raid = RaidEnd(battle, remainHp), ranking = RankingEnd(battle.mst_quest_code, 0),
 			};
 		}
 	}

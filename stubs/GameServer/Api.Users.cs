@@ -110,13 +110,15 @@ namespace GameServer
 				State.user.push_require = r.push_require;
 				return new { push_require = r.push_require };
 			});
+			// レビューのお礼: 1度だけ、クリスタルをメッセージボックスへ
 			On<OptionsReviewRewardResponse>("options/review_reward", () => {
-				if (!State.user.review_rewarded)
+				var send = !State.user.review_rewarded;
+				if (send)
 				{
 					State.user.review_rewarded = true;
-					State.user.crystal += 5;
+					AddPresent(new RewardBaseInfo { reward_type = 8, reward_num = 5 }, "レビューのお礼", "レビューありがとうございました。");
 				}
-				return null;
+				return new { send = send };
 			});
 
 			On<TransfersInfoResponse>("transfers/info", () => new { exists = State.transfer_code != null, transfer_code = State.transfer_code });

@@ -59,6 +59,8 @@ namespace GameServer
 			AddItemRoutes();
 			AddUnitRoutes();
 			AddQuestRoutes();
+			AddRankingRoutes();
+			AddRaidRoutes();
 			AddGachaShopRoutes();
 			AddSocialRoutes();
 			AddOtherRoutes();

@@ -63,6 +63,18 @@ namespace GameServer
 		/// 戦闘中なら、その戦闘
 		/// </summary>
 		public BattleRecord battle;
+		/// <summary>
+		/// ほかのプレイヤーのランキングイベントでのポイント（自分のは user.ranking）
+		/// </summary>
+		public List<RankerRecord> rankers = new List<RankerRecord>();
+		/// <summary>
+		/// 終わったランキング・共同戦闘での自分の成績
+		/// </summary>
+		public List<RankingHistoryRecord> ranking_histories = new List<RankingHistoryRecord>();
+		/// <summary>
+		/// 共同戦闘（自分が見つけたもの、ほかのプレイヤーが見つけて救援を求めているもの）
+		/// </summary>
+		public List<RaidBattleRecord> raid_battles = new List<RaidBattleRecord>();
 
 		[NonSerialized]
 		private string m_seed;
@@ -428,5 +440,67 @@ namespace GameServer
 		public int party_index;
 		public int reinforcement_user_id;
 		public int continues;
+		/// <summary>
+		/// 共同戦闘なら、その ID
+		/// </summary>
+		public int? raid_battle_id;
+	}
+
+	public class RankerRecord
+	{
+		public string mst_event_code;
+		public int user_id;
+		public string mst_princess_code;
+		public int point;
+	}
+
+	/// <summary>
+	/// RankingHistory と同じキー。ranking_type（Ranking.RankingType）はサーバだけの値。
+	/// </summary>
+	public class RankingHistoryRecord
+	{
+		public string mst_event_code;
+		public int ranking_type;
+		public int rank;
+		public int point;
+	}
+
+	/// <summary>
+	/// RaidBattleInfo と同じキー（found_user などの組み立てるものを除く）。members はサーバだけの値。
+	/// </summary>
+	public class RaidBattleRecord
+	{
+		public int raid_battle_id;
+		/// <summary>
+		/// 見つけたプレイヤー
+		/// </summary>
+		public int user_id;
+		public string mst_event_code;
+		public string mst_quest_code;
+		public string mst_enemy_code;
+		public string boss_placement_code;
+		public int battle_status;
+		public int rescue_status;
+		public string start_time;
+		public string limit_time;
+		public string friend_rescue_requested_time;
+		public string all_rescue_requested_time;
+		public int boss_lv;
+		public int boss_hp;
+		public int remain_hp;
+		public int member_limit;
+		public bool confirmed;
+		public string finished_at;
+		public int final_attacker_user_id;
+		public List<RaidMemberRecord> members = new List<RaidMemberRecord>();
+	}
+
+	/// <summary>
+	/// 共同戦闘の参加者と、与えたダメージ
+	/// </summary>
+	public class RaidMemberRecord
+	{
+		public int user_id;
+		public int damage_point;
 	}
 }

@@ -272,6 +272,12 @@ namespace UnityEngine
 				object owner;
 				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
+				// an object given to a field of another type (a GameObject, a component) gives what the inspector would: its object or its component of that type
+				GameObject go = AsGameObject(value);
+				if (f != null && !(go is null) && !f.FieldType.IsInstanceOfType(value))
+				{
+					value = f.FieldType == typeof(GameObject) ? go : (object)go.GetComponent(f.FieldType);
+				}
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
 					Debug.LogWarning("Scene " + scene + ": cannot link " + link.Name + " to " + link.Value.GetString());
