@@ -188,5 +188,91 @@ namespace Game.Tests
 			Assert.False(drawn);
 			Assert.Equal(4, UserInfo().Crystal);
 		}
+
+		static RaidInfoResponse.ResponseData RaidInfo(bool reload)
+		{
+			RaidInfoResponse info = null;
+			Server.Instance.RaidInfo(reload, res => { info = res; });
+			return Wait(() => info).Data;
+		}
+
+		[Fact]
+		public void RaidFinalHitWinsPaysItsRewardsAndTheNextBossComesOnceConfirmed()
+		{
+			RaidBattleInfo raid = RaidInfo(false).Raid;
+			Assert.Equal(RaidBattleStatus.BATTLE, raid.BattleStatus);
+			int presents;
+			lock (s_server.State)
+			{
+				presents = s_server.State.presents.Count;
+			}
+			QuestStartResponse start = null;
+			Server.Instance.QuestsStart("Q_RAID_1", 1, 0, raid.RaidBattleId).Then(res => { start = res; });
+			Assert.Equal(raid.BossPlacementCode, Wait(() => start).Data.Raid.BossPlacementCode);
+			QuestEndResponse end = null;
+			Server.Instance.QuestsEnd(start.Data.BattleHistoryId, false, false, false, false, 60, new string[0], 0, res => { end = res; }, null);
+			Assert.True(Wait(() => end).data.raid.FinalAttacked);
+			Assert.Equal(100, end.data.ranking.total_point);
+			lock (s_server.State)
+			{
+				// the join and final rewards, and the raid event's 100-point reward
+				Assert.Equal(presents + 3, s_server.State.presents.Count);
+			}
+
+			// a won raid can't be fought again; the top shows it until its rewards are confirmed, then a stronger boss
+			Exception error = null;
+			Server.Instance.QuestsStart("Q_RAID_1", 1, 0, raid.RaidBattleId).Catch(e => { error = e; });
+			Assert.Equal(Server.ERR_RAID_ALREADY_DEFEATED, Assert.IsType<Server.ServerError>(Wait(() => error)).errorCode);
+			RaidInfoResponse.ResponseData won = RaidInfo(false);
+			Assert.Equal(RaidBattleStatus.WIN, won.Raid.BattleStatus);
+			Assert.False(won.Raid.Confirmed);
+			Assert.Equal(2, won.Rewards.Length);
+			RaidBattleInfo next = RaidInfo(true).Raid;
+			Assert.NotEqual(raid.RaidBattleId, next.RaidBattleId);
+			Assert.Equal(2, next.BossLv);
+			Assert.Equal(next.BossHp, next.RemainHp);
+		}
+
+		[Fact]
+		public void RaidRescueIsAskedOfFriendsThenEveryoneOnceAndOnlyByItsMembers()
+		{
+			int own = RaidInfo(false).Raid.RaidBattleId.Value;
+			bool friends = false, everyone = false;
+			Server.Instance.RaidRequestRescue(own, Constant.MAILBOX_RESCUE_REQUEST_TYPE.FRIEND, res => { friends = true; });
+			Assert.True(Player.RunUntil(() => friends, 10f));
+			Server.Instance.RaidRequestRescue(own, Constant.MAILBOX_RESCUE_REQUEST_TYPE.WORLD, res => { everyone = true; });
+			Assert.True(Player.RunUntil(() => everyone, 10f));
+			Assert.Equal(2, RaidInfo(false).Raid.RescueStatus);
+
+			// again to everyone, and for a raid the player has not joined: refused with their codes
+			foreach (var request in new[] { new[] { own, Server.ERR_RAID_ALREADY_REQUESTED_TO_ALL }, new[] { 900, Server.ERR_RAID_BATTLE_NOT_JOINED } })
+			{
+				Server.Instance.RaidRequestRescue(request[0], Constant.MAILBOX_RESCUE_REQUEST_TYPE.WORLD, res => { });
+				Assert.True(Player.RunUntil(() => GameObject.Find("RetryOrAbortDialog(Clone)/m_noButton") != null, 10f));
+				Assert.EndsWith("(コード: " + request[1] + ")", Walk.Label("RetryOrAbortDialog(Clone)/m_descriptionLable"));
+				Assert.Equal("", Player.Execute("click RetryOrAbortDialog(Clone)/m_noButton"));
+				Assert.True(Player.RunUntil(() => GameObject.Find("RetryOrAbortDialog(Clone)") == null, 10f));
+			}
+		}
+
+		[Fact]
+		public void ReviewRewardIsSentToTheBoxOnce()
+		{
+			int presents;
+			lock (s_server.State)
+			{
+				presents = s_server.State.presents.Count;
+			}
+			foreach (bool sent in new[] { true, false })
+			{
+				OptionsReviewRewardResponse reward = null;
+				Server.Instance.OptionsReviewReward(res => { reward = res; });
+				Assert.Equal(sent, Wait(() => reward).Data.Send);
+			}
+			lock (s_server.State)
+			{
+				Assert.Equal(8, s_server.State.presents.Skip(presents).Single().reward_type);
+			}
+		}
 	}
 }

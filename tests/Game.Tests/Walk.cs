@@ -54,6 +54,12 @@ namespace Game.Tests
 			return go == null ? null : go.GetComponent<UILabel>().text;
 		}
 
+		// Runs frames until the label shows the text.
+		public static void UntilLabel(string path, string text)
+		{
+			Assert.True(Player.RunUntil(() => Label(path) == text, 30f), path + " is not " + text + ": " + Label(path));
+		}
+
 		// Runs frames until the scene's controller exists.
 		public static void UntilScene<T>(float seconds = 120f) where T : UnityEngine.Object
 		{
