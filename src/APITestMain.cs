@@ -57,7 +57,7 @@ public class APITestMain : BelradorUIMain
         m_newUser   = GameObject.Find("NewUser").GetComponent<UILabel>();
 
         m_userToken.text = ClientInfo.UserToken.Value;
-        m_newUser.text   = ClientInfo.IsRegisteredUser.ToString ();
+        m_newUser.text   = ClientInfo.IsRegisteredUser.Value.ToString ();
 
         // Common UI と Loading を非表示
         CommonUI.HideCommonUI(true,true,true,true);
@@ -207,7 +207,9 @@ public class APITestMain : BelradorUIMain
                         var unzipped = MasterUnzippedData.ExtractMastersFromZipData(res.Data.ZippedMasters);
                         Debug.Log("unzipped: " + unzipped);
                     },
-                    null);
+                    (string title, float progress) => {
+                        Debug.Log("progress: " + title + " " + progress);
+                    });
     }
 
     /// <summary>
