@@ -24,7 +24,10 @@ public class BattleStartTest : MonoBehaviour
             1,
             m_reinforcementUserId).Then((QuestStartResponse questStartRes) => {
             Debug.Log("questStart: " + questStartRes);
-            BattleDataLoader.LoardData(null, null, questStartRes);
+            // 編成取得（出撃したパーティ1とサポートパーティ）
+            DataManager.Instance.GetPartyListAndUpdateUnitCache().Then(parties => {
+                BattleDataLoader.LoardData(parties[0], parties[5], questStartRes);
+            });
         }).Done();
     }
 }

@@ -2068,6 +2068,7 @@ public class Server : MonoBehaviour
 						}
 						// ここまでくれば成功はしているはず
 						bytes = www.bytes;
+						SaveData("res", path, bytes);
 
 						res = packer.Unpack<TRes>(bytes);
 						// MySQLへの接続に失敗した時は、処理を再送するようにする。

@@ -147,7 +147,8 @@ namespace GameServer
 				return null;
 			});
 			On<DebugOpenAllQuestsRequest, DebugOpenAllQuestsResponse>("debugs/open_all_quests", r => {
-				foreach (var quest in Masters.Rows("mst_quest").Where(q => Masters.Int(q, "quest_type") == r.quest_type))
+				// quest_type 0 (QuestType.NONE) は種別指定なし: すべてのクエスト
+				foreach (var quest in Masters.Rows("mst_quest").Where(q => r.quest_type == 0 || Masters.Int(q, "quest_type") == r.quest_type))
 				{
 					OpenQuest(Masters.Str(quest, "code"));
 				}
