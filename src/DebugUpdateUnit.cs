@@ -115,8 +115,12 @@ public class DebugUpdateUnit : MonoBehaviour
 
     public void Submit()
     {
-        // Requires a unit to have been selected first, or m_currentUnit is null. The level text
-        // goes through ToInteger and is not checked by validate.
+        // Requires a unit to have been selected first, or m_currentUnit is null. A level that
+        // validate refuses is not sent.
+        if (!validate(m_unitLevel, "レベル"))
+        {
+            return;
+        }
         int id = m_currentUnit.Id;
         int level = m_unitLevel.value.ToInteger();
         Debug.Log(string.Format("id: {0}, lv: {1}", id, level));

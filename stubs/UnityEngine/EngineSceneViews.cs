@@ -1,4 +1,4 @@
-// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds, or, for a plain serializable class, which lay out one element each), the values it sets ("values": path of a field or property -> value; "inactive": paths of the objects that start hidden), the handlers its inspector binds ("bindings": path of an event list -> "Method", "path:Method" or "Method(arguments)", or a list of them, added to that list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
+// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds, or, for a plain serializable class, which lay out one element each), the values it sets ("values": path of a field or property -> value; "inactive": paths of the objects that start hidden), the handlers its inspector binds ("bindings": path of an event list -> "Method", "path:Method" or "Method(arguments)", an argument naming a field or property path read when the handler runs, or a list of them, added to that list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
 using System;
 using System.Collections;
 using System.IO;
@@ -283,7 +283,8 @@ namespace UnityEngine
 
 		/// <summary>Adds to each named event list (a field path from the controller: a button's onClick, a tween's onFinished, an
 		/// input's onChange) the entries the inspector binds: "Method", "path:Method" (a method of a component of the object at the
-		/// path), either with arguments as "Method(a, b)", each converted to its parameter's type; one or a list of them.</summary>
+		/// path), either with arguments as "Method(a, b)", each converted to its parameter's type (a field or property path from the
+		/// controller is read when the entry runs); one or a list of them.</summary>
 		internal static void Bind(string scene, Component controller)
 		{
 			JsonElement? view = Read(scene);
@@ -394,6 +395,22 @@ namespace UnityEngine
 			return null;
 		}
 
+		// The arguments of a binding as they read now: a word naming a field or property from the controller (a parameter that the
+		// inspector binds to an object's member) is the member's value, any other word itself.
+		static string[] Current(Component controller, string[] words)
+		{
+			string[] now = new string[words.Length];
+			for (int i = 0; i < words.Length; i++)
+			{
+				object owner;
+				FieldInfo f = FieldAt(controller, words[i], out owner);
+				PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(words[i])), words[i].Substring(words[i].LastIndexOf('.') + 1), out owner);
+				object value = f != null ? f.GetValue(owner) : p != null ? p.GetValue(owner, null) : words[i];
+				now[i] = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+			}
+			return now;
+		}
+
 		// An entry of the list's type made from its constructor that takes one callback, calling the bound method with its arguments.
 		static object NewEntry(Type entryType, Component controller, string binding)
 		{
@@ -416,7 +433,7 @@ namespace UnityEngine
 				{
 					foreach (MethodInfo mi in t.GetMethods(AnyInstance | BindingFlags.DeclaredOnly))
 					{
-						args = mi.Name == method ? EngineWorld.ConvertWords(words, mi.GetParameters()) : null;
+						args = mi.Name == method ? EngineWorld.ConvertWords(Current(controller, words), mi.GetParameters()) : null;
 						if (args != null)
 						{
 							m = mi;
@@ -430,7 +447,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, args); };
+			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, EngineWorld.ConvertWords(Current(controller, words), m.GetParameters()) ?? args); };
 			foreach (ConstructorInfo ctor in entryType.GetConstructors())
 			{
 				ParameterInfo[] ps = ctor.GetParameters();
