@@ -148,7 +148,9 @@ public class BelradorUIMain : BelradorUI
 		m_commonUI.ResetMenuButton ();
 
 		// 登録済みのユーザに対するユーザ情報の再取得
-		if (ClientInfo.IsRegisteredUser.Value && DisableReloadUser == false) {
+		// (The status shown needs master data, which a device that took over an account has not
+		// downloaded yet when it comes back to the title.)
+		if (ClientInfo.IsRegisteredUser.Value && ClientInfo.IsMasterDownloaded.Value && DisableReloadUser == false) {
 			// The cached user is cleared before the reload so that no stale status stays in place
 			// while the request is in flight.
 			m_commonUI.UserData = null;

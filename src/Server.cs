@@ -2007,6 +2007,8 @@ public class Server : MonoBehaviour
 		byte[] body = packer.Pack(param);
 		var headers = new Dictionary<string, string>();
 		headers["Content-Type"] = "application/x-mpac";
+		// 端末の ID。サーバはこれで登録した端末とほかの端末を見分ける
+		headers["X-Client-Id"] = ClientID.GetUUID();
 		var baseURL = ServerInfo.APIHost;
 		var requestUrl = baseURL + path;
 		byte[] bytes = null;

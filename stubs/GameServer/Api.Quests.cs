@@ -65,7 +65,7 @@ namespace GameServer
 				var helper = State.Player(battle.reinforcement_user_id);
 				if (helper != null)
 				{
-					State.user.friend_point += helper.friend ? 10 : 5;
+					State.user.friend_point += HelperFriendPoint(helper);
 				}
 				var unitExp = Masters.Int(mst, "unit_exp");
 				var unitLevelUps = PartyUnits(battle.party_index).Select(u => {

@@ -12,22 +12,42 @@ namespace GameServer
 	{
 		private void AddUserRoutes()
 		{
-			// 登録が済んでいなければ new_play。済んでいればそのトークンを返す。
-			On<EmptyRequest, UserInitResponse>("users/init", r => new {
-				new_play = !State.registered,
-				user_token = State.registered ? RSA.encrypt(State.user_token) : null,
-				url = Urls(),
-				fixed_number = new { sub_party_unit_uprate = 5, sub_party_job_uprate = 20, ext_lv_count_max = 10 },
+			// 登録したプレイヤーの端末からならそのトークンを返す。ほかの端末や登録前なら new_play。
+			On<EmptyRequest, UserInitResponse>("users/init", r => {
+				var known = State.registered && m_clientId == State.device_id;
+				return new {
+					new_play = !known,
+					user_token = known ? RSA.encrypt(State.user_token) : null,
+					url = Urls(),
+					fixed_number = new { sub_party_unit_uprate = 5, sub_party_job_uprate = 20, ext_lv_count_max = 10 },
+				};
 			});
-			// 新しい端末: seed の状態から始め、新しいトークンを発行する。
+			// 新しいプレイに新しいトークンを発行する。登録済みのプレイヤーがほかの端末のものなら残し（引き継ぎで渡せる）、
+			// この端末が登録したときに代える。そうでなければ seed の状態から始める。
 			On<EmptyRequest, UserNewPlayResponse>("users/new_play", r => {
-				State.Reset();
-				State.user_token = Guid.NewGuid().ToString("N");
-				return new { user_token = RSA.encrypt(State.user_token) };
+				var token = Guid.NewGuid().ToString("N");
+				if (State.registered && m_clientId != State.device_id)
+				{
+					State.new_play_token = token;
+				}
+				else
+				{
+					State.Reset();
+					State.user_token = token;
+				}
+				return new { user_token = RSA.encrypt(token) };
 			});
 			On<UserRegistRequest, UserRegistResponse>("users/regist", r => {
 				Require(!string.IsNullOrEmpty(r.name), ERR_BAD_REQUEST, "騎士団長名を入力してください。");
-				Require(!State.registered, ERR_BAD_REQUEST, "登録済みです。");
+				Require(!State.registered || m_clientId != State.device_id, ERR_BAD_REQUEST, "登録済みです。");
+				if (State.registered)
+				{
+					// ほかの端末の新しいプレイ: サーバのプレイヤーは1人なので、前のプレイヤーに代わって seed から始める
+					var token = State.new_play_token;
+					State.Reset();
+					State.user_token = token;
+				}
+				State.device_id = m_clientId;
 				var princessCode = string.IsNullOrEmpty(r.mst_princess_code) ? State.princess.mst_princess_code : r.mst_princess_code;
 				Require(Masters.Find("mst_princess", princessCode) != null, ERR_BAD_REQUEST, "姫さまがいません: " + princessCode);
 				State.user.name = r.name;
@@ -126,9 +146,11 @@ namespace GameServer
 				State.transfer_password = r.password;
 				return new { exists = true, transfer_code = State.transfer_code };
 			});
-			// 引き継ぎ: コードとパスワードが合えば、このプレイヤーのトークンを渡す。
+			// 引き継ぎ: コードとパスワードが合えば、このプレイヤーを要求した端末のものにして、トークンを渡す。
 			On<TransfersTransferRequest, TransfersTransferResponse>("transfers/transfer", r => {
 				Require(State.transfer_code != null && r.transfer_code == State.transfer_code && r.password == State.transfer_password, ERR_BAD_REQUEST, "引き継ぎコードかパスワードが正しくありません。");
+				State.device_id = m_clientId;
+				State.new_play_token = null;
 				return new { user_token = RSA.encrypt(State.user_token) };
 			});
 		}
@@ -148,6 +170,7 @@ namespace GameServer
 
 		/// <summary>
 		/// 1日1回: 通算日数を進めて、その日の Daily の報酬を入れる。7日ごとに Cycle の報酬も。
+		/// 前にログインした日があれば、それからの協力のフレンドポイントも（reinforcement_point）。
 		/// 受け取り済みの日は daily も cycle も false。
 		/// </summary>
 		private object LoginBonus()
@@ -161,6 +184,14 @@ namespace GameServer
 			if (user.login_bonus_date == today)
 			{
 				return new { bonus_day = (user.login_days - 1) % length + 1, cycle_num = (user.login_days - 1) / length, daily = false, cycle = false, bonuses = new string[0], reinforcement_point = new object[0] };
+			}
+			var points = new System.Collections.Generic.List<object>();
+			if (user.login_bonus_date != null)
+			{
+				// 協力者を出しているほかのプレイヤーが、それぞれ1回こちらの協力者を連れて行った
+				var helped = State.players.Where(p => p.unit != null).Sum(p => HelperFriendPoint(p));
+				points.Add(new { friend_point = new[] { user.friend_point, user.friend_point + helped } });
+				user.friend_point += helped;
 			}
 			user.login_bonus_date = today;
 			user.login_days++;
@@ -180,7 +211,15 @@ namespace GameServer
 				bonuses.Add(Masters.Str(cycle, "code"));
 			}
 			Progress("login");
-			return new { bonus_day = day, cycle_num = cycleNum, daily = daily != null, cycle = cycle != null, bonuses = bonuses, reinforcement_point = new object[0] };
+			return new { bonus_day = day, cycle_num = cycleNum, daily = daily != null, cycle = cycle != null, bonuses = bonuses, reinforcement_point = points };
+		}
+
+		/// <summary>
+		/// 協力者を1回連れて行ったときのフレンドポイント（連れて行った側にも、連れて行かれた側にも。フレンドどうしなら多い）
+		/// </summary>
+		private static int HelperFriendPoint(OtherPlayer helper)
+		{
+			return helper.friend ? 10 : 5;
 		}
 
 		private bool IsPrincessItem(string mstItemCode)

@@ -51,6 +51,11 @@ namespace GameServer
 		public PlayerState State { get; private set; }
 		public Masters Masters { get; private set; }
 
+		/// <summary>
+		/// 答えている要求を送った端末の ID（X-Client-Id ヘッダ）
+		/// </summary>
+		private string m_clientId;
+
 		public Api(PlayerState state, Masters masters)
 		{
 			State = state;
@@ -65,9 +70,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// path（"users/info" など）の要求 body に答える。知らない path は null。
+		/// path（"users/info" など）の要求 body に、端末 clientId からのものとして答える。知らない path は null。
 		/// </summary>
-		public byte[] Answer(string path, byte[] body)
+		public byte[] Answer(string path, byte[] body, string clientId = null)
 		{
 			Route route;
 			if (!m_routes.TryGetValue(path, out route))
@@ -78,6 +83,7 @@ namespace GameServer
 			var response = new Dictionary<string, object>();
 			lock (State)
 			{
+				m_clientId = clientId;
 				// エラーなら途中までの変更を捨てる
 				var snapshot = State.Snapshot();
 				try
@@ -117,6 +123,7 @@ namespace GameServer
 
 		/// <summary>
 		/// 署名つきの要求は、署名をレスポンス用の鍵（秘密鍵）で復号し、発行したトークンと比べる。
+		/// 登録だけは、ほかの端末の new_play に発行したトークンでもよい。
 		/// </summary>
 		private void CheckSignature(APIRequest request)
 		{
@@ -133,7 +140,7 @@ namespace GameServer
 			catch (Exception)
 			{
 			}
-			if (State.user_token == null || token != State.user_token)
+			if (token == null || (token != State.user_token && !(request is UserRegistRequest && token == State.new_play_token)))
 			{
 				throw new ApiError(ERR_BAD_SIGNATURE, "署名が正しくありません。");
 			}

@@ -26,6 +26,14 @@ namespace GameServer
 		/// /users/regist が済んだか
 		/// </summary>
 		public bool registered;
+		/// <summary>
+		/// このプレイヤーを遊ぶ端末の ID（登録した端末、引き継ぎの後は引き継いだ端末）
+		/// </summary>
+		public string device_id;
+		/// <summary>
+		/// ほかの端末の /users/new_play に発行したトークン。その端末が登録すると、このプレイヤーに代わる。
+		/// </summary>
+		public string new_play_token;
 		public string pmang_user_id;
 		public string transfer_code;
 		public string transfer_password;

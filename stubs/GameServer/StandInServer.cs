@@ -120,7 +120,7 @@ namespace GameServer
 				}
 				else if (path.StartsWith("/api/") && path.EndsWith(".mpac"))
 				{
-					output = m_api.Answer(path.Substring("/api/".Length, path.Length - "/api/".Length - ".mpac".Length), body);
+					output = m_api.Answer(path.Substring("/api/".Length, path.Length - "/api/".Length - ".mpac".Length), body, context.Request.Headers["X-Client-Id"]);
 					contentType = "application/x-mpac";
 					if (output == null)
 					{

@@ -205,6 +205,12 @@ namespace UnityEngine
 					PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(entry.Name)), entry.Name.Substring(entry.Name.LastIndexOf('.') + 1), out owner);
 					if (f != null)
 					{
+						// a field the scene leaves empty holds no object: the one the filling made for it goes
+						GameObject made = entry.Value.ValueKind == JsonValueKind.Null ? AsGameObject(f.GetValue(owner)) : null;
+						if (!(made is null) && made.name == f.Name)
+						{
+							EngineWorld.DestroyNow(made);
+						}
 						f.SetValue(owner, EngineJson.Convert(entry.Value, f.FieldType));
 					}
 					else if (p != null)

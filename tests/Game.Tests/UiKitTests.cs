@@ -185,12 +185,11 @@ namespace Game.Tests
 			UIButton submit = GameObject.Find("ModelChange/m_submitTransferButton").GetComponent<UIButton>();
 			Assert.False(submit.isEnabled);
 
+			// each input runs its change handler (scene data), which enables submit once both are filled
 			Player.Execute("type ModelChange/m_transferCodeInput ABCD1234");
-			Player.Execute("send ModelChange OnTransferCodeChanged");
 			Assert.False(submit.isEnabled);
 
 			Player.Execute("type ModelChange/m_passwordInput 12345");
-			Player.Execute("send ModelChange OnPasswordChanged");
 			Assert.True(submit.isEnabled);
 		}
 
