@@ -205,7 +205,7 @@ namespace UnityEngine
 					PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(entry.Name)), entry.Name.Substring(entry.Name.LastIndexOf('.') + 1), out owner);
 					if (f != null)
 					{
-						f.SetValue(owner, EngineJson.Convert(entry.Value, f.FieldType));
+						SetField(f, owner, EngineJson.Convert(entry.Value, f.FieldType));
 					}
 					else if (p != null)
 					{
@@ -258,7 +258,8 @@ namespace UnityEngine
 			return p != null && p.CanWrite ? p : null;
 		}
 
-		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference.</summary>
+		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference
+		/// (a GameObject field the object of a component reached, a component field that object's component of its type).</summary>
 		internal static void Link(string scene, Component controller)
 		{
 			JsonElement? view = Read(scene);
@@ -272,13 +273,38 @@ namespace UnityEngine
 				object owner;
 				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
+				if (f != null && !f.FieldType.IsInstanceOfType(value) && AsGameObject(value) != null)
+				{
+					// a field of an object's other type holds that object (a GameObject) or its component of the type, as a scene's do
+					value = f.FieldType == typeof(GameObject) ? AsGameObject(value) : (object)AsGameObject(value).GetComponent(f.FieldType);
+				}
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
 					Debug.LogWarning("Scene " + scene + ": cannot link " + link.Name + " to " + link.Value.GetString());
 					continue;
 				}
-				f.SetValue(owner, value);
+				SetField(f, owner, value);
 			}
+		}
+
+		// Sets a field the scene file names; the blank object the stand-in made only to fill it (a child named after the field)
+		// goes, as the scene has no such object.
+		static void SetField(FieldInfo f, object owner, object value)
+		{
+			GameObject blank = AsGameObject(f.GetValue(owner));
+			f.SetValue(owner, value);
+			if (blank is null || !blank.m_fillerMade || blank.name != f.Name || blank.transform.parent != AsGameObject(owner)?.transform)
+			{
+				return;
+			}
+			for (Transform t = AsGameObject(value)?.transform; !(t is null); t = t.parent)
+			{
+				if (t == blank.transform)
+				{
+					return;
+				}
+			}
+			EngineWorld.DestroyNow(blank);
 		}
 
 		/// <summary>Adds to each named event list (a field path from the controller: a button's onClick, a tween's onFinished, an
@@ -288,10 +314,15 @@ namespace UnityEngine
 		{
 			JsonElement? view = Read(scene);
 			JsonElement bindings;
-			if (view == null || !view.Value.TryGetProperty("bindings", out bindings))
+			if (view != null && view.Value.TryGetProperty("bindings", out bindings))
 			{
-				return;
+				Bind(bindings, controller, "Scene " + scene);
 			}
+		}
+
+		/// <summary>The same for the bindings of a described prefab, its paths and methods from the root of each copy made of it.</summary>
+		internal static void Bind(JsonElement bindings, object controller, string where)
+		{
 			foreach (JsonProperty binding in bindings.EnumerateObject())
 			{
 				IList list = Resolve(controller, binding.Name) as IList;
@@ -301,7 +332,7 @@ namespace UnityEngine
 					object entry = entryType == null ? null : NewEntry(entryType, controller, e.GetString());
 					if (entry == null)
 					{
-						Debug.LogWarning("Scene " + scene + ": cannot bind " + binding.Name + " to " + e.GetString());
+						Debug.LogWarning(where + ": cannot bind " + binding.Name + " to " + e.GetString());
 						continue;
 					}
 					list.Add(entry);
@@ -395,7 +426,7 @@ namespace UnityEngine
 		}
 
 		// An entry of the list's type made from its constructor that takes one callback, calling the bound method with its arguments.
-		static object NewEntry(Type entryType, Component controller, string binding)
+		static object NewEntry(Type entryType, object controller, string binding)
 		{
 			int colon = binding.IndexOf(':');
 			object at = colon < 0 ? controller : Resolve(controller, binding.Substring(0, colon));

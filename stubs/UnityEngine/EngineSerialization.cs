@@ -384,11 +384,18 @@ namespace UnityEngine
 		}
 
 		/// <summary>A prefab that an asset bundle describes: its tag, its components with the field values given (the rest filled as a
-		/// placeholder's are) and its children, each a placeholder that still supplies what is asked of it.</summary>
+		/// placeholder's are), its children, each a placeholder that still supplies what is asked of it (a child named as an object
+		/// the components' fields were given describes that object), and the handlers its inspector binds ("bindings", as a scene
+		/// view's, bound on each copy).</summary>
 		internal static GameObject MakeDescribedPrefab(string name, JsonElement description)
 		{
 			GameObject go = MakePrefabPlaceholder(name);
 			Describe(go, description);
+			JsonElement bindings;
+			if (description.TryGetProperty("bindings", out bindings))
+			{
+				go.m_bindings = bindings.Clone();
+			}
 			return go;
 		}
 
@@ -426,9 +433,16 @@ namespace UnityEngine
 			JsonElement children;
 			if (description.TryGetProperty("children", out children))
 			{
+				int filled = go.transform.childCount;
 				foreach (JsonElement child in children.EnumerateArray())
 				{
-					Describe(SupplyChild(go, child.GetProperty("name").GetString()), child);
+					string name = child.GetProperty("name").GetString();
+					Transform field = null;
+					for (int i = 0; i < filled && field is null; i++)
+					{
+						field = go.transform.GetChild(i).name == name ? go.transform.GetChild(i) : null;
+					}
+					Describe(field is null ? SupplyChild(go, name) : field.m_gameObject, child);
 				}
 			}
 		}
@@ -495,6 +509,11 @@ namespace UnityEngine
 			foreach (KeyValuePair<Component, Component> pair in pairs)
 			{
 				CopyFields(pair.Key, pair.Value, map);
+			}
+			root.m_bindings = source.m_bindings;
+			if (root.m_bindings != null)
+			{
+				EngineSceneViews.Bind(root.m_bindings.Value, root, "Prefab " + source.name);
 			}
 			if (!(parent is null))
 			{

@@ -24,6 +24,8 @@ namespace UnityEngine
 		internal int m_fillDepth;
 		// The root object a scene load made for the scene (it stands in for the scene file's root object, so it supplies too).
 		internal bool m_sceneRoot;
+		// The handlers a described prefab's inspector binds, bound again on each copy of it.
+		internal System.Text.Json.JsonElement? m_bindings;
 
 		public GameObject() : this("New Game Object")
 		{
