@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,11 +7,12 @@ namespace Game.Tests
 {
 	// Enhancing a unit as a player past the tutorial does it from Home: the footer's Party button opens
 	// PartyMenu, its member-enhance button opens MemberStrange (base choice, then material choice), the
-	// confirmation sends units/enhance, the result dialog shows the exp gained, and the material is gone
+	// confirmation sends units/enhance, the result dialog shows the exp gained, and the materials are gone
 	// from the server's units and the gold shown is spent.
 	public class EnhanceJobTests : IDisposable
 	{
 		const string Materials = "MemberStrange/m_MemberSelect/m_Grid/UnitIcon(Clone)";
+		const string Fix = "click MemberStrange/m_MemberSelect/m_MemberButton";
 
 		public EnhanceJobTests()
 		{
@@ -23,7 +25,7 @@ namespace Game.Tests
 		}
 
 		// A registered player past the tutorial, started again to Home, then Party -> member enhance,
-		// the first unit of the list chosen as the base; returns the base unit's id.
+		// the third unit of the list (104, Lv3) chosen as the base; returns the base unit's id.
 		int OpenMaterialChoice()
 		{
 			Walk.NewPlayerToHome("Tester");
@@ -31,16 +33,17 @@ namespace Game.Tests
 
 			Walk.Command("click CommonUI/m_partyButton");
 			Walk.Command("click PartyMenu/m_MemberStrange", "PartyMenu/m_MemberStrange");
-			Walk.Command("click MemberStrange/m_BaseSelect/m_Grid/UnitIcon(Clone)", "MemberStrange/m_BaseSelect/m_Grid/UnitIcon(Clone)/m_level");
-			Assert.True(Player.RunUntil(() => GameObject.Find(Materials + "/m_level") != null, 30f), "no materials listed");
+			Walk.Command("click MemberStrange/m_BaseSelect/m_Grid/UnitIcon(Clone)#3", "MemberStrange/m_BaseSelect/m_Grid/UnitIcon(Clone)#8");
+			Assert.True(Player.RunUntil(() => GameObject.Find(Materials + "#4/m_level") != null, 30f), "no materials listed");
 			return UnityEngine.Object.FindObjectOfType<MemberStrange>().BaseUnit.ID;
 		}
 
 		[Fact]
-		public void EnhancingSpendsTheMaterialAndGoldAndShowsTheExp()
+		public void EnhancingSpendsTheMaterialsAndGoldAndShowsTheExp()
 		{
 			int baseId = OpenMaterialChoice();
-			int materialId = GameObject.Find(Materials).GetComponent<UnitIcon>().UnitData.ID;
+			// the two Lv1 units of rarity 1 (the two of rarity 4 before them would raise the base's level)
+			int[] materialIds = new[] { 3, 4 }.Select(i => GameObject.Find(Materials + "#" + i).GetComponent<UnitIcon>().UnitData.ID).ToArray();
 			int gold, exp, units;
 			lock (Walk.Server.State)
 			{
@@ -50,12 +53,13 @@ namespace Game.Tests
 			}
 			int toNext = int.Parse(Walk.Label("MemberStrange/m_MemberSelect/m_BaseUnitNextLv"));
 
-			Walk.Command("click " + Materials);
-			Assert.Equal("1/10", Walk.Label("MemberStrange/m_MemberSelect/m_SelectNumber"));
+			Walk.Command("click " + Materials + "#3");
+			Walk.Command("click " + Materials + "#4");
+			Assert.Equal("2/10", Walk.Label("MemberStrange/m_MemberSelect/m_SelectNumber"));
 			int givenExp = int.Parse(Walk.Label("MemberStrange/m_MemberSelect/m_ExpLabel"));
 			int spentGold = int.Parse(Walk.Label("MemberStrange/m_MemberSelect/m_GoldLabel"));
 			Assert.True(givenExp > 0 && spentGold > 0);
-			Walk.Command("send MemberStrange/m_MemberSelect OnFixPress");
+			Walk.Command(Fix);
 			Walk.Command("click YesNoDialog(Clone)/m_yesButton", "YesNoDialog(Clone)/m_yesButton");
 
 			// the result dialog counts the exp up, then a tap returns to the material choice
@@ -69,8 +73,8 @@ namespace Game.Tests
 			Assert.Equal((gold - spentGold).ToString(), Walk.Label("CommonUI/m_gold"));
 			lock (Walk.Server.State)
 			{
-				Assert.Null(Walk.Server.State.Unit(materialId));
-				Assert.Equal(units - 1, Walk.Server.State.units.Count);
+				Assert.All(materialIds, id => Assert.Null(Walk.Server.State.Unit(id)));
+				Assert.Equal(units - 2, Walk.Server.State.units.Count);
 				Assert.Equal(exp + givenExp, Walk.Server.State.Unit(baseId).exp);
 				Assert.Equal(gold - spentGold, Walk.Server.State.user.gold);
 			}
@@ -86,14 +90,14 @@ namespace Game.Tests
 				gold = Walk.Server.State.user.gold;
 				units = Walk.Server.State.units.Count;
 			}
-			Walk.Command("click " + Materials);
+			Walk.Command("click " + Materials + "#1");
 			Assert.Equal("1/10", Walk.Label("MemberStrange/m_MemberSelect/m_SelectNumber"));
-			Walk.Command("click " + Materials);
+			Walk.Command("click " + Materials + "#1");
 			Assert.Equal("0/10", Walk.Label("MemberStrange/m_MemberSelect/m_SelectNumber"));
 			Assert.Equal("0", Walk.Label("MemberStrange/m_MemberSelect/m_GoldLabel"));
 
 			// with nothing picked the confirmation does not open
-			Walk.Command("send MemberStrange/m_MemberSelect OnFixPress");
+			Walk.Command(Fix);
 			Player.RunFrames(30);
 			Assert.Null(GameObject.Find("YesNoDialog(Clone)"));
 			lock (Walk.Server.State)
