@@ -129,7 +129,8 @@ namespace GameServer
 				return new { limit_breaks = new { ext_lv_count = new[] { before, unit.ext_lv_count } }, real_max_lv = unit.real_max_lv };
 			});
 
-			On<WeaponsListResponse>("weapons/list", () => new { weapons = State.weapons.ToArray() });
+			// 装備していない武器（装備中のものは weapons/equipped_list）
+			On<WeaponsListResponse>("weapons/list", () => new { weapons = State.weapons.Where(w => w.unit_id == 0).ToArray() });
 			On<WeaponsEquippedListResponse>("weapons/equipped_list", () => new { weapons = State.weapons.Where(w => w.unit_id > 0).ToArray() });
 			On<WeaponsEnhanceRequest, WeaponsEnhanceResponse>("weapons/enhance", r => {
 				var weapon = State.Weapon(r.item_id);

@@ -205,7 +205,7 @@ namespace UnityEngine
 					PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(entry.Name)), entry.Name.Substring(entry.Name.LastIndexOf('.') + 1), out owner);
 					if (f != null)
 					{
-						f.SetValue(owner, EngineJson.Convert(entry.Value, f.FieldType));
+						SetField(f, owner, EngineJson.Convert(entry.Value, f.FieldType));
 					}
 					else if (p != null)
 					{
@@ -272,12 +272,28 @@ namespace UnityEngine
 				object owner;
 				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
+				if (f != null && value is GameObject && typeof(Component).IsAssignableFrom(f.FieldType))
+				{
+					// a field of a script's type holds that script of the object reached
+					value = ((GameObject)value).GetComponent(f.FieldType);
+				}
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
 					Debug.LogWarning("Scene " + scene + ": cannot link " + link.Name + " to " + link.Value.GetString());
 					continue;
 				}
-				f.SetValue(owner, value);
+				SetField(f, owner, value);
+			}
+		}
+
+		// Sets a field that the scene fills; the object laid out for the field while it was empty gives way (its scripts never wake).
+		static void SetField(FieldInfo f, object owner, object value)
+		{
+			GameObject laidOut = AsGameObject(f.GetValue(owner));
+			f.SetValue(owner, value);
+			if (!(laidOut is null) && laidOut.m_fillerMade && laidOut.name == f.Name && laidOut != AsGameObject(value))
+			{
+				EngineWorld.DestroyNow(laidOut);
 			}
 		}
 

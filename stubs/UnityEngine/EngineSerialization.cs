@@ -399,6 +399,11 @@ namespace UnityEngine
 			{
 				go.tag = tag.GetString();
 			}
+			JsonElement active;
+			if (description.TryGetProperty("active", out active))
+			{
+				go.SetActiveRaw(active.GetBoolean());
+			}
 			JsonElement components;
 			if (description.TryGetProperty("components", out components))
 			{
@@ -428,7 +433,10 @@ namespace UnityEngine
 			{
 				foreach (JsonElement child in children.EnumerateArray())
 				{
-					Describe(SupplyChild(go, child.GetProperty("name").GetString()), child);
+					// a child named after a field is the object laid out for that field
+					string childName = child.GetProperty("name").GetString();
+					Transform laidOut = go.transform.Find(childName);
+					Describe(laidOut != null ? laidOut.gameObject : SupplyChild(go, childName), child);
 				}
 			}
 		}
