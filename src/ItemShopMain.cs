@@ -140,6 +140,13 @@ public class ItemShopMain : BelradorUIMain
 				// 商品一覧の設定
 				m_listController.Initialize(shopItems, ShowItemList);
 				CommonUIMain.Instance.ShowCommonUI(false, true, true, false);
+
+				// クリスタル商店から戻った時は、中断した購入をもう一度（一度だけ）
+				if (CommonUIMain.CurrentParameter is System.Action<BelradorUIMain>)
+				{
+					(CommonUIMain.CurrentParameter as System.Action<BelradorUIMain>)(this);
+					CommonUIMain.CurrentParameter = null;
+				}
 			},
 			// 商品一覧の取得失敗時
 			() =>
