@@ -34,10 +34,13 @@ namespace GameServer
 				var total = (double)pool.Sum(p => RARITY_WEIGHTS[p.Item2]);
 				return new { rate_map = pool.GroupBy(p => p.Item2).OrderBy(g => g.Key).Select(g => new { rarity = g.Key, rate = g.Sum(p => RARITY_WEIGHTS[p.Item2]) / total * 100 }).ToArray() };
 			});
+			// 箱の中の景品を1つずつ（引かれたものは obtain）
 			On<GachasBoxPrizeListRequest, GachasBoxPrizeListResponse>("gachas/box_prize_list", r =>
-				Pool(FindGacha(r.mst_gacha_code)).Select(p => new { prize_type = p.Item3, prize_code = p.Item1, obtain = false }).ToArray());
+				Pool(FindGacha(r.mst_gacha_code)).Select((p, i) => new { prize_type = p.Item3, prize_code = p.Item1, obtain = Gained(r.mst_gacha_code, i) }).ToArray());
+			// 箱を元に戻す
 			On<GachasBoxPrizeResetRequest, GachasResetGainedBoxPrizesResponse>("gachas/reset_gained_box_prizes", r => {
 				FindGacha(r.mst_gacha_code);
+				State.box_prizes.RemoveAll(b => b.mst_gacha_code == r.mst_gacha_code);
 				return null;
 			});
 
@@ -116,8 +119,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// ガチャの景品（コード, レアリティ, 報酬の種類）。prize_codes の列（カンマ区切り）があればその団員・武器、
-		/// なければ武器ガチャ（gacha_type 4）はすべての武器、ほかはすべての団員。
+		/// ガチャの景品（コード, レアリティ, 報酬の種類）。prize_codes の列（カンマ区切り）があればその団員・武器を
+		/// 並べた数だけ（箱ガチャの箱の中身）、なければ武器ガチャ（gacha_type 4）はすべての武器、ほかはすべての団員。
 		/// </summary>
 		private List<Tuple<string, int, int>> Pool(JsonObject gacha)
 		{
@@ -128,7 +131,8 @@ namespace GameServer
 			var codes = Masters.Str(gacha, "prize_codes");
 			if (!string.IsNullOrEmpty(codes))
 			{
-				rows = rows.Where(row => codes.Split(',').Contains(Masters.Str(row, "code")));
+				var byCode = rows.ToDictionary(row => Masters.Str(row, "code"));
+				rows = codes.Split(',').Where(byCode.ContainsKey).Select(code => byCode[code]);
 			}
 			return rows.Select(row => Tuple.Create(Masters.Str(row, "code"), Math.Max(1, Math.Min(4, Masters.Int(row, "rarity"))), weapon ? 4 : 7)).ToList();
 		}
@@ -136,7 +140,8 @@ namespace GameServer
 		/// <summary>
 		/// 引く: draw_type 1 は1回、2 は chain_count 回。フレンドガチャ（1）はフレンドポイント（その日の最初の
 		/// 1回は無料）、イベントガチャ（2）と use_item はチケット（trade_item_code、集中は10倍）、
-		/// ほかはクリスタル。足りなければ 701。引いた団員・武器は所持に入る。
+		/// ほかはクリスタル。足りなければ 701。引いた団員・武器は所持に入る。箱ガチャ（lottery_type 2）は
+		/// 箱に残った景品から引き、足りなければ引けない。
 		/// </summary>
 		private object Gacha(GachaRequest r)
 		{
@@ -179,11 +184,19 @@ namespace GameServer
 				SpendCrystal(price);
 			}
 			var pool = Pool(gacha);
-			Require(pool.Count > 0, ERR_BAD_REQUEST, "景品がありません。");
+			var box = Masters.Int(gacha, "lottery_type") == 2;
+			var left = Enumerable.Range(0, pool.Count).Where(i => !box || !Gained(r.mst_gacha_code, i)).ToList();
+			Require(left.Count >= (box ? count : 1), ERR_BAD_REQUEST, "景品がありません。");
 			var prizes = new List<object>();
 			for (var i = 0; i < count; i++)
 			{
-				var prize = Draw(pool);
+				var index = Draw(pool, left);
+				var prize = pool[index];
+				if (box)
+				{
+					left.Remove(index);
+					State.box_prizes.Add(new GainedBoxPrize { mst_gacha_code = r.mst_gacha_code, index = index });
+				}
 				Grant(prize.Item3, prize.Item1, 1);
 				prizes.Add(new { prize_type = prize.Item3, prize_code = prize.Item1, prize_num = 1, rarity = prize.Item2, is_send_box = false });
 			}
@@ -191,18 +204,29 @@ namespace GameServer
 			return new { gacha_prizes = prizes, bonus_prizes = new object[0] };
 		}
 
-		private static Tuple<string, int, int> Draw(List<Tuple<string, int, int>> pool)
+		/// <summary>
+		/// candidates（pool の位置）からレアリティの重みで1つ選び、その位置を返す。
+		/// </summary>
+		private static int Draw(List<Tuple<string, int, int>> pool, List<int> candidates)
 		{
-			var roll = s_random.Next(pool.Sum(p => RARITY_WEIGHTS[p.Item2]));
-			foreach (var prize in pool)
+			var roll = s_random.Next(candidates.Sum(i => RARITY_WEIGHTS[pool[i].Item2]));
+			foreach (var i in candidates)
 			{
-				roll -= RARITY_WEIGHTS[prize.Item2];
+				roll -= RARITY_WEIGHTS[pool[i].Item2];
 				if (roll < 0)
 				{
-					return prize;
+					return i;
 				}
 			}
-			return pool[pool.Count - 1];
+			return candidates[candidates.Count - 1];
+		}
+
+		/// <summary>
+		/// 箱ガチャの箱の index 番目の景品がもう引かれたか
+		/// </summary>
+		private bool Gained(string gachaCode, int index)
+		{
+			return State.box_prizes.Any(b => b.mst_gacha_code == gachaCode && b.index == index);
 		}
 
 		/// <summary>

@@ -63,6 +63,10 @@ namespace GameServer
 		/// 戦闘中なら、その戦闘
 		/// </summary>
 		public BattleRecord battle;
+		/// <summary>
+		/// 箱ガチャ（lottery_type 2）のもう引かれた景品
+		/// </summary>
+		public List<GainedBoxPrize> box_prizes = new List<GainedBoxPrize>();
 
 		[NonSerialized]
 		private string m_seed;
@@ -428,5 +432,14 @@ namespace GameServer
 		public int party_index;
 		public int reinforcement_user_id;
 		public int continues;
+	}
+
+	/// <summary>
+	/// 箱ガチャの引かれた景品: 箱の中（prize_codes の並び）の位置
+	/// </summary>
+	public class GainedBoxPrize
+	{
+		public string mst_gacha_code;
+		public int index;
 	}
 }
