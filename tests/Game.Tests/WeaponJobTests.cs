@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
 	// The weapon screens as a player past the tutorial uses them from Home: the footer's Party button opens PartyMenu,
-	// whose weapon handlers (sent: the menu's buttons are not bound yet) open the enhance, piece enhance and sell scenes.
+	// whose weapon handlers (sent: the menu's buttons are not bound yet) open the list, enhance, piece enhance and sell scenes.
 	// Each sends its weapons/* request, shows the result and leaves the server's weapons, pieces and gold changed.
 	public class WeaponJobTests : IDisposable
 	{
@@ -54,6 +54,29 @@ namespace Game.Tests
 			RunUntilLabel("WeaponStrangePowerUp(Clone)/m_BaseNextLv", next);
 			Walk.Command("click");
 			Assert.True(Player.RunUntil(() => GameObject.Find("WeaponStrangePowerUp(Clone)") == null, 30f), "the result popup stays");
+		}
+
+		[Fact]
+		public void ListShowsEachWeaponAndAHeldIconItsDetail()
+		{
+			const string Icons = "Weaponlist/m_Grid/ItemIcon(Clone)";
+			OpenFromPartyMenu("OnWeaponList");
+			RunUntilLabel(Icons + "#1/m_level", "Lv.1");
+			lock (Walk.Server.State)
+			{
+				Assert.Equal(Walk.Server.State.weapons.Count + "/" + Walk.Server.State.user.max_weapons, Walk.Label("Weaponlist/m_WeaponListMax"));
+				Assert.Null(GameObject.Find(Icons + "#" + (Walk.Server.State.weapons.Count + 1)));
+			}
+
+			Walk.Command("press " + Icons + "#1 1");
+			Assert.True(Player.RunUntil(() => GameObject.Find("WeaponDetail(Clone)/m_name") != null, 30f), "no detail");
+			lock (Walk.Server.State)
+			{
+				var weapon = Walk.Server.State.Weapon(WeaponId(Icons + "#1"));
+				Assert.Equal(weapon.MstItem.Name, Walk.Label("WeaponDetail(Clone)/m_name"));
+				Assert.Equal(weapon.lv + "/" + weapon.real_max_lv, Walk.Label("WeaponDetail(Clone)/m_level"));
+				Assert.Equal(weapon.attack.ToString(), Walk.Label("WeaponDetail(Clone)/m_attack"));
+			}
 		}
 
 		[Fact]
