@@ -83,6 +83,10 @@ namespace GameServer
 		/// 共同戦闘（自分が見つけたもの、ほかのプレイヤーが見つけて救援を求めているもの）
 		/// </summary>
 		public List<RaidBattleRecord> raid_battles = new List<RaidBattleRecord>();
+		/// <summary>
+		/// 箱ガチャ（lottery_type 2）のもう引かれた景品
+		/// </summary>
+		public List<GainedBoxPrize> box_prizes = new List<GainedBoxPrize>();
 
 		[NonSerialized]
 		private string m_seed;
@@ -510,5 +514,14 @@ namespace GameServer
 	{
 		public int user_id;
 		public int damage_point;
+	}
+
+	/// <summary>
+	/// 箱ガチャの引かれた景品: 箱の中（prize_codes の並び）の位置
+	/// </summary>
+	public class GainedBoxPrize
+	{
+		public string mst_gacha_code;
+		public int index;
 	}
 }

@@ -406,6 +406,11 @@ namespace UnityEngine
 			{
 				go.tag = tag.GetString();
 			}
+			JsonElement active;
+			if (description.TryGetProperty("active", out active))
+			{
+				go.SetActiveRaw(active.GetBoolean());
+			}
 			JsonElement components;
 			if (description.TryGetProperty("components", out components))
 			{
