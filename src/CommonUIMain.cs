@@ -730,14 +730,17 @@ public class CommonUIMain : BelradorUI
 	}
 
 	/// <summary>
-	/// シングルトンを破棄する。OnDestroyには警告が表示される為ここで実装。
+	/// シングルトンを（共通UIのオブジェクトごと）破棄する。OnDestroyには警告が表示される為ここで実装。
 	/// </summary>
 	public static void Destroy()
 	{
 		// The flag is cleared here so that LoadCommonScene can load the common scene again after
 		// the singleton is gone.
 		CommonUIMain.m_isSceneLoaded = false;
-		UnityEngine.Object.Destroy(CommonUIMain.m_instance);
+		if (CommonUIMain.m_instance != null)
+		{
+			UnityEngine.Object.Destroy(CommonUIMain.m_instance.gameObject);
+		}
 	}
 
 	#region プロパティ

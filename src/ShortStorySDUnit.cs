@@ -35,9 +35,9 @@ public class ShortStorySDUnit : MonoBehaviour
 		rt.localScale = Vector3.one;
 		rt.localPosition = Vector3.zero;
 
-		// 平常時の武器
+		// 平常時の武器（中断から戻した団員は、武器がなくてもコードのない武器を持つ）
 		UICharacterMain characterMain = character.GetComponent<UICharacterMain>();
-		if (m_unit.Weapon != null)
+		if (m_unit.Weapon != null && m_unit.Weapon.Code != null)
 		{
 			characterMain.ChangeWeapon(m_unit.Weapon.Code);
 		}

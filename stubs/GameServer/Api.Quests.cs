@@ -44,6 +44,15 @@ namespace GameServer
 				var drops = new List<object>();
 				foreach (var enemy in defeated.Where(e => Masters.Str(e, "drop_reward_code") != null))
 				{
+					// オーパーツ（報酬の種類 5）はクエストごとに一度だけ落ちる
+					if (Masters.Int(enemy, "drop_reward_type") == 5)
+					{
+						if (quest.oparts)
+						{
+							continue;
+						}
+						quest.oparts = true;
+					}
 					Grant(Masters.Int(enemy, "drop_reward_type"), Masters.Str(enemy, "drop_reward_code"), Masters.Int(enemy, "drop_reward_num"));
 					drops.Add(new { drop_type = Masters.Int(enemy, "drop_type"), reward_type = Masters.Int(enemy, "drop_reward_type"), code = Masters.Str(enemy, "drop_reward_code"), num = Masters.Int(enemy, "drop_reward_num"), is_send_box = false });
 				}

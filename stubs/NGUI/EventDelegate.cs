@@ -2,8 +2,9 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// One entry of an NGUI event list (onClick, onSubmit, onChange, onFinished). Only code callbacks are held;
-/// a one-shot entry is removed from its list after it has run once.
+/// One entry of an NGUI event list (onClick, onSubmit, onChange, onFinished): a code callback, or a script's method
+/// without parameters as the inspector sets it (kept as the script and the method's name, so that a copied object calls
+/// its own copy); a one-shot entry is removed from its list after it has run once.
 /// </summary>
 [System.Serializable]
 public class EventDelegate
@@ -18,6 +19,12 @@ public class EventDelegate
 	[System.NonSerialized]
 	private Callback m_callback;
 
+	[UnityEngine.SerializeField]
+	private UnityEngine.MonoBehaviour mTarget;
+
+	[UnityEngine.SerializeField]
+	private string mMethodName;
+
 	public EventDelegate()
 	{
 	}
@@ -27,9 +34,15 @@ public class EventDelegate
 		m_callback = call;
 	}
 
+	public EventDelegate(UnityEngine.MonoBehaviour target, string methodName)
+	{
+		mTarget = target;
+		mMethodName = methodName;
+	}
+
 	public bool isValid
 	{
-		get { return m_callback != null; }
+		get { return m_callback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
 	}
 
 	/// <summary>
@@ -37,6 +50,16 @@ public class EventDelegate
 	/// </summary>
 	public bool Execute()
 	{
+		if (m_callback == null && isValid)
+		{
+			System.Reflection.MethodInfo method = mTarget.GetType().GetMethod(mMethodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+			if (method == null)
+			{
+				return false;
+			}
+			UnityEngine.EngineWorld.InvokeArgs(mTarget, method, new object[0]);
+			return true;
+		}
 		if (m_callback == null)
 		{
 			return false;
@@ -58,7 +81,8 @@ public class EventDelegate
 		EventDelegate del = obj as EventDelegate;
 		if (del != null)
 		{
-			return ReferenceEquals(this, del) || (m_callback != null && m_callback == del.m_callback);
+			return ReferenceEquals(this, del) || (m_callback != null && m_callback == del.m_callback)
+				|| (m_callback == null && mTarget != null && mTarget == del.mTarget && mMethodName == del.mMethodName);
 		}
 		return false;
 	}
@@ -160,6 +184,17 @@ public class EventDelegate
 
 	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
 	{
-		Add(list, ev.m_callback, oneShot);
+		if (ev.m_callback != null || ev.mTarget == null)
+		{
+			Add(list, ev.m_callback, oneShot);
+			return;
+		}
+		if (list.Contains(ev))
+		{
+			return;
+		}
+		EventDelegate copy = new EventDelegate(ev.mTarget, ev.mMethodName);
+		copy.oneShot = oneShot;
+		list.Add(copy);
 	}
 }

@@ -278,12 +278,28 @@ namespace UnityEngine
 				object owner;
 				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
+				if (f != null && value is GameObject && typeof(Component).IsAssignableFrom(f.FieldType))
+				{
+					// a field of a script's type holds that script of the object reached
+					value = ((GameObject)value).GetComponent(f.FieldType);
+				}
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
 					Debug.LogWarning("Scene " + scene + ": cannot link " + link.Name + " to " + link.Value.GetString());
 					continue;
 				}
-				f.SetValue(owner, value);
+				SetField(f, owner, value);
+			}
+		}
+
+		// Sets a field that the scene fills; the object laid out for the field while it was empty gives way (its scripts never wake).
+		static void SetField(FieldInfo f, object owner, object value)
+		{
+			GameObject laidOut = AsGameObject(f.GetValue(owner));
+			f.SetValue(owner, value);
+			if (!(laidOut is null) && laidOut.m_fillerMade && laidOut.name == f.Name && laidOut != AsGameObject(value))
+			{
+				EngineWorld.DestroyNow(laidOut);
 			}
 		}
 
@@ -295,20 +311,26 @@ namespace UnityEngine
 		{
 			JsonElement? view = Read(scene);
 			JsonElement bindings;
-			if (view == null || !view.Value.TryGetProperty("bindings", out bindings))
+			if (view != null && view.Value.TryGetProperty("bindings", out bindings))
 			{
-				return;
+				Bind("Scene " + scene, controller, bindings);
 			}
+		}
+
+		/// <summary>The same for the bindings of a described prefab ("bindings" beside its "components"), the paths from its root
+		/// object; an entry without arguments is kept as the script and the method's name, so that a copy of the prefab calls its own.</summary>
+		internal static void Bind(string where, object root, JsonElement bindings)
+		{
 			foreach (JsonProperty binding in bindings.EnumerateObject())
 			{
-				IList list = Resolve(controller, binding.Name) as IList;
+				IList list = Resolve(root, binding.Name) as IList;
 				Type entryType = list == null || !list.GetType().IsGenericType ? null : list.GetType().GetGenericArguments()[0];
 				foreach (JsonElement e in binding.Value.ValueKind == JsonValueKind.Array ? (System.Collections.Generic.IEnumerable<JsonElement>)binding.Value.EnumerateArray() : new JsonElement[] { binding.Value })
 				{
-					object entry = entryType == null ? null : NewEntry(entryType, controller, e.GetString());
+					object entry = entryType == null ? null : NewEntry(entryType, root, e.GetString());
 					if (entry == null)
 					{
-						Debug.LogWarning("Scene " + scene + ": cannot bind " + binding.Name + " to " + e.GetString());
+						Debug.LogWarning(where + ": cannot bind " + binding.Name + " to " + e.GetString());
 						continue;
 					}
 					list.Add(entry);
@@ -318,7 +340,7 @@ namespace UnityEngine
 
 		// The field that a path from the controller names (its last name), and the owner that holds it: what the path
 		// before it reaches, else one of that object's components.
-		static FieldInfo FieldAt(Component controller, string path, out object owner)
+		static FieldInfo FieldAt(object controller, string path, out object owner)
 		{
 			int dot = path.LastIndexOf('.');
 			string name = path.Substring(dot + 1);
@@ -403,7 +425,7 @@ namespace UnityEngine
 
 		// The arguments of a binding as they read now: a word naming a field or property from the controller (a parameter that the
 		// inspector binds to an object's member) is the member's value, any other word itself.
-		static string[] Current(Component controller, string[] words)
+		static string[] Current(object controller, string[] words)
 		{
 			string[] now = new string[words.Length];
 			for (int i = 0; i < words.Length; i++)
@@ -417,11 +439,12 @@ namespace UnityEngine
 			return now;
 		}
 
-		// An entry of the list's type made from its constructor that takes one callback, calling the bound method with its arguments.
-		static object NewEntry(Type entryType, Component controller, string binding)
+		// An entry of the list's type: for a script's method without parameters, made from its (script, method name) constructor,
+		// else from its constructor that takes one callback, calling the bound method with its arguments.
+		static object NewEntry(Type entryType, object root, string binding)
 		{
 			int colon = binding.IndexOf(':');
-			object at = colon < 0 ? controller : Resolve(controller, binding.Substring(0, colon));
+			object at = colon < 0 ? root : Resolve(root, binding.Substring(0, colon));
 			string call = binding.Substring(colon + 1);
 			int open = call.IndexOf('(');
 			string method = (open < 0 ? call : call.Substring(0, open)).Trim();
@@ -439,7 +462,7 @@ namespace UnityEngine
 				{
 					foreach (MethodInfo mi in t.GetMethods(AnyInstance | BindingFlags.DeclaredOnly))
 					{
-						args = mi.Name == method ? EngineWorld.ConvertWords(Current(controller, words), mi.GetParameters()) : null;
+						args = mi.Name == method ? EngineWorld.ConvertWords(Current(root, words), mi.GetParameters()) : null;
 						if (args != null)
 						{
 							m = mi;
@@ -453,7 +476,12 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, EngineWorld.ConvertWords(Current(controller, words), m.GetParameters()) ?? args); };
+			ConstructorInfo named = entryType.GetConstructor(new Type[] { typeof(MonoBehaviour), typeof(string) });
+			if (m.GetParameters().Length == 0 && target is MonoBehaviour && named != null)
+			{
+				return named.Invoke(new object[] { target, method });
+			}
+			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, EngineWorld.ConvertWords(Current(root, words), m.GetParameters()) ?? args); };
 			foreach (ConstructorInfo ctor in entryType.GetConstructors())
 			{
 				ParameterInfo[] ps = ctor.GetParameters();

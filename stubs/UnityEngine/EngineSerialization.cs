@@ -384,7 +384,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>A prefab that an asset bundle describes: its tag, its components with the field values given (the rest filled as a
-		/// placeholder's are) and its children, each a placeholder that still supplies what is asked of it.</summary>
+		/// placeholder's are), its children, each a placeholder that still supplies what is asked of it, and the methods its event
+		/// lists call ("bindings", as a scene file's).</summary>
 		internal static GameObject MakeDescribedPrefab(string name, JsonElement description)
 		{
 			GameObject go = MakePrefabPlaceholder(name);
@@ -430,6 +431,11 @@ namespace UnityEngine
 				{
 					Describe(SupplyChild(go, child.GetProperty("name").GetString()), child);
 				}
+			}
+			JsonElement bindings;
+			if (description.TryGetProperty("bindings", out bindings))
+			{
+				EngineSceneViews.Bind("Prefab " + go.name, go, bindings);
 			}
 		}
 

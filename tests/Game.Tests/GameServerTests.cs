@@ -146,6 +146,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AQuestsOopartsDropsOnlyOnce()
+		{
+			Func<Belrador.System.API.Common.Rewards.Drop[]> play = () => {
+				QuestStartResponse start = null;
+				Server.Instance.QuestsStart("Q_E_1", 1, 0).Then(res => { start = res; });
+				Wait(() => start);
+				QuestEndResponse end = null;
+				Server.Instance.QuestsEnd(start.Data.BattleHistoryId, false, false, false, false, 60, new[] { "P1", "P2" }, 0, res => { end = res; }, null);
+				return Wait(() => end).data.rewards.drops;
+			};
+			Assert.Contains(play(), d => d.reward_type == 5 && d.code == "OOP_0002");
+			Assert.DoesNotContain(play(), d => d.reward_type == 5);
+		}
+
+		[Fact]
 		public void ApShortOnQuestStartRejectsWithItsCodeAndSpendsNothing()
 		{
 			lock (s_server.State)

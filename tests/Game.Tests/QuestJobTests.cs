@@ -1,13 +1,15 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// A quest as a player plays it, in-process: from Home the footer's Quest button, a chapter, a quest and its first
-	// level, a helper, the party, the start (AP spent on the server), the battle scene, a retire from the pause menu,
-	// and the Result scene with the server's battle closed; or the battle won by the party by itself (the engine's
-	// trigger and contact messages), then Result with the server's gold paid and the next quest opened.
+	// A quest as a player plays it, in-process: from Home the footer's Quest button, a chapter, a quest and its first level, a
+	// helper, the party, the start (AP spent on the server) and the battle. A retire from the pause menu to Result; a win
+	// (the party fights by itself through the engine's trigger and contact messages) through Result, ItemResult and
+	// PrincessJudge's boxes to Home; a wiped party's continue for a crystal, then the battle's crystal shop when too few are
+	// left; an event quest with a helper who is not a friend: the friend offer, then the story after its ooparts.
 	public class QuestJobTests : IDisposable
 	{
 		public QuestJobTests()
@@ -45,18 +47,11 @@ namespace Game.Tests
 				gold = Walk.Server.State.user.gold;
 			}
 
-			// the chapter, its quest, the first level with its AP cost
-			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
-			Command("send Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone) OnChapterClick", "Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)");
-			Assert.Equal("第一章 旅立ちはじまりの草原", Label("Quest/m_questType/m_RumorPanel/m_chapterName"));
-			Command("send Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone) OnSelect", "Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_labelName");
-			Assert.Equal("3", Label("Quest/m_questType/m_questDetailPanel/m_Level1/AP/Number"));
-			Command("send Quest/m_questType/m_questDetailPanel TransitionToHelperSelectLevel1", "Quest/m_questType/m_questDetailPanel/m_Level1");
-
-			// a helper, then the party screen shows the quest; the start spends its AP on the server
-			Command("send Quest/HelperSelect/m_grid/m_listItemPrefab(Clone) RowSelected", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
+			// the chapter, its quest, the first level and a helper: the party screen shows the quest; the start spends its AP
+			ChooseQuest("m_listItemPrefab(Clone)#1");
 			Assert.Equal("草原の入口", Label("Quest/PartySelect/m_NameLabel"));
-			Command("send Quest/PartySelect GoBattle", "Quest/PartySelect/m_GotoQuestButton");
+			Assert.Equal("3", Label("Quest/PartySelect/m_APLabel"));
+			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
 			Walk.UntilScene<BattleMain>();
 			lock (Walk.Server.State)
 			{
@@ -81,23 +76,60 @@ namespace Game.Tests
 			}
 		}
 
+		// From Home's footer to the party screen: the chapter, the quest's row, its first level and the helper of the row given,
+		// whose name it returns.
+		static string ChooseQuest(string helperRow)
+		{
+			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
+			Command("click Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)", "Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)");
+			Command("click Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_Back", "Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_labelName");
+			Command("click Quest/m_questType/m_questDetailPanel/m_Level1", "Quest/m_questType/m_questDetailPanel/m_Level1/AP/Number");
+			string helper = Label("Quest/HelperSelect/m_grid/" + helperRow + "/m_name");
+			Command("click Quest/HelperSelect/m_grid/" + helperRow, "Quest/HelperSelect/m_grid/" + helperRow + "/m_name");
+			return helper;
+		}
+
+		// The reward dialogs, from the first clear's crystals on, closed, then a tap anywhere (the screen waits for it).
+		static void CloseDialogsAndTap()
+		{
+			Assert.True(Player.RunUntil(() => Walk.Label("OkDialog(Clone)/m_titleLable") == "初回クリア報酬", 60f), "no first clear reward");
+			while (Player.RunUntil(() => GameObject.Find("OkDialog(Clone)/m_okButton") != null, 3f))
+			{
+				Walk.Command("click OkDialog(Clone)/m_okButton");
+			}
+			Walk.Command("click");
+		}
+
+		// The boxes of PrincessJudge opened one by one: the princess's line, the box's effect, her comment, the item's dialog.
+		static void OpenBoxes(int boxes)
+		{
+			if (Player.RunUntil(() => GameObject.Find("Tutorial31_01_Result(Clone)/m_nextButton") != null, 10f))
+			{
+				Walk.Command("click Tutorial31_01_Result(Clone)/m_nextButton");
+			}
+			for (int i = 0; i < boxes; i++)
+			{
+				Command("click PrincessJudge/m_NextButton", "PrincessJudge/m_NextButton");
+				Assert.True(Player.RunUntil(() => GameObject.Find("PrincessJudge/m_NextButton") == null, 10f), "the box did not open");
+				Command("click PrincessJudge/m_NextButton", "PrincessJudge/m_NextButton");
+				Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			}
+		}
+
 		[Fact]
-		public void QuestFromHomeIsWonToResultWithTheRewardsPaid()
+		public void QuestFromHomeIsWonThroughResultItemResultAndPrincessJudgeToHome()
 		{
 			Walk.NewPlayerToHome("Tester");
 			Walk.FinishTutorialAndReturnHome();
-			int gold;
+			int gold, water;
 			lock (Walk.Server.State)
 			{
 				gold = Walk.Server.State.user.gold;
+				water = Walk.Server.State.evolve_materials.Where(m => m.mst_evolve_material_code == "EVO_WATER").Sum(m => m.num);
 				Assert.Null(Walk.Server.State.Quest("Q_1_1_2"));
 			}
-			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
-			Command("send Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone) OnChapterClick", "Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)");
-			Command("send Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone) OnSelect", "Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_labelName");
-			Command("send Quest/m_questType/m_questDetailPanel TransitionToHelperSelectLevel1", "Quest/m_questType/m_questDetailPanel/m_Level1");
-			Command("send Quest/HelperSelect/m_grid/m_listItemPrefab(Clone) RowSelected", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
-			Command("send Quest/PartySelect GoBattle", "Quest/PartySelect/m_GotoQuestButton");
+			Assert.Equal("ロベルト", ChooseQuest("m_listItemPrefab(Clone)#1"));
+			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
 			Walk.UntilScene<BattleMain>();
 
 			// no input: the party fights until the enemies are beaten, and the win ends the quest on the server
@@ -105,13 +137,110 @@ namespace Game.Tests
 			Assert.Equal("草原の入口 ノーマル", Label("Result/m_Title"));
 			int paid = int.Parse(Label("Result/m_Gold"));
 			Assert.True(paid >= 150, "paid " + paid);
-			Assert.True(Player.RunUntil(() => { lock (Walk.Server.State) { return Walk.Server.State.battle == null; } }, 30f), "the battle was not closed");
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(gold + paid, Walk.Server.State.user.gold);
 				Assert.Equal(1, Walk.Server.State.Quest("Q_1_1_1").cleared_times);
 				Assert.NotNull(Walk.Server.State.Quest("Q_1_1_2"));
 			}
+
+			// the bonus badges' tween lets the gauges run, then the first clear's crystals and a tap: the boxes, then PrincessJudge
+			CloseDialogsAndTap();
+			Command("click ItemResult/m_OkButton", "ItemResult/m_OkButton");
+			Walk.UntilScene<PrincessJudge>();
+			OpenBoxes(1);
+			Walk.UntilScene<HomeMain>();
+			lock (Walk.Server.State)
+			{
+				Assert.Equal(water + 1, Walk.Server.State.evolve_materials.Where(m => m.mst_evolve_material_code == "EVO_WATER").Sum(m => m.num));
+			}
+		}
+
+		[Fact]
+		public void WipedPartyContinuesForACrystalThenTooFewCrystalsOpenTheBattleShop()
+		{
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndReturnHome();
+			lock (Walk.Server.State)
+			{
+				// the first quest's enemies beat the party at once; one crystal for one continue
+				foreach (var enemy in Walk.Server.Masters.Rows("quest_enemies").Where(e => (string)e["mst_quest_code"] == "Q_1_1_1"))
+				{
+					enemy["attack"] = 5000;
+					enemy["hp"] = 60000;
+				}
+				Walk.Server.State.user.crystal = 1;
+			}
+			ChooseQuest("m_listItemPrefab(Clone)#1");
+			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
+			Walk.UntilScene<BattleMain>();
+
+			// the wiped party's continue window, a yes: the crystal is spent and the party fights on until it is wiped again
+			const string pause = "BattleTotalUI/m_BattleUIPause";
+			Assert.True(Player.RunUntil(() => Walk.Label(pause + "/m_CrystalLabel") == "（現在の所持数：1個）", 120f), "no wipe");
+			Command("send " + pause + " OnContinueQuest", pause + "/m_ContinueWindow");
+			Command("send " + pause + " OnContinueYes", pause + "/m_CheckWindow");
+			Assert.True(Player.RunUntil(() => GameObject.Find(pause + "/m_ContinueWindow") != null && Walk.Label(pause + "/m_CrystalLabel") == "（現在の所持数：0個）", 120f), "no second wipe");
+			lock (Walk.Server.State)
+			{
+				Assert.Equal(0, Walk.Server.State.user.crystal);
+				Assert.Equal(1, Walk.Server.State.battle.continues);
+			}
+
+			// no crystal left: the server refuses, and a yes opens the battle's crystal shop in place of the pause
+			Command("send " + pause + " OnContinueQuest", pause + "/m_ContinueWindow");
+			Command("send " + pause + " OnContinueYes", pause + "/m_CheckWindow");
+			Assert.True(Player.RunUntil(() => Walk.Label("YesNoDialog(Clone)/m_descriptionLable") == "クリスタルが足りません\nクリスタルショップに移動しますか？", 30f), "no shop offer");
+			Walk.Command("click YesNoDialog(Clone)/m_yesButton");
+			Command("send AgeVerification(Clone) OnOver19", "AgeVerification(Clone)");
+			Assert.Equal("クリスタル1個", Label("BattleTotalUI/BattleShop/m_Grid/m_CrystalFrame(Clone)#1/m_NameLabel"));
+			Assert.Null(GameObject.Find(pause));
+
+			// the shop closed, the pause is back; giving up loses the quest
+			Walk.Command("send BattleTotalUI/BattleShop OnEnd");
+			Command("send " + pause + " OnContinueNo", pause + "/m_CheckWindow");
+			Command("send " + pause + " OnContinueEndQuest", pause + "/m_ContinueWindow");
+			Command("send " + pause + " OnEndQuestYes", pause + "/m_RerireWindow");
+			Command("send " + pause + "/m_SerifFrame OnSkip", pause + "/m_SerifFrame");
+			Walk.UntilScene<Result>();
+			Assert.True(Player.RunUntil(() => { lock (Walk.Server.State) { return Walk.Server.State.battle == null; } }, 30f), "the battle was not closed");
+		}
+
+		[Fact]
+		public void EventQuestWithAHelperWhoIsNotAFriendEndsInAFriendOfferAndTheOopartsStory()
+		{
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndReturnHome();
+
+			// the Event tab's second row, its first level, the second helper
+			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
+			Command("click Quest/m_questType/m_EventObjOff", "Quest/m_questType/m_EventObjOff");
+			Assert.Equal("竜の谷の異変", Label("Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#2/m_labelName"));
+			Walk.Command("click Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#2/m_Back");
+			Command("click Quest/m_questType/m_questDetailPanel/m_Level1", "Quest/m_questType/m_questDetailPanel/m_Level1/AP/Number");
+			Assert.Equal("シオン", Label("Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)#2/m_name"));
+			Assert.NotNull(GameObject.Find("Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)#2/m_Guset"));
+			Walk.Command("click Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)#2");
+			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
+			Walk.UntilScene<Result>(300f);
+
+			// the ooparts and the crystal of water in their boxes, then the offer to the helper
+			CloseDialogsAndTap();
+			Command("click ItemResult/m_OkButton", "ItemResult/m_OkButton");
+			Walk.UntilScene<PrincessJudge>();
+			OpenBoxes(2);
+			Assert.Equal("シオン", Label("FriendDialog(Clone)/m_HelpUserName"));
+			Walk.Command("click FriendDialog(Clone)/m_yesButton");
+			Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			lock (Walk.Server.State)
+			{
+				Assert.True(Walk.Server.State.players.Single(p => p.name == "シオン").offer_sent);
+				Assert.Contains(Walk.Server.State.items, i => i.mst_item_code == "OOP_0002");
+			}
+
+			// the quest's story after the ooparts, then Home
+			Walk.UntilScene<AfterShortStory>();
+			Walk.UntilScene<HomeMain>();
 		}
 	}
 }

@@ -61,24 +61,24 @@ namespace Game.Tests
 			RunUntilLabel("Shop/m_unitCountMax", (maxUnits + 5).ToString());
 			RunUntilLabel("CommonUI/m_crystal", (crystal - 1).ToString());
 
-			// AP 5 filled up for 1 crystal
+			// AP 5 filled up for 10 crystals
 			Assert.Equal("5", Walk.Label("CommonUI/m_currentStamina"));
 			Walk.Command("send Shop OnRecoverStamina");
 			Walk.Command("click Shop/m_staminaRecoverDialog/m_yesButton");
 			RunUntilLabel("CommonUI/m_currentStamina", maxStamina.ToString());
-			RunUntilLabel("CommonUI/m_crystal", (crystal - 2).ToString());
+			RunUntilLabel("CommonUI/m_crystal", (crystal - 11).ToString());
 
 			// the item shop lists the items of the list (the AP potion first) and sells one for 1 crystal
 			Walk.Command("send Shop OnPurchaseItem");
 			RunUntilLabel("Itemshop/m_grid/m_itemPrefab(Clone)/m_nameLabel", "APポーション");
 			Walk.Command("click Itemshop/m_grid/m_itemPrefab(Clone)/m_submitButton");
 			Walk.Command("click Itemshop/m_purchaseDialog/m_yesButton");
-			RunUntilLabel("CommonUI/m_crystal", (crystal - 3).ToString());
+			RunUntilLabel("CommonUI/m_crystal", (crystal - 12).ToString());
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(maxUnits + 5, Walk.Server.State.user.max_units);
 				Assert.Equal(maxStamina, Walk.Server.State.Stamina());
-				Assert.Equal(crystal - 3, Walk.Server.State.user.crystal);
+				Assert.Equal(crystal - 12, Walk.Server.State.user.crystal);
 				Assert.Equal(potions + 1, Walk.Server.State.items.Count(i => i.mst_item_code == "ITEM_AP_SMALL"));
 			}
 		}
