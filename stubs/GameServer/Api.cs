@@ -64,6 +64,8 @@ namespace GameServer
 			AddItemRoutes();
 			AddUnitRoutes();
 			AddQuestRoutes();
+			AddRankingRoutes();
+			AddRaidRoutes();
 			AddGachaShopRoutes();
 			AddSocialRoutes();
 			AddOtherRoutes();

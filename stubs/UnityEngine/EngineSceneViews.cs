@@ -205,13 +205,7 @@ namespace UnityEngine
 					PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(entry.Name)), entry.Name.Substring(entry.Name.LastIndexOf('.') + 1), out owner);
 					if (f != null)
 					{
-						// a field the scene leaves empty holds no object: the one the filling made for it goes
-						GameObject made = entry.Value.ValueKind == JsonValueKind.Null ? AsGameObject(f.GetValue(owner)) : null;
-						if (!(made is null) && made.name == f.Name)
-						{
-							EngineWorld.DestroyNow(made);
-						}
-						f.SetValue(owner, EngineJson.Convert(entry.Value, f.FieldType));
+						SetField(f, owner, EngineJson.Convert(entry.Value, f.FieldType));
 					}
 					else if (p != null)
 					{
@@ -264,7 +258,8 @@ namespace UnityEngine
 			return p != null && p.CanWrite ? p : null;
 		}
 
-		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference.</summary>
+		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference
+		/// (a GameObject field the object of a component reached, a component field that object's component of its type).</summary>
 		internal static void Link(string scene, Component controller)
 		{
 			JsonElement? view = Read(scene);
@@ -278,10 +273,10 @@ namespace UnityEngine
 				object owner;
 				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
-				if (f != null && value is GameObject && typeof(Component).IsAssignableFrom(f.FieldType))
+				if (f != null && !f.FieldType.IsInstanceOfType(value) && AsGameObject(value) != null)
 				{
-					// a field of a script's type holds that script of the object reached
-					value = ((GameObject)value).GetComponent(f.FieldType);
+					// a field of an object's other type holds that object (a GameObject) or its component of the type, as a scene's do
+					value = f.FieldType == typeof(GameObject) ? AsGameObject(value) : (object)AsGameObject(value).GetComponent(f.FieldType);
 				}
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
@@ -292,15 +287,24 @@ namespace UnityEngine
 			}
 		}
 
-		// Sets a field that the scene fills; the object laid out for the field while it was empty gives way (its scripts never wake).
+		// Sets a field the scene file names; the blank object the stand-in made only to fill it (a child named after the field)
+		// goes, as the scene has no such object.
 		static void SetField(FieldInfo f, object owner, object value)
 		{
-			GameObject laidOut = AsGameObject(f.GetValue(owner));
+			GameObject blank = AsGameObject(f.GetValue(owner));
 			f.SetValue(owner, value);
-			if (!(laidOut is null) && laidOut.m_fillerMade && laidOut.name == f.Name && laidOut != AsGameObject(value))
+			if (blank is null || !blank.m_fillerMade || blank.name != f.Name || blank.transform.parent != AsGameObject(owner)?.transform)
 			{
-				EngineWorld.DestroyNow(laidOut);
+				return;
 			}
+			for (Transform t = AsGameObject(value)?.transform; !(t is null); t = t.parent)
+			{
+				if (t == blank.transform)
+				{
+					return;
+				}
+			}
+			EngineWorld.DestroyNow(blank);
 		}
 
 		/// <summary>Adds to each named event list (a field path from the controller: a button's onClick, a tween's onFinished, an
@@ -313,27 +317,30 @@ namespace UnityEngine
 			JsonElement bindings;
 			if (view != null && view.Value.TryGetProperty("bindings", out bindings))
 			{
-				Bind("Scene " + scene, controller, bindings);
+				Bind(bindings, controller, "Scene " + scene);
 			}
 		}
 
-		/// <summary>The same for the bindings of a described prefab ("bindings" beside its "components"), the paths from its root
-		/// object; an entry without arguments is kept as the script and the method's name, so that a copy of the prefab calls its own.</summary>
-		internal static void Bind(string where, object root, JsonElement bindings)
+		/// <summary>The same for the bindings of a described prefab, its paths and methods from the root of each copy made of it.</summary>
+		internal static void Bind(JsonElement bindings, object controller, string where)
 		{
 			foreach (JsonProperty binding in bindings.EnumerateObject())
 			{
-				IList list = Resolve(root, binding.Name) as IList;
+				IList list = Resolve(controller, binding.Name) as IList;
 				Type entryType = list == null || !list.GetType().IsGenericType ? null : list.GetType().GetGenericArguments()[0];
 				foreach (JsonElement e in binding.Value.ValueKind == JsonValueKind.Array ? (System.Collections.Generic.IEnumerable<JsonElement>)binding.Value.EnumerateArray() : new JsonElement[] { binding.Value })
 				{
-					object entry = entryType == null ? null : NewEntry(entryType, root, e.GetString());
+					object entry = entryType == null ? null : NewEntry(entryType, controller, e.GetString());
 					if (entry == null)
 					{
 						Debug.LogWarning(where + ": cannot bind " + binding.Name + " to " + e.GetString());
 						continue;
 					}
-					list.Add(entry);
+					// a copy of a copy already holds the entry its original had
+					if (!list.Contains(entry))
+					{
+						list.Add(entry);
+					}
 				}
 			}
 		}
@@ -440,11 +447,12 @@ namespace UnityEngine
 		}
 
 		// An entry of the list's type: for a script's method without parameters, made from its (script, method name) constructor,
-		// else from its constructor that takes one callback, calling the bound method with its arguments.
-		static object NewEntry(Type entryType, object root, string binding)
+		// as the inspector keeps it, so that a copy of the object calls its own script; else from its constructor that takes one
+		// callback, calling the bound method with its arguments.
+		static object NewEntry(Type entryType, object controller, string binding)
 		{
 			int colon = binding.IndexOf(':');
-			object at = colon < 0 ? root : Resolve(root, binding.Substring(0, colon));
+			object at = colon < 0 ? controller : Resolve(controller, binding.Substring(0, colon));
 			string call = binding.Substring(colon + 1);
 			int open = call.IndexOf('(');
 			string method = (open < 0 ? call : call.Substring(0, open)).Trim();
@@ -462,7 +470,7 @@ namespace UnityEngine
 				{
 					foreach (MethodInfo mi in t.GetMethods(AnyInstance | BindingFlags.DeclaredOnly))
 					{
-						args = mi.Name == method ? EngineWorld.ConvertWords(Current(root, words), mi.GetParameters()) : null;
+						args = mi.Name == method ? EngineWorld.ConvertWords(Current(controller, words), mi.GetParameters()) : null;
 						if (args != null)
 						{
 							m = mi;
@@ -481,7 +489,7 @@ namespace UnityEngine
 			{
 				return named.Invoke(new object[] { target, method });
 			}
-			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, EngineWorld.ConvertWords(Current(root, words), m.GetParameters()) ?? args); };
+			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, EngineWorld.ConvertWords(Current(controller, words), m.GetParameters()) ?? args); };
 			foreach (ConstructorInfo ctor in entryType.GetConstructors())
 			{
 				ParameterInfo[] ps = ctor.GetParameters();
