@@ -336,7 +336,11 @@ namespace UnityEngine
 						Debug.LogWarning(where + ": cannot bind " + binding.Name + " to " + e.GetString());
 						continue;
 					}
-					list.Add(entry);
+					// a copy of a copy already holds the entry its original had
+					if (!list.Contains(entry))
+					{
+						list.Add(entry);
+					}
 				}
 			}
 		}
@@ -442,7 +446,9 @@ namespace UnityEngine
 			return now;
 		}
 
-		// An entry of the list's type made from its constructor that takes one callback, calling the bound method with its arguments.
+		// An entry of the list's type: for a script's method without parameters, made from its (script, method name) constructor,
+		// as the inspector keeps it, so that a copy of the object calls its own script; else from its constructor that takes one
+		// callback, calling the bound method with its arguments.
 		static object NewEntry(Type entryType, object controller, string binding)
 		{
 			int colon = binding.IndexOf(':');
@@ -477,6 +483,11 @@ namespace UnityEngine
 			if (m == null)
 			{
 				return null;
+			}
+			ConstructorInfo named = entryType.GetConstructor(new Type[] { typeof(MonoBehaviour), typeof(string) });
+			if (m.GetParameters().Length == 0 && target is MonoBehaviour && named != null)
+			{
+				return named.Invoke(new object[] { target, method });
 			}
 			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, EngineWorld.ConvertWords(Current(controller, words), m.GetParameters()) ?? args); };
 			foreach (ConstructorInfo ctor in entryType.GetConstructors())
