@@ -1986,7 +1986,8 @@ public class BattleMain : MonoBehaviour {
 		}
 		// 祝福起動
 		else if (17 == TutorialProgress.CurrentPhaseNo.Value) {
-			if (m_BlessOK) {
+			// 祝福の説明は一度だけ（説明のあとはゲージが満タンになっても普通に祝福する）
+			if (1 == m_TutoSeq && m_BlessOK) {
 				return true;
 			}
 		}

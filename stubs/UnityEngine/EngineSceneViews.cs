@@ -1,4 +1,4 @@
-// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds, or, for a plain serializable class, which lay out one element each), the values it sets ("values": path of a field or property -> value; "inactive": paths of the objects that start hidden), the handlers its inspector binds ("bindings": path of an event list -> "Method", "path:Method" or "Method(arguments)", an argument naming a field or property path read when the handler runs, or a list of them, added to that list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
+// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds, or, for a plain serializable class, which lay out one element each), the values it sets ("values": path of a field or property -> value; "inactive": paths of the objects that start hidden; "prefabs": paths of the objects that are prefabs its scripts copy, assets outside the scene that never wake), the handlers its inspector binds ("bindings": path of an event list -> "Method", "path:Method" or "Method(arguments)", an argument naming a field or property path read when the handler runs, or a list of them, added to that list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
 using System;
 using System.Collections;
 using System.IO;
@@ -165,11 +165,24 @@ namespace UnityEngine
 				int i = 0;
 				foreach (JsonElement e in entry.Value.EnumerateArray())
 				{
-					GameObject child = EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
+					// a child the scene laid out already ("children", with its "components") is the element, else one is laid out
+					GameObject child = LaidOut(AsGameObject(owner), e.GetString()) ?? EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
 					array.SetValue(et == typeof(GameObject) ? child : typeof(Component).IsAssignableFrom(et) ? child.GetComponent(et) : PlainValue(et, child), i++);
 				}
 				f.SetValue(owner, array);
 			}
+		}
+
+		static GameObject LaidOut(GameObject parent, string name)
+		{
+			foreach (Transform child in parent.transform)
+			{
+				if (child.name == name)
+				{
+					return child.gameObject;
+				}
+			}
+			return null;
 		}
 
 		// An element of a plain serializable class laid out as the object: its scene objects (components, GameObjects) are
@@ -191,7 +204,7 @@ namespace UnityEngine
 
 		/// <summary>Sets what the scene file sets besides objects (before the scene wakes): each "values" path from the controller,
 		/// its last part a field or property of the object reached or of one of its components, to the value given; each object of
-		/// "inactive" starts hidden.</summary>
+		/// "inactive" starts hidden, each of "prefabs" is an asset outside the scene (a row a list copies).</summary>
 		internal static void SetValues(string scene, Component controller)
 		{
 			JsonElement? view = Read(scene);
@@ -230,6 +243,29 @@ namespace UnityEngine
 					}
 					go.SetActiveRaw(false);
 				}
+			}
+			JsonElement prefabs;
+			if (view != null && view.Value.TryGetProperty("prefabs", out prefabs))
+			{
+				foreach (JsonElement path in prefabs.EnumerateArray())
+				{
+					GameObject go = AsGameObject(Resolve(controller, path.GetString()));
+					if (go is null)
+					{
+						Debug.LogWarning("Scene " + scene + ": no object at " + path.GetString());
+						continue;
+					}
+					MakeAsset(go);
+				}
+			}
+		}
+
+		static void MakeAsset(GameObject go)
+		{
+			go.m_isAsset = true;
+			foreach (Transform child in go.transform)
+			{
+				MakeAsset(child.gameObject);
 			}
 		}
 
