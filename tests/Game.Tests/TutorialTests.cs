@@ -8,14 +8,10 @@ namespace Game.Tests
 	{
 		// Boots a screen as a fresh start of the player does (the common UI's loaded flag is static)
 		// and runs frames until its Start has finished.
-		static void BootScreen(string scene, Action<BelradorUIMain> beforeStart = null)
+		static void BootScreen(string scene)
 		{
 			CommonUIMain.Destroy();
 			Player.Boot(scene);
-			if (beforeStart != null)
-			{
-				beforeStart(GameObject.Find(scene).GetComponent<BelradorUIMain>());
-			}
 			Player.RunFrames(30);
 		}
 
@@ -58,21 +54,6 @@ namespace Game.Tests
 			Player.Execute("click Tutorial18_Home(Clone)/m_nextButton");
 			Assert.Equal((int)Tutorial.Phase.No19_LoginBonus, TutorialProgress.CurrentPhaseNo.Value);
 			Assert.True(Player.RunUntil(() => Application.loadedLevelName == "LoginBonus", 5f));
-		}
-
-		[Fact]
-		public void FinishedScreenHelpIsNotShownAgain()
-		{
-			PlayerPrefs.DeleteAll();
-			TutorialProgress.Finish();
-			BootScreen("Home", main => main.m_tutorialCode = "Help_Home");
-			Assert.NotNull(GameObject.Find("Help_Home(Clone)"));
-			Player.Execute("click Help_Home(Clone)/m_nextButton");
-			Assert.Null(GameObject.Find("Help_Home(Clone)"));
-			Assert.True(TutorialStatus.IsFinished("Help_Home"));
-
-			BootScreen("Home", main => main.m_tutorialCode = "Help_Home");
-			Assert.Null(GameObject.Find("Help_Home(Clone)"));
 		}
 
 		[Theory]

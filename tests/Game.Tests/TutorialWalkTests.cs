@@ -220,5 +220,60 @@ namespace Game.Tests
 				Assert.True(Walk.Server.State.user.tutorial_completed);
 			}
 		}
+	
+		[Fact]
+		public void ScreenHelpShowsOnceAfterTheTutorial()
+		{
+			const string Help = "Tutorial32_01_PrincessRoom(Clone)";
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndReturnHome();
+
+			// the princess room's help (its scene's code) on the first visit, read and closed
+			Tap("Home/m_princess");
+			Walk.UntilScene<PrincessRoomMain>();
+			Next("Tutorial32_01_PrincessRoom");
+			Assert.True(Player.RunUntil(() => GameObject.Find(Help) == null, 5f), "the help stays");
+			Assert.True(TutorialStatus.IsFinished("Tutorial32_01_PrincessRoom"));
+
+			// not again on the next visit
+			Tap("CommonUI/m_homeButton");
+			Walk.UntilScene<HomeMain>();
+			Tap("Home/m_princess");
+			Walk.UntilScene<PrincessRoomMain>();
+			Player.RunFrames(120);
+			Assert.Null(GameObject.Find(Help));
+		}
+	
+		[Fact]
+		public void ChapterBattleHelpWaitsForTheArrowItPointsAt()
+		{
+			const string Time = "BattleTotalUI/m_BattleUI/m_TimeLabel";
+			Walk.NewPlayerToHome("Tester");
+			lock (Walk.Server.State)
+			{
+				Walk.Server.State.quests.Add(new GameServer.QuestRecord { mst_quest_code = "Q_1_1_2" });
+			}
+			Walk.FinishTutorialAndReturnHome();
+
+			// the chapter's second quest: its battle shows the help once, then points at the run buttons and waits
+			Tap("CommonUI/m_questButton");
+			Tap("Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)");
+			Assert.True(Player.RunUntil(() => Walk.Label("Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)#1/m_labelName") != null, 30f), "no quests");
+			int row = Walk.Label("Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)#1/m_labelName") == "草原の奥" ? 1 : 2;
+			Tap("Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)#" + row + "/m_Back");
+			Tap("Quest/m_questType/m_questDetailPanel/m_Level1");
+			Tap("Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)#1");
+			Tap("Quest/PartySelect/m_GotoQuestButton");
+			Next("Tutorial27_01_Battle", 120f);
+			Assert.True(Player.RunUntil(() => GameObject.Find("BattleTotalUI/m_BattleUI/m_Hand2Object") != null, 10f), "no hands on the run buttons");
+			string waiting = Walk.Label(Time);
+			Player.RunFrames(300);
+			Assert.Equal(waiting, Walk.Label(Time));
+
+			Tap("BattleTotalUI/m_BattleUI/m_OperationPanel/m_Right");
+			Assert.Null(GameObject.Find("BattleTotalUI/m_BattleUI/m_Hand2Object"));
+			Assert.True(Player.RunUntil(() => Walk.Label(Time) != waiting, 10f), "the battle still waits");
+			Assert.True(TutorialStatus.IsFinished("Tutorial27_01_Battle"));
+		}
 	}
 }
