@@ -186,9 +186,10 @@ public class Result : BelradorUIMain
             yield break;
         }
 
-        // Tutorial phase 4 clears every clear bonus. It runs before ResultStart, so the server
-        // receives false for all four bonuses and no bonus percentage is shown.
-        if (TutorialProgress.CurrentPhaseNo.Value == 4)
+        // The first tutorial battle (phase 3, still current until the quest's end answers) clears
+        // every clear bonus. It runs before ResultStart, so the server receives false for all four
+        // bonuses and no bonus percentage is shown.
+        if (TutorialProgress.CurrentPhaseNo.Value == 3)
         {
             BattleData.GetResultData().BonusSpeed = false;
             BattleData.GetResultData().BonusNoDie = false;
