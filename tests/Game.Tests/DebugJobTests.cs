@@ -78,7 +78,7 @@ namespace Game.Tests
 			// the rumor chapters: the castle's section, opened, above the first one
 			Walk.FinishTutorialAndBootHome();
 			Walk.UntilScene<HomeMain>();
-			Walk.Command("click CommonUI/m_questButton", "CommonUI/m_questButton", 30);
+			Walk.Command("click CommonUI/m_footerMenu/m_questButton", "CommonUI/m_footerMenu/m_questButton", 30);
 			const string chapters = "Quest/m_questType/m_RumorChapterPanel/m_Grid/";
 			Assert.True(Player.RunUntil(() => Walk.Label(chapters + "m_ChapterObj(Clone)#2/m_ChapterName") != null, 60f), "one chapter");
 			Assert.Equal("第一章 旅立ち 霧の古城", Walk.Label(chapters + "m_ChapterObj(Clone)#1/m_ChapterName"));

@@ -31,7 +31,7 @@ namespace Game.Tests
 			Walk.NewPlayerToHome("Tester");
 			Walk.FinishTutorialAndReturnHome();
 
-			Walk.Command("click CommonUI/m_partyButton");
+			Walk.Command("click CommonUI/m_footerMenu/m_partyButton");
 			Walk.Command("click PartyMenu/m_MemberStrange", "PartyMenu/m_MemberStrange");
 			Walk.Command("click MemberStrange/m_BaseSelect/m_Grid/UnitIcon(Clone)#3", "MemberStrange/m_BaseSelect/m_Grid/UnitIcon(Clone)#8");
 			Assert.True(Player.RunUntil(() => GameObject.Find(Materials + "#4/m_level") != null, 30f), "no materials listed");
@@ -70,7 +70,7 @@ namespace Game.Tests
 				&& GameObject.Find("MemberStrange/m_MemberSelect/m_BaseUnitNextLv") != null, 30f), "the result dialog stays");
 			Assert.Equal((toNext - givenExp).ToString(), Walk.Label("MemberStrange/m_MemberSelect/m_BaseUnitNextLv"));
 			Assert.Equal("0/10", Walk.Label("MemberStrange/m_MemberSelect/m_SelectNumber"));
-			Assert.Equal((gold - spentGold).ToString(), Walk.Label("CommonUI/m_gold"));
+			Assert.Equal((gold - spentGold).ToString(), Walk.Label("CommonUI/m_statusPanel/m_gold"));
 			lock (Walk.Server.State)
 			{
 				Assert.All(materialIds, id => Assert.Null(Walk.Server.State.Unit(id)));

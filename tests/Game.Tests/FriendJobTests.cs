@@ -39,11 +39,11 @@ namespace Game.Tests
 			Walk.FinishTutorialAndReturnHome();
 
 			// Home's footer shows the pending offer; the menu shows both counts and clears the footer's
-			Assert.True(Player.RunUntil(() => Walk.Label("CommonUI/m_friendOfferCountLabel") == "1", 60f), "no offer count on Home");
-			Walk.Command("click CommonUI/m_friendButton", "CommonUI/m_friendButton");
+			Assert.True(Player.RunUntil(() => Walk.Label("CommonUI/m_footerMenu/m_friendOfferCountLabel") == "1", 60f), "no offer count on Home");
+			Walk.Command("click CommonUI/m_footerMenu/m_friendButton", "CommonUI/m_footerMenu/m_friendButton");
 			Assert.True(Player.RunUntil(() => Walk.Label("FriendMenu/m_FriendConsentLabel") == "1+", 60f), "no offer count in the menu");
 			Assert.Equal("1+", Walk.Label("FriendMenu/m_FriendListLabel"));
-			Assert.Equal("", Walk.Label("CommonUI/m_friendOfferCountLabel"));
+			Assert.Equal("", Walk.Label("CommonUI/m_footerMenu/m_friendOfferCountLabel"));
 
 			// an unknown knights ID is refused (406); a known one finds its player, who gets the offer
 			bool notFound = false;
@@ -66,10 +66,10 @@ namespace Game.Tests
 			}
 
 			// the menu opened again from Home shows the new counts
-			Walk.Command("click CommonUI/m_homeButton", "CommonUI/m_homeButton");
+			Walk.Command("click CommonUI/m_footerMenu/m_homeButton", "CommonUI/m_footerMenu/m_homeButton");
 			Walk.UntilScene<HomeMain>(60f);
 			Player.RunFrames(30);
-			Walk.Command("click CommonUI/m_friendButton", "CommonUI/m_friendButton");
+			Walk.Command("click CommonUI/m_footerMenu/m_friendButton", "CommonUI/m_footerMenu/m_friendButton");
 			Assert.True(Player.RunUntil(() => Walk.Label("FriendMenu/m_FriendListLabel") == "2+", 60f), "friend count not changed");
 			Assert.Equal("", Walk.Label("FriendMenu/m_FriendConsentLabel"));
 		}

@@ -48,7 +48,7 @@ namespace Game.Tests
 			Walk.FinishTutorialAndBootHome();
 
 			// the footer's Gacha button, then the pro scout's banner on the gacha menu
-			Command("click CommonUI/m_gatchaButton", "CommonUI/m_gatchaButton");
+			Command("click CommonUI/m_footerMenu/m_gatchaButton", "CommonUI/m_footerMenu/m_gatchaButton");
 			Command("click GC_PROSCOUT", "GC_PROSCOUT");
 			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_ProScoutTotalTicketLabel") != null && Walk.Label("Gacha/m_ProScoutTotalTicketLabel") != "", 60f), "no pro scout");
 			int crystal, units;
@@ -63,13 +63,13 @@ namespace Game.Tests
 			// the owned ticket pays the first draw, crystals the second
 			string first = Draw();
 			Assert.Equal("0", Walk.Label("Gacha/m_ProScoutTotalTicketLabel"));
-			Assert.Equal(crystal.ToString(), Walk.Label("CommonUI/m_crystal"));
+			Assert.Equal(crystal.ToString(), Walk.Label("CommonUI/m_statusPanel/m_crystal"));
 			string second = Draw();
 			int price = int.Parse(Walk.Label("Gacha/m_ProScoutCrystalLabel"));
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(crystal - price, Walk.Server.State.user.crystal);
-				Assert.Equal((crystal - price).ToString(), Walk.Label("CommonUI/m_crystal"));
+				Assert.Equal((crystal - price).ToString(), Walk.Label("CommonUI/m_statusPanel/m_crystal"));
 				Assert.Equal(0, Walk.Server.State.items.Count(i => i.mst_item_code == "ITEM_PROSCOUT_TICKET"));
 				Assert.Equal(units + 2, Walk.Server.State.units.Count);
 				Assert.Equal(new[] { first, second }, Walk.Server.State.units.Skip(units).Select(u => u.mst_unit_code).ToArray());
@@ -81,7 +81,7 @@ namespace Game.Tests
 		{
 			Walk.NewPlayerToHome("Tester");
 			Walk.FinishTutorialAndBootHome();
-			Command("click CommonUI/m_gatchaButton", "CommonUI/m_gatchaButton");
+			Command("click CommonUI/m_footerMenu/m_gatchaButton", "CommonUI/m_footerMenu/m_gatchaButton");
 			Command("click " + banner, banner);
 		}
 
@@ -102,7 +102,7 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_LotCheckWindow/ItemIcon(Clone)") != null, 60f), "no drawn weapon shown");
 			string code = GameObject.Find("Gacha/m_LotCheckWindow/ItemIcon(Clone)").GetComponent<ItemIcon>().WeaponData.Code;
 			Command("send Gacha OnListButton", "Gacha/m_LotCheckWindow");
-			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_Weapon") != null && Walk.Label("CommonUI/m_crystal") == (crystal - 5).ToString(), 60f), "the gacha did not show again");
+			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_Weapon") != null && Walk.Label("CommonUI/m_statusPanel/m_crystal") == (crystal - 5).ToString(), 60f), "the gacha did not show again");
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(crystal - 5, Walk.Server.State.user.crystal);
@@ -143,7 +143,7 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_LotTenCheckWindow/UnitIcon(Clone)#10") != null, 60f), "no ten units shown");
 			string[] drawn = Enumerable.Range(1, 10).Select(i => ((Unit)GameObject.Find("Gacha/m_LotTenCheckWindow/UnitIcon(Clone)#" + i).GetComponent<UnitIcon>().IconSource).Code).ToArray();
 			Command("send Gacha OnListButton", "Gacha/m_LotTenCheckWindow");
-			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_SpecialBox") != null && Walk.Label("CommonUI/m_crystal") == "0", 60f), "the gacha did not show again");
+			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_SpecialBox") != null && Walk.Label("CommonUI/m_statusPanel/m_crystal") == "0", 60f), "the gacha did not show again");
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(drawn, Walk.Server.State.units.Skip(units).Select(u => u.mst_unit_code).ToArray());

@@ -27,7 +27,7 @@ namespace Game.Tests
 		{
 			Walk.NewPlayerToHome("Tester");
 			Walk.FinishTutorialAndReturnHome();
-			Walk.Command("click CommonUI/m_partyButton");
+			Walk.Command("click CommonUI/m_footerMenu/m_partyButton");
 			Walk.Command("click PartyMenu/" + button, "PartyMenu/m_MemberStrange");
 		}
 
@@ -91,7 +91,7 @@ namespace Game.Tests
 			Assert.Equal("6/30", Walk.Label(Scene + "m_OrganizationSub/m_CostMax"));
 
 			// leaving saves the sub-party; Home shows party A's new member
-			Click("CommonUI/m_homeButton");
+			Click("CommonUI/m_footerMenu/m_homeButton");
 			Walk.UntilScene<HomeMain>();
 			Assert.True(Player.RunUntil(() => GameObject.Find("Home/m_unit2/mag008(Clone)") != null, 30f), "party A not on Home");
 			lock (Walk.Server.State)
@@ -131,7 +131,7 @@ namespace Game.Tests
 			Assert.Equal("保護されている団員は選択出来ません。", Dialog());
 
 			// retiring lists neither locked unit (nor the party's three)
-			Click("CommonUI/m_partyButton");
+			Click("CommonUI/m_footerMenu/m_partyButton");
 			Click("PartyMenu/m_MemberObj/MemberLeave");
 			Assert.True(Player.RunUntil(() => Walk.Label("MemberLeave/m_UnitListMax") == "3", 30f), "no retire list");
 			lock (Walk.Server.State)
@@ -158,7 +158,7 @@ namespace Game.Tests
 			Assert.Equal("Lv.3", Walk.Label(List + "#7/m_level"));
 
 			// the choice is kept: the next list opens sorted so
-			Click("CommonUI/m_partyButton");
+			Click("CommonUI/m_footerMenu/m_partyButton");
 			Click("PartyMenu/m_MemberObj/MemberLeave");
 			Assert.True(Player.RunUntil(() => Walk.Label("MemberLeave/m_SortLabel") == "レベル / 昇順", 30f), "sort not kept");
 			Assert.Equal(4, SortSetting.UnitListSortField.Value);
@@ -250,7 +250,7 @@ namespace Game.Tests
 			Click("YesNoDialog(Clone)/m_yesButton");
 			Assert.Contains(sum + "ゴールドを", Dialog());
 			Assert.True(Player.RunUntil(() => Walk.Label("MemberLeave/m_UnitListMax") == "3", 30f), "the list keeps them");
-			Assert.Equal((gold + sum).ToString(), Walk.Label("CommonUI/m_gold"));
+			Assert.Equal((gold + sum).ToString(), Walk.Label("CommonUI/m_statusPanel/m_gold"));
 			lock (Walk.Server.State)
 			{
 				Assert.Null(Walk.Server.State.Unit(first));

@@ -31,12 +31,12 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("CommonUI/m_presentCount") != null && Walk.Label("CommonUI/m_presentCount").Length > 0, 60f), "no present count on Home");
 			Assert.Equal("2", Walk.Label("CommonUI/m_presentCount"));
 
-			// the list, then the first present received
+			// the list (which hides the status panel), then the first present received
+			int crystal = int.Parse(Walk.Label("CommonUI/m_statusPanel/m_crystal"));
+			int gold = int.Parse(Walk.Label("CommonUI/m_statusPanel/m_gold"));
 			Walk.Command("click CommonUI/m_messageBox", "CommonUI/m_messageBox");
 			Walk.Command("click " + Row + "m_submitButton", Row + "m_submitButton");
 			string body = Walk.Label(Row + "m_descriptionLabel");
-			int crystal = int.Parse(Walk.Label("CommonUI/m_crystal"));
-			int gold = int.Parse(Walk.Label("CommonUI/m_gold"));
 			Walk.Command("click YesNoDialog(Clone)/m_yesButton", "YesNoDialog(Clone)/m_yesButton");
 			Assert.True(Player.RunUntil(() => Walk.Label("CommonUI/m_presentCount") == "1" && Walk.Label(Row + "m_submitButtonLabel") == "開く", 30f), "the list did not follow the receive");
 			lock (Walk.Server.State)
@@ -44,7 +44,6 @@ namespace Game.Tests
 				var first = Walk.Server.State.presents.Single(p => p.body == body);
 				Assert.NotNull(first.received_at);
 				Assert.Equal(crystal + first.reward_num, Walk.Server.State.user.crystal);
-				Assert.Equal(Walk.Server.State.user.crystal.ToString(), Walk.Label("CommonUI/m_crystal"));
 			}
 
 			// the rest at once
@@ -59,8 +58,12 @@ namespace Game.Tests
 				var rest = Walk.Server.State.presents.Single(p => p.body != body);
 				Assert.NotNull(rest.received_at);
 				Assert.Equal(gold + rest.reward_num, Walk.Server.State.user.gold);
-				Assert.Equal(Walk.Server.State.user.gold.ToString(), Walk.Label("CommonUI/m_gold"));
 			}
+
+			// back on Home the status panel shows what came
+			Walk.Command("click CommonUI/m_backButton");
+			Assert.True(Player.RunUntil(() => Walk.Label("CommonUI/m_statusPanel/m_gold") == Walk.Server.State.user.gold.ToString(), 30f), "the gold shown stayed");
+			Assert.Equal(Walk.Server.State.user.crystal.ToString(), Walk.Label("CommonUI/m_statusPanel/m_crystal"));
 		}
 	}
 }

@@ -80,7 +80,7 @@ namespace Game.Tests
 		// whose name it returns.
 		static string ChooseQuest(string helperRow)
 		{
-			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
+			Command("click CommonUI/m_footerMenu/m_questButton", "CommonUI/m_footerMenu/m_questButton");
 			Command("click Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)", "Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)");
 			Command("click Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_Back", "Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_labelName");
 			Command("click Quest/m_questType/m_questDetailPanel/m_Level1", "Quest/m_questType/m_questDetailPanel/m_Level1/AP/Number");
@@ -213,7 +213,7 @@ namespace Game.Tests
 			Walk.FinishTutorialAndReturnHome();
 
 			// the Event tab's second row, its first level, the second helper
-			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
+			Command("click CommonUI/m_footerMenu/m_questButton", "CommonUI/m_footerMenu/m_questButton");
 			Command("click Quest/m_questType/m_EventObjOff", "Quest/m_questType/m_EventObjOff");
 			Assert.Equal("竜の谷の異変", Label("Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#2/m_labelName"));
 			Walk.Command("click Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#2/m_Back");

@@ -35,7 +35,7 @@ namespace Game.Tests
 			Walk.FinishTutorialAndReturnHome();
 
 			// the raid top: the boss found at level 1, its HP whole, an hour to go
-			Command("click CommonUI/m_raidButton", "CommonUI/m_raidButton");
+			Command("click CommonUI/m_footerMenu/m_raidButton", "CommonUI/m_footerMenu/m_raidButton");
 			Walk.UntilLabel(Top + "m_raidHpLabel", "20000/20000");
 			Assert.Equal("ワイバーン", Walk.Label(Top + "m_raidBossName"));
 			Assert.Equal("Lv.1", Walk.Label(Top + "m_raidBossLv"));

@@ -38,7 +38,7 @@ namespace Game.Tests
 		// Quest footer, event tab, the ranking row; the event's page shows on the first visit of the process and is closed.
 		static void OpenRankingList()
 		{
-			Command("click CommonUI/m_questButton", "CommonUI/m_questButton");
+			Command("click CommonUI/m_footerMenu/m_questButton", "CommonUI/m_footerMenu/m_questButton");
 			Command("send Quest/m_questType OnEventButton", "Quest/m_questType");
 			Assert.Equal("竜討伐ランキング", Label("Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#1/m_labelName"));
 			Command("send Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#1 OnSelect");

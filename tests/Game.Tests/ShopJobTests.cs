@@ -59,21 +59,21 @@ namespace Game.Tests
 			Walk.Command("send Shop OnExpandMemberLimit");
 			Walk.Command("click Shop/m_unitExpansionDialog/m_yesButton");
 			RunUntilLabel("Shop/m_unitCountMax", (maxUnits + 5).ToString());
-			RunUntilLabel("CommonUI/m_crystal", (crystal - 1).ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_crystal", (crystal - 1).ToString());
 
 			// AP 5 filled up for 10 crystals
-			Assert.Equal("5", Walk.Label("CommonUI/m_currentStamina"));
+			Assert.Equal("5", Walk.Label("CommonUI/m_statusPanel/m_currentStamina"));
 			Walk.Command("send Shop OnRecoverStamina");
 			Walk.Command("click Shop/m_staminaRecoverDialog/m_yesButton");
-			RunUntilLabel("CommonUI/m_currentStamina", maxStamina.ToString());
-			RunUntilLabel("CommonUI/m_crystal", (crystal - 11).ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_currentStamina", maxStamina.ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_crystal", (crystal - 11).ToString());
 
 			// the item shop lists the items of the list (the AP potion first) and sells one for 1 crystal
 			Walk.Command("send Shop OnPurchaseItem");
 			RunUntilLabel("Itemshop/m_grid/m_itemPrefab(Clone)/m_nameLabel", "APポーション");
 			Walk.Command("click Itemshop/m_grid/m_itemPrefab(Clone)/m_submitButton");
 			Walk.Command("click Itemshop/m_purchaseDialog/m_yesButton");
-			RunUntilLabel("CommonUI/m_crystal", (crystal - 12).ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_crystal", (crystal - 12).ToString());
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(maxUnits + 5, Walk.Server.State.user.max_units);
@@ -108,7 +108,7 @@ namespace Game.Tests
 				Assert.Equal(crystal, Walk.Server.State.user.crystal);
 				Assert.Equal(0, Walk.Server.State.user.payment_total);
 			}
-			Assert.Equal(crystal.ToString(), Walk.Label("CommonUI/m_crystal"));
+			Assert.Equal(crystal.ToString(), Walk.Label("CommonUI/m_statusPanel/m_crystal"));
 
 			// back returns to the system menu
 			Walk.Command("click OkDialog(Clone)/m_okButton");
@@ -133,7 +133,7 @@ namespace Game.Tests
 			// a princess's part is owned once: bought, its row is sold out
 			Walk.Command("click " + Rows + "#2/m_submitButton");
 			Walk.Command("click Itemshop/m_purchaseDialog/m_yesButton");
-			RunUntilLabel("CommonUI/m_crystal", "0");
+			RunUntilLabel("CommonUI/m_statusPanel/m_crystal", "0");
 			Assert.NotNull(GameObject.Find(Rows + "#2/m_soldOut"));
 			Assert.Null(GameObject.Find(Rows + "#3/m_soldOut"));
 
@@ -171,7 +171,7 @@ namespace Game.Tests
 			// AP 0 rises by the potion's 20 to the maximum, and one potion is gone
 			Walk.Command("click " + Potion + "/m_submitButton");
 			Walk.Command("click YesNoDialog(Clone)/m_yesButton", "YesNoDialog(Clone)/m_yesButton");
-			RunUntilLabel("CommonUI/m_currentStamina", maxStamina.ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_currentStamina", maxStamina.ToString());
 			RunUntilLabel(Potion + "/m_countLabel", "×" + (potions - 1));
 
 			// at full AP the next one is refused and nothing is sent

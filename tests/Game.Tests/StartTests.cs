@@ -77,11 +77,11 @@ namespace Game.Tests
 				Assert.True(Walk.Server.State.registered);
 				Assert.Equal("Tester", Walk.Server.State.user.name);
 				Assert.Equal("PRI_001", Walk.Server.State.princess.mst_princess_code);
-				Assert.Equal("Tester", Walk.Label("CommonUI/m_userName"));
-				Assert.Equal(Walk.Server.State.user.lv.ToString(), Walk.Label("CommonUI/m_level"));
-				Assert.Equal(Walk.Server.State.user.gold.ToString(), Walk.Label("CommonUI/m_gold"));
-				Assert.Equal(Walk.Server.State.user.crystal.ToString(), Walk.Label("CommonUI/m_crystal"));
-				Assert.Equal(Walk.Server.State.user.max_stamina.ToString(), Walk.Label("CommonUI/m_maxStamina"));
+				Assert.Equal("Tester", Walk.Label("CommonUI/m_statusPanel/m_userName"));
+				Assert.Equal(Walk.Server.State.user.lv.ToString(), Walk.Label("CommonUI/m_statusPanel/m_level"));
+				Assert.Equal(Walk.Server.State.user.gold.ToString(), Walk.Label("CommonUI/m_statusPanel/m_gold"));
+				Assert.Equal(Walk.Server.State.user.crystal.ToString(), Walk.Label("CommonUI/m_statusPanel/m_crystal"));
+				Assert.Equal(Walk.Server.State.user.max_stamina.ToString(), Walk.Label("CommonUI/m_statusPanel/m_maxStamina"));
 			}
 			// the master data is in the local SQLite file
 			Assert.True(ClientInfo.IsMasterDownloaded.Value);
@@ -94,7 +94,7 @@ namespace Game.Tests
 			Player.Boot("Title");
 			Walk.Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
 			Assert.False(RunUntilHome());
-			Assert.Equal("Tester", Walk.Label("CommonUI/m_userName"));
+			Assert.Equal("Tester", Walk.Label("CommonUI/m_statusPanel/m_userName"));
 		}
 
 		[Fact]
@@ -123,7 +123,7 @@ namespace Game.Tests
 			{
 				Assert.Equal(1, Walk.Server.State.user.login_days);
 				Assert.Equal(gold + bonus, Walk.Server.State.user.gold);
-				Assert.Equal((gold + bonus).ToString(), Walk.Label("CommonUI/m_gold"));
+				Assert.Equal((gold + bonus).ToString(), Walk.Label("CommonUI/m_statusPanel/m_gold"));
 				// the next day: the others have taken the player's helper along since, and that gives friend points
 				Walk.Server.State.user.login_bonus_date = (DateTime.Now - ClientInfo.DATE_CHANGE_OFFSET).AddDays(-1).ToString("yyyy-MM-dd");
 				friendPoint = Walk.Server.State.user.friend_point;
@@ -182,7 +182,7 @@ namespace Game.Tests
 			}
 			// B starts as the player; the old device A, registered on its side, is told at the title that it is a new play
 			Walk.FinishTutorialAndReturnHome();
-			Assert.Equal("Owner", Walk.Label("CommonUI/m_userName"));
+			Assert.Equal("Owner", Walk.Label("CommonUI/m_statusPanel/m_userName"));
 			PlayerPrefs.DeleteAll();
 			ClientInfo.ClientId.Value = deviceA;
 			ClientInfo.IsRegisteredUser.Value = true;

@@ -27,7 +27,7 @@ namespace Game.Tests
 			Assert.NotNull(GameObject.Find("Tutorial01_Home(Clone)"));
 
 			// Tutorial01_Event put its handler on the common Quest button
-			Player.Execute("click CommonUI/m_questButton");
+			Player.Execute("click CommonUI/m_footerMenu/m_questButton");
 			Assert.Equal((int)Tutorial.Phase.No02_Quest, TutorialProgress.CurrentPhaseNo.Value);
 			Assert.True(Player.RunUntil(() => Application.loadedLevelName == "Quest", 5f));
 
@@ -44,7 +44,7 @@ namespace Game.Tests
 			Assert.Null(GameObject.Find("Tutorial15_MemberStrange(Clone)"));
 
 			// Tutorial15_Event would finish the phase from the common Quest button
-			Player.Execute("click CommonUI/m_questButton");
+			Player.Execute("click CommonUI/m_footerMenu/m_questButton");
 			Assert.Equal((int)Tutorial.Phase.No15_MemberStrange, TutorialProgress.CurrentPhaseNo.Value);
 		}
 

@@ -25,7 +25,7 @@ namespace Game.Tests
 		{
 			Walk.NewPlayerToHome("Tester");
 			Walk.FinishTutorialAndReturnHome();
-			Walk.Command("click CommonUI/m_partyButton");
+			Walk.Command("click CommonUI/m_footerMenu/m_partyButton");
 			Walk.Command("send PartyMenu " + handler, "PartyMenu", 10);
 		}
 
@@ -104,7 +104,7 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("WeaponStrangePowerUp(Clone)") != null, 30f), "no result popup");
 			CloseResultAtServerLevel(baseId);
 
-			RunUntilLabel("CommonUI/m_gold", (gold - spentGold).ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_gold", (gold - spentGold).ToString());
 			Assert.Equal("0/10", Walk.Label("WeaponStrange/m_WeaponSelect/m_SelectNumber"));
 			lock (Walk.Server.State)
 			{
@@ -147,7 +147,7 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("WeaponStrangePowerUp(Clone)") != null, 30f), "no result popup");
 			CloseResultAtServerLevel(baseId);
 
-			RunUntilLabel("CommonUI/m_gold", (gold - spentGold).ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_gold", (gold - spentGold).ToString());
 			Assert.Equal((fire - 3).ToString(), Walk.Label(Select + "/m_PieceFire"));
 			Assert.Equal("0", Walk.Label(Select + "/m_PieceFireBar/m_PieceLabel"));
 			lock (Walk.Server.State)
@@ -188,7 +188,7 @@ namespace Game.Tests
 			Assert.Equal("選択した武器を\n" + total + "ゴールドで売却しました。", Walk.Label("OkDialog(Clone)/m_descriptionLable"));
 			Walk.Command("click OkDialog(Clone)/m_okButton");
 
-			RunUntilLabel("CommonUI/m_gold", (gold + total).ToString());
+			RunUntilLabel("CommonUI/m_statusPanel/m_gold", (gold + total).ToString());
 			RunUntilLabel("WeaponSell/m_SelectNumber", "0/30");
 			lock (Walk.Server.State)
 			{
