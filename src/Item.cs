@@ -91,11 +91,29 @@ public class Item : IIconSource, IIconTexture
 	}
 
 	/// <summary>
+	/// オーパーツの効果スキルのコード。Setting it drops the cached skill.
+	/// </summary>
+	public string MstSkillCode
+	{
+		get { return m_mstSkillCode; }
+		set
+		{
+			m_mstSkillCode = value;
+			m_mstSkill = null;
+		}
+	}
+
+	/// <summary>
 	/// オーパーツのサポート効果スキルのコード。null when the ooparts has none.
 	/// </summary>
 	public string MstSkillCode2
 	{
 		get { return m_mstSkillCode2; }
+		set
+		{
+			m_mstSkillCode2 = value;
+			m_mstSkill2 = null;
+		}
 	}
 
 	public MstItem MstItem

@@ -66,6 +66,7 @@ namespace GameServer
 				if (helper != null)
 				{
 					State.user.friend_point += helper.friend ? 10 : 5;
+					helper.helped_at = PlayerState.Now();
 				}
 				var unitExp = Masters.Int(mst, "unit_exp");
 				var unitLevelUps = PartyUnits(battle.party_index).Select(u => {
@@ -123,7 +124,7 @@ namespace GameServer
 			On<QuestsSectionCompleteResponse>("quests/section_complete", () => null);
 
 			On<ReinforcementsListResponse>("reinforcements/list", () => new { reinforcements = State.players.Where(p => p.unit != null).Select(p => Reinforcement(p)).ToArray() });
-			On<ReinforcementsHistoriesResponse>("reinforcements/histories", () => new object[0]);
+			On<ReinforcementsHistoriesResponse>("reinforcements/histories", () => Histories().Select(FriendInfo).ToArray());
 			On<ReinforcementsSetRequest, ReinforcementsSetResponse>("reinforcements/set", r => {
 				Require(State.Unit(r.unit_id) != null, ERR_BAD_REQUEST, "団員がいません: " + r.unit_id);
 				State.user.reinforcement_unit_id = r.unit_id;

@@ -94,8 +94,11 @@ namespace GameServer
 			// 受け取り済みも消すまで残る（クライアントは暗く出し、削除だけできる）
 			On<PresentBoxesListResponse>("present_boxes/list", () => State.presents.ToArray());
 			On<PresentBoxesReceiveRequest, PresentBoxesReceiveResponse>("present_boxes/receive", r => Receive(State.presents.FirstOrDefault(p => p.id == r.id && p.received_at == null)));
+			// 新しいものから最大10件。団員枠か武器枠がいっぱいで入らない団員・武器のところで止まる（1件ずつの受け取りと同じ判定）。
 			On<PresentBoxesBulkReceiveFromLatestResponse>("present_boxes/bulk_receive_from_latest", () =>
-				State.presents.Where(p => p.received_at == null).OrderByDescending(p => p.id).Take(10).ToList().Select(Receive).ToArray());
+				State.presents.Where(p => p.received_at == null).OrderByDescending(p => p.id).Take(10)
+					.TakeWhile(p => !(p.reward_type == 7 && State.units.Count >= State.user.max_units) && !(p.reward_type == 4 && State.weapons.Count >= State.user.max_weapons))
+					.Select(Receive).ToArray());
 			On<PresentBoxesRemoveRequest, PresentBoxesRemoveResponse>("present_boxes/remove", r => {
 				Require(State.presents.RemoveAll(p => p.id == r.id) > 0, ERR_BAD_REQUEST, "プレゼントがありません: " + r.id);
 				return null;

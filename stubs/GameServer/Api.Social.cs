@@ -1,5 +1,6 @@
 // The game server's stand-in: friends/*, missions/*, the master downloads and debugs/*.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Belrador.System.API;
 using Belrador.System.API.Common;
@@ -13,6 +14,11 @@ namespace GameServer
 		/// ミッション一覧の1ページの件数
 		/// </summary>
 		private const int MISSIONS_PER_PAGE = 10;
+
+		/// <summary>
+		/// 招待コードを入力した報酬（クリスタル、プレゼントボックスへ）
+		/// </summary>
+		private const int INVITE_REWARD_CRYSTAL = 10;
 
 		private void AddSocialRoutes()
 		{
@@ -56,19 +62,21 @@ namespace GameServer
 				Require(inviter != null, ERR_INVITE_CODE, "招待コードが正しくありません。");
 				State.user.inviter_user_id = inviter.user_id;
 				inviter.friend = true;
+				AddPresent(new RewardBaseInfo { reward_type = 8, reward_num = INVITE_REWARD_CRYSTAL }, "招待報酬", "招待コードを入力したお礼のクリスタルです。");
 				return null;
 			});
 			// 引数なしでも target つきでも同じ数を返す
 			On<FriendsFreshFriendCountRequest, FriendsFreshUserCountResponse>("friends/fresh_user_count", r => new {
 				friends = State.players.Count(p => p.friend),
 				friend_offereds = State.players.Count(p => p.offered && !p.friend),
-				reinforcement_histories = 0,
+				reinforcement_histories = Histories().Count(),
 			});
 
 			On<MissionsCheckResponse>("missions/check", () => new { new_mission = State.missions.Any(m => m.confirm_status == (int)MissionInfo.ConfirmStatusEnum.Unconfirmed) });
-			On<MissionsListRequest, MissionsListResponse>("missions/progress", r => MissionPage(r.page, m => m.status == (int)MissionInfo.StatusEnum.Progress));
-			On<MissionsListRequest, MissionsListResponse>("missions/cleared", r => MissionPage(r.page, m => m.status != (int)MissionInfo.StatusEnum.Progress));
-			// 報酬を受け取る: クリアしたミッションの報酬が入り、受け取り済みになる。
+			// 挑戦中の一覧には報酬を受け取っていないクリア済みも入る（一括受け取りは挑戦中のタブにある）。
+			On<MissionsListRequest, MissionsListResponse>("missions/progress", r => MissionPage(r.page, m => m.status <= (int)MissionInfo.StatusEnum.Cleared));
+			On<MissionsListRequest, MissionsListResponse>("missions/cleared", r => MissionPage(r.page, m => m.status > (int)MissionInfo.StatusEnum.Cleared));
+			// 報酬を受け取る: クリアしたミッションの報酬がプレゼントボックスに入り、受け取り済みになる。
 			On<MissionsReceiveRequest, MissionsReceiveResponse>("missions/receive", r => ReceiveMission(State.missions.FirstOrDefault(m => m.mst_mission_code == r.mst_mission_code)));
 			On<MissionsReceiveAllResponse>("missions/receive_all", () =>
 				State.missions.Where(m => m.status == (int)MissionInfo.StatusEnum.Cleared).ToList().Select(ReceiveMission).ToArray());
@@ -79,6 +87,14 @@ namespace GameServer
 				mission.confirm_status = (int)(mission.status == (int)MissionInfo.StatusEnum.Progress ? MissionInfo.ConfirmStatusEnum.Confirmed : MissionInfo.ConfirmStatusEnum.AcheveConfirmed);
 				return null;
 			});
+		}
+
+		/// <summary>
+		/// 助っ人履歴: 協力者として連れて行ったプレイヤー（新しい順）
+		/// </summary>
+		private IEnumerable<OtherPlayer> Histories()
+		{
+			return State.players.Where(p => p.helped_at != null).OrderByDescending(p => p.helped_at);
 		}
 
 		private OtherPlayer Other(int userId)
@@ -104,7 +120,7 @@ namespace GameServer
 			Require(mission != null && mission.status == (int)MissionInfo.StatusEnum.Cleared, ERR_BAD_REQUEST, "受け取れるミッションではありません。");
 			foreach (var reward in mission.rewards)
 			{
-				Grant(reward);
+				AddPresent(reward, "ミッション報酬", mission.title);
 			}
 			mission.status = (int)MissionInfo.StatusEnum.Received;
 			return new { mst_mission_code = mission.mst_mission_code, rewards = mission.rewards };

@@ -62,7 +62,7 @@ namespace GameServer
 
 			On<PrincessesLordResponse>("princesses/lord", () => State.princess);
 			On<PrincessesStorehouseResponse>("princesses/storehouse", () =>
-				State.items.Where(i => IsPrincessItem(i.mst_item_code)).Select(i => new { item_id = i.id, mst_item_code = i.mst_item_code }).ToArray());
+				State.items.Where(i => IsPrincessItem(i.mst_item_code)).Select(i => new { item_id = i.id, mst_item_code = i.mst_item_code, mst_skill_code = i.mst_skill_code, mst_skill_code2 = i.mst_skill_code2 }).ToArray());
 			On<PrincessesEquipRequest, PrincessesEquipResponse>("princesses/equip", r => {
 				var before = State.princess.Equipped().Count();
 				var p = State.princess;

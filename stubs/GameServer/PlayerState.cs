@@ -359,6 +359,10 @@ namespace GameServer
 		/// 協力者として出している団員
 		/// </summary>
 		public UnitInfo unit;
+		/// <summary>
+		/// 最後に協力者としてクエストに連れて行った日時（助っ人履歴）。連れて行ったことがなければ null。
+		/// </summary>
+		public string helped_at;
 	}
 
 	/// <summary>

@@ -272,6 +272,11 @@ namespace UnityEngine
 				object owner;
 				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
+				if (f != null && value is GameObject && typeof(Component).IsAssignableFrom(f.FieldType))
+				{
+					// a component field holds that component of the object the path reaches
+					value = ((GameObject)value).GetComponent(f.FieldType);
+				}
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
 					Debug.LogWarning("Scene " + scene + ": cannot link " + link.Name + " to " + link.Value.GetString());
@@ -410,7 +415,17 @@ namespace UnityEngine
 			object target = null;
 			MethodInfo m = null;
 			object[] args = null;
-			foreach (object candidate in at is Component ? new object[] { at } : AsGameObject(at) is null ? new object[0] : (object[])AsGameObject(at).GetComponents<Component>())
+			// the component the path names first, then every script of its object (the inspector offers the methods of each)
+			ArrayList candidates = new ArrayList();
+			if (at is Component)
+			{
+				candidates.Add(at);
+			}
+			if (!(AsGameObject(at) is null))
+			{
+				candidates.AddRange(AsGameObject(at).GetComponents<Component>());
+			}
+			foreach (object candidate in candidates)
 			{
 				for (Type t = candidate.GetType(); t != null && m == null; t = t.BaseType)
 				{

@@ -222,7 +222,17 @@ namespace UnityEngine
 					// click: a tap; press <path> [seconds]: a held finger (1 s); flick <path> <dx> <dy>: a quick move and release
 					float seconds = 0f;
 					Vector2 move = Vector2.zero;
-					if (command == "press")
+					Vector2 point = new Vector2(Screen.width / 2f, Screen.height / 2f);
+					string[] words = rest.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					float x, y;
+					if (command == "click" && words.Length >= 2 && float.TryParse(words[words.Length - 2], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+						&& float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+					{
+						// click [<path>] <x> <y>: the finger at that screen point (else at the screen's centre)
+						point = new Vector2(x, y);
+						rest = string.Join(" ", words, 0, words.Length - 2);
+					}
+					else if (command == "press")
 					{
 						string path = NextToken(ref rest);
 						if (!float.TryParse(rest.Trim().Length == 0 ? "1" : rest.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
@@ -248,7 +258,7 @@ namespace UnityEngine
 					GameObject target = rest.Trim().Length == 0 && command == "click" ? null : Target(ref rest, true, output);
 					if (!(target is null) || rest.Trim().Length == 0 && command == "click")
 					{
-						Touch(target, seconds, move);
+						Touch(target, seconds, move, point);
 					}
 					break;
 				}
@@ -311,13 +321,14 @@ namespace UnityEngine
 			return output.ToString();
 		}
 
-		/// <summary>A finger on the object (none: on the screen where no object is), as NGUI's event system passes it on: OnPress(true)
-		/// and a frame, a move (OnDragStart, OnDrag, OnDragEnd) and a frame, frames while held, then OnPress(false) and, unless a
+		/// <summary>A finger at the screen point on the object (none: on the screen where no object is), as NGUI's event system passes
+		/// it on: OnPress(true) and a frame, a move (OnDragStart, OnDrag, OnDragEnd) and a frame, frames while held, the frame in which
+		/// the scripts see it lift (a widget held by IgnoreTouch keeps it from a Live2D model), then OnPress(false) and, unless a
 		/// handler cancelled it or the finger moved, OnClick.</summary>
-		static void Touch(GameObject target, float seconds, Vector2 move)
+		static void Touch(GameObject target, float seconds, Vector2 move, Vector2 point)
 		{
 			UICamera.MouseOrTouch touch = new UICamera.MouseOrTouch();
-			Input.Down(target, new Vector2(Screen.width / 2f, Screen.height / 2f));
+			Input.Down(target, point);
 			Notify(target, touch, "OnPress", true);
 			RunFrames(1);
 			if (move != Vector2.zero)
@@ -331,6 +342,7 @@ namespace UnityEngine
 			}
 			RunFrames((int)Math.Ceiling(seconds / Time.FrameStep - 1e-4));
 			Input.Up();
+			RunFrames(1);
 			Notify(target, touch, "OnPress", false);
 			if (touch.clickNotification != UICamera.ClickNotification.None)
 			{

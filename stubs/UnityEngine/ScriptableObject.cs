@@ -39,7 +39,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Field values from JSON: strings, numbers, booleans, enums (name or number), arrays, lists, nested objects,
-	/// and assets given as a Resources path.</summary>
+	/// and assets given as a Resources path (a text asset also in place, as a JSON object that is its text).</summary>
 	internal static class EngineJson
 	{
 		const BindingFlags DeclaredInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -98,6 +98,10 @@ namespace UnityEngine
 			{
 				return System.Convert.FromBase64String(e.GetString());
 			}
+			if (t == typeof(TextAsset) && e.ValueKind == JsonValueKind.Object)
+			{
+				return TextAsset.FromText(e.GetRawText());
+			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				return e.ValueKind == JsonValueKind.String ? Resources.Load(e.GetString(), t) : null;
@@ -155,6 +159,14 @@ namespace UnityEngine
 			asset.m_bytes = System.IO.File.ReadAllBytes(file);
 			asset.m_text = null;
 			asset.name = name;
+			return asset;
+		}
+
+		internal static TextAsset FromText(string text)
+		{
+			TextAsset asset = new TextAsset();
+			asset.m_bytes = System.Text.Encoding.UTF8.GetBytes(text);
+			asset.m_text = text;
 			return asset;
 		}
 

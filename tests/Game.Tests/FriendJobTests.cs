@@ -1,21 +1,22 @@
 using System;
 using System.Linq;
-using Belrador.System.API;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	// The friends job, in-process: a registered player past the tutorial opens the friend menu from Home's
-	// footer and sees the counts of friends/fresh_user_count; then the calls of the friend screens (search by
-	// knights ID, the offer, the approval of a pending offer) change the server's lists, and the menu opened
-	// again shows the new counts. src holds no scenes for the list, the search and the offers (FriendMenuMain
-	// leads to empty ones), so those calls go to the client's Server as such a screen would make them.
+	// The friends jobs as a player past the tutorial takes them from Home's footer: the friend menu shows the counts of
+	// friends/fresh_user_count, and its buttons open the friend list (remove, protect), the offers (approve), the helper
+	// history (protect, send an offer) and the ID search (an unknown ID refused, a known one offered); each action
+	// changes the server's lists, and the menu opened again shows the new counts (a count of 0 hides its badge).
 	public class FriendJobTests : IDisposable
 	{
 		public FriendJobTests()
 		{
 			Walk.Start();
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndReturnHome();
 		}
 
 		public void Dispose()
@@ -23,55 +24,109 @@ namespace Game.Tests
 			Walk.Stop();
 		}
 
-		// Runs frames until the client's callback has set the answer.
-		static T Answer<T>(Action<Action<T>> call) where T : class
+		const string Row = "/m_grid/m_rowPrefab(Clone)";
+
+		static OtherPlayer Other(int userId)
 		{
-			T answer = null;
-			call(res => answer = res);
-			Assert.True(Player.RunUntil(() => answer != null, 30f), "no answer " + typeof(T).Name);
-			return answer;
+			lock (Walk.Server.State)
+			{
+				return Walk.Server.State.players.Single(p => p.user_id == userId);
+			}
+		}
+
+		// The menu from Home's footer, then one of its screens with the first row chosen.
+		static void OpenAndChooseFirst(string button, string scene)
+		{
+			Walk.Command("click CommonUI/m_friendButton", "CommonUI/m_friendButton");
+			Walk.Command("click FriendMenu/" + button, "FriendMenu/" + button);
+			Walk.Command("send " + scene + Row + " RowSelected", scene + Row + "/m_name", 5);
+			Assert.Equal(Walk.Label(scene + Row + "/m_name"), Walk.Label(scene + "/m_selectedName"));
+		}
+
+		// The chosen row protected with the screen's button.
+		static void ProtectChosen(string scene, int userId)
+		{
+			Walk.Command("click " + scene + "/ProtectButton");
+			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Assert.True(Other(userId).protect);
+		}
+
+		// A friend offer from the screen's button, confirmed in the friend dialog.
+		static void SendOffer(string button, int userId)
+		{
+			Walk.Command("click " + button);
+			Walk.Command("click FriendDialog(Clone)/m_yesButton", "FriendDialog(Clone)/m_yesButton");
+			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Assert.True(Other(userId).offer_sent);
 		}
 
 		[Fact]
-		public void FriendMenuShowsCounts_SearchOfferApproveChangeListsAndCounts()
+		public void MenuShowsTheCounts_AnApprovedOfferBecomesAFriendAndItsBadgeHides()
 		{
-			Walk.NewPlayerToHome("Tester");
-			Walk.FinishTutorialAndReturnHome();
-
-			// Home's footer shows the pending offer; the menu shows both counts and clears the footer's
+			// Home's footer shows the pending offer; the menu shows the three counts and clears the footer's
 			Assert.True(Player.RunUntil(() => Walk.Label("CommonUI/m_friendOfferCountLabel") == "1", 60f), "no offer count on Home");
 			Walk.Command("click CommonUI/m_friendButton", "CommonUI/m_friendButton");
 			Assert.True(Player.RunUntil(() => Walk.Label("FriendMenu/m_FriendConsentLabel") == "1+", 60f), "no offer count in the menu");
 			Assert.Equal("1+", Walk.Label("FriendMenu/m_FriendListLabel"));
+			Assert.Equal("1+", Walk.Label("FriendMenu/m_HelperHistoryLabel"));
 			Assert.Equal("", Walk.Label("CommonUI/m_friendOfferCountLabel"));
 
-			// an unknown knights ID is refused (406); a known one finds its player, who gets the offer
-			bool notFound = false;
-			Server.Instance.FriendsSearch("K9999999", res => Assert.Fail("found K9999999"), () => notFound = true);
-			Assert.True(Player.RunUntil(() => notFound, 30f));
-			FriendsSearchResponse found = Answer<FriendsSearchResponse>(cb => Server.Instance.FriendsSearch("K1000003", cb, () => Assert.Fail("K1000003 not found")));
-			Assert.Equal(3, found.Data.UserId);
-			Answer<FriendsSendFriendOfferResponse>(cb => Server.Instance.FriendsSendFriendOffer(found.Data.UserId, cb));
+			// the offer of ユーリ approved
+			Walk.Command("click FriendMenu/FriendConsentButton");
+			Walk.Command("send Friendconsent" + Row + " RowSelected", "Friendconsent" + Row + "/m_name", 5);
+			Assert.Equal("ユーリ", Walk.Label("Friendconsent/m_selectedName"));
+			Walk.Command("click Friendconsent/ApproveButton");
+			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Assert.True(Other(4).friend);
+			Assert.True(Player.RunUntil(() => GameObject.Find("Friendconsent" + Row) == null, 30f), "the offer stayed listed");
 
-			// the pending offer is approved: the offers list empties, the friend list gains its player
-			FriendsOfferedsResponse offereds = Answer<FriendsOfferedsResponse>(cb => Server.Instance.FriendsOffereds(cb));
-			Assert.Equal(new[] { 4 }, offereds.data.Select(f => f.UserId));
-			Answer<FriendsApproveOfferResponse>(cb => Server.Instance.FriendsApproveOffer(offereds.data[0].UserId, cb));
-			Assert.Empty(Answer<FriendsOfferedsResponse>(cb => Server.Instance.FriendsOffereds(cb)).data);
-			Assert.Equal(new[] { 2, 4 }, Answer<FriendsFriendsResponse>(cb => Server.Instance.FriendsFriends(cb)).data.Select(f => f.UserId).OrderBy(i => i));
-			lock (Walk.Server.State)
-			{
-				Assert.True(Walk.Server.State.players.Single(p => p.user_id == 3).offer_sent);
-				Assert.True(Walk.Server.State.players.Single(p => p.user_id == 4).friend);
-			}
-
-			// the menu opened again from Home shows the new counts
-			Walk.Command("click CommonUI/m_homeButton", "CommonUI/m_homeButton");
-			Walk.UntilScene<HomeMain>(60f);
-			Player.RunFrames(30);
-			Walk.Command("click CommonUI/m_friendButton", "CommonUI/m_friendButton");
+			// back in the menu: two friends, the offers' badge hidden
+			Walk.Command("click CommonUI/m_backButton");
 			Assert.True(Player.RunUntil(() => Walk.Label("FriendMenu/m_FriendListLabel") == "2+", 60f), "friend count not changed");
-			Assert.Equal("", Walk.Label("FriendMenu/m_FriendConsentLabel"));
+			Assert.Null(GameObject.Find("FriendMenu/m_FriendConsent"));
+		}
+
+		[Fact]
+		public void FriendListProtectsThenRemovesAFriend()
+		{
+			OpenAndChooseFirst("FriendListButton", "Friendlist");
+			Assert.Equal("ロベルト", Walk.Label("Friendlist/m_selectedName"));
+
+			ProtectChosen("Friendlist", 2);
+
+			// removing asks first; the list then empties
+			Walk.Command("click Friendlist/RemoveButton");
+			Walk.Command("click YesNoDialog(Clone)/m_yesButton", "YesNoDialog(Clone)/m_yesButton");
+			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Assert.False(Other(2).friend);
+			Assert.True(Player.RunUntil(() => GameObject.Find("Friendlist" + Row) == null, 30f), "the friend stayed listed");
+		}
+
+		[Fact]
+		public void HelperHistoryProtectsAHelperAndSendsAnOffer()
+		{
+			OpenAndChooseFirst("HelperHistoryButton", "Helperhistory");
+			Assert.Equal("シオン", Walk.Label("Helperhistory/m_selectedName"));
+
+			ProtectChosen("Helperhistory", 3);
+			SendOffer("Helperhistory/FriendOfferButton", 3);
+		}
+
+		[Fact]
+		public void IdSearchRefusesAnUnknownIdThenOffersTheFoundPlayer()
+		{
+			Walk.Command("click CommonUI/m_friendButton", "CommonUI/m_friendButton");
+			Walk.Command("click FriendMenu/IDSearchButton", "FriendMenu/IDSearchButton");
+
+			Walk.Command("type IDSearch/m_knightsId K9999999", "IDSearch/m_knightsId");
+			Assert.True(Player.RunUntil(() => GameObject.Find("ErrorDialog(Clone)/m_descriptionLable") != null, 30f), "no error for an unknown ID");
+			Assert.Equal("プレイヤーが見つかりません。", Walk.Label("ErrorDialog(Clone)/m_descriptionLable"));
+			Assert.Null(GameObject.Find("IDSearch/m_result"));
+			Walk.Command("click ErrorDialog(Clone)/m_okButton");
+
+			Walk.Command("type IDSearch/m_knightsId K1000003");
+			Assert.True(Player.RunUntil(() => Walk.Label("IDSearch/m_result/m_name") == "シオン", 30f), "K1000003 not found");
+			SendOffer("IDSearch/FriendOfferButton", 3);
 		}
 	}
 }

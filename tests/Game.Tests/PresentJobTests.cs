@@ -62,5 +62,30 @@ namespace Game.Tests
 				Assert.Equal(Walk.Server.State.user.gold.ToString(), Walk.Label("CommonUI/m_gold"));
 			}
 		}
+
+		[Fact]
+		public void ReceiveAllStopsAtAUnitThatFullSlotsRefuse()
+		{
+			// full unit slots; the newest present is a unit, so receiving all receives nothing
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndBootHome();
+			int units;
+			lock (Walk.Server.State)
+			{
+				units = Walk.Server.State.units.Count;
+				Walk.Server.State.user.max_units = units;
+				Walk.Server.State.presents.Add(new GameServer.PresentRecord { id = 40, user_id = 1, reward_type = 7, reward_code = "U_0005", reward_num = 1, title = "団員", body = "新しい団員です。" });
+			}
+			Walk.Command("click CommonUI/m_messageBox", "CommonUI/m_messageBox");
+			Walk.Command("click MessageBoxList/m_bulkhReceiveButton", Row + "m_submitButton");
+			Walk.Command("click YesNoDialog(Clone)/m_yesButton", "YesNoDialog(Clone)/m_yesButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("OkDialog(Clone)/m_descriptionLable") != null, 30f), "no result of the bulk receive");
+			Assert.Equal("団員枠または武器枠がいっぱいのため受け取れませんでした。", Walk.Label("OkDialog(Clone)/m_descriptionLable"));
+			lock (Walk.Server.State)
+			{
+				Assert.Equal(units, Walk.Server.State.units.Count);
+				Assert.All(Walk.Server.State.presents, p => Assert.Null(p.received_at));
+			}
+		}
 	}
 }

@@ -21,10 +21,11 @@ namespace Belrador.System.API
 	}
 
 	/// <summary>
-	/// /reinforcements/histories のレスポンス（リクエストは EmptyRequestWithSign）
+	/// /reinforcements/histories のレスポンス（リクエストは EmptyRequestWithSign）。助っ人をしてくれたユーザー（新しい順）。
 	/// </summary>
-	public class ReinforcementsHistoriesResponse : EmptyResponse
+	public class ReinforcementsHistoriesResponse : APIResponse
 	{
+		public FriendInfo[] data;
 	}
 
 	/// <summary>
