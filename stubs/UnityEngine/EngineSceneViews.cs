@@ -1,4 +1,4 @@
-// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds, or, for a plain serializable class, which lay out one element each), the values it sets ("values": path of a field or property -> value; "inactive": paths of the objects that start hidden), the handlers its inspector binds ("bindings": path of an event list -> "Method", "path:Method" or "Method(arguments)", or a list of them, added to that list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
+// Stand-in for what a scene file holds besides its controller's fields: Resources/Scenes/<scene>.json names the controller of a scene that no class is named after ("controller": a MonoBehaviour's name) and the object that carries it ("root", else the scene's name), the objects the scene holds ("objects": component type names, each a root object of that name, or objects described as a prefab is; "children": field path of the controller -> names of the child objects laid out under that object, which supply what is asked of them; "components": path -> component type names the object there carries (a script marked to start hidden hides it), a path part naming a field, a field of one of the object's components, or a child object, "" the controller; "arrays": path of an array field -> names of the child objects laid out under the object holding it, whose components of the element type the array holds, or, for a plain serializable class, which lay out one element each), the values it sets ("values": path of a field or property -> value; "inactive": paths of the objects that start hidden), the handlers its inspector binds ("bindings": path of an event list -> "Method", "path:Method" or "Method(arguments)", an argument naming a field or property path read when the handler runs, or a list of them, added to that list) and the objects two of its scripts share ("links": field path, its last part a field of the object reached or of one of its components -> the path whose object that field holds).
 using System;
 using System.Collections;
 using System.IO;
@@ -205,7 +205,7 @@ namespace UnityEngine
 					PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(entry.Name)), entry.Name.Substring(entry.Name.LastIndexOf('.') + 1), out owner);
 					if (f != null)
 					{
-						f.SetValue(owner, EngineJson.Convert(entry.Value, f.FieldType));
+						SetField(f, owner, EngineJson.Convert(entry.Value, f.FieldType));
 					}
 					else if (p != null)
 					{
@@ -258,7 +258,8 @@ namespace UnityEngine
 			return p != null && p.CanWrite ? p : null;
 		}
 
-		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference.</summary>
+		/// <summary>Points each named field at what another path from the controller reaches: one scene object that two scripts reference
+		/// (a GameObject field the object of a component reached, a component field that object's component of its type).</summary>
 		internal static void Link(string scene, Component controller)
 		{
 			JsonElement? view = Read(scene);
@@ -272,31 +273,57 @@ namespace UnityEngine
 				object owner;
 				FieldInfo f = FieldAt(controller, link.Name, out owner);
 				object value = Resolve(controller, link.Value.GetString());
-				if (f != null && value is GameObject && typeof(Component).IsAssignableFrom(f.FieldType))
+				if (f != null && !f.FieldType.IsInstanceOfType(value) && AsGameObject(value) != null)
 				{
-					// a component field holds that component of the object the path reaches
-					value = ((GameObject)value).GetComponent(f.FieldType);
+					// a field of an object's other type holds that object (a GameObject) or its component of the type, as a scene's do
+					value = f.FieldType == typeof(GameObject) ? AsGameObject(value) : (object)AsGameObject(value).GetComponent(f.FieldType);
 				}
 				if (f == null || value == null || !f.FieldType.IsInstanceOfType(value))
 				{
 					Debug.LogWarning("Scene " + scene + ": cannot link " + link.Name + " to " + link.Value.GetString());
 					continue;
 				}
-				f.SetValue(owner, value);
+				SetField(f, owner, value);
 			}
+		}
+
+		// Sets a field the scene file names; the blank object the stand-in made only to fill it (a child named after the field)
+		// goes, as the scene has no such object.
+		static void SetField(FieldInfo f, object owner, object value)
+		{
+			GameObject blank = AsGameObject(f.GetValue(owner));
+			f.SetValue(owner, value);
+			if (blank is null || !blank.m_fillerMade || blank.name != f.Name || blank.transform.parent != AsGameObject(owner)?.transform)
+			{
+				return;
+			}
+			for (Transform t = AsGameObject(value)?.transform; !(t is null); t = t.parent)
+			{
+				if (t == blank.transform)
+				{
+					return;
+				}
+			}
+			EngineWorld.DestroyNow(blank);
 		}
 
 		/// <summary>Adds to each named event list (a field path from the controller: a button's onClick, a tween's onFinished, an
 		/// input's onChange) the entries the inspector binds: "Method", "path:Method" (a method of a component of the object at the
-		/// path), either with arguments as "Method(a, b)", each converted to its parameter's type; one or a list of them.</summary>
+		/// path), either with arguments as "Method(a, b)", each converted to its parameter's type (a field or property path from the
+		/// controller is read when the entry runs); one or a list of them.</summary>
 		internal static void Bind(string scene, Component controller)
 		{
 			JsonElement? view = Read(scene);
 			JsonElement bindings;
-			if (view == null || !view.Value.TryGetProperty("bindings", out bindings))
+			if (view != null && view.Value.TryGetProperty("bindings", out bindings))
 			{
-				return;
+				Bind(bindings, controller, "Scene " + scene);
 			}
+		}
+
+		/// <summary>The same for the bindings of a described prefab, its paths and methods from the root of each copy made of it.</summary>
+		internal static void Bind(JsonElement bindings, object controller, string where)
+		{
 			foreach (JsonProperty binding in bindings.EnumerateObject())
 			{
 				IList list = Resolve(controller, binding.Name) as IList;
@@ -306,7 +333,7 @@ namespace UnityEngine
 					object entry = entryType == null ? null : NewEntry(entryType, controller, e.GetString());
 					if (entry == null)
 					{
-						Debug.LogWarning("Scene " + scene + ": cannot bind " + binding.Name + " to " + e.GetString());
+						Debug.LogWarning(where + ": cannot bind " + binding.Name + " to " + e.GetString());
 						continue;
 					}
 					list.Add(entry);
@@ -316,7 +343,7 @@ namespace UnityEngine
 
 		// The field that a path from the controller names (its last name), and the owner that holds it: what the path
 		// before it reaches, else one of that object's components.
-		static FieldInfo FieldAt(Component controller, string path, out object owner)
+		static FieldInfo FieldAt(object controller, string path, out object owner)
 		{
 			int dot = path.LastIndexOf('.');
 			string name = path.Substring(dot + 1);
@@ -399,8 +426,24 @@ namespace UnityEngine
 			return null;
 		}
 
+		// The arguments of a binding as they read now: a word naming a field or property from the controller (a parameter that the
+		// inspector binds to an object's member) is the member's value, any other word itself.
+		static string[] Current(object controller, string[] words)
+		{
+			string[] now = new string[words.Length];
+			for (int i = 0; i < words.Length; i++)
+			{
+				object owner;
+				FieldInfo f = FieldAt(controller, words[i], out owner);
+				PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(words[i])), words[i].Substring(words[i].LastIndexOf('.') + 1), out owner);
+				object value = f != null ? f.GetValue(owner) : p != null ? p.GetValue(owner, null) : words[i];
+				now[i] = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+			}
+			return now;
+		}
+
 		// An entry of the list's type made from its constructor that takes one callback, calling the bound method with its arguments.
-		static object NewEntry(Type entryType, Component controller, string binding)
+		static object NewEntry(Type entryType, object controller, string binding)
 		{
 			int colon = binding.IndexOf(':');
 			object at = colon < 0 ? controller : Resolve(controller, binding.Substring(0, colon));
@@ -431,7 +474,7 @@ namespace UnityEngine
 				{
 					foreach (MethodInfo mi in t.GetMethods(AnyInstance | BindingFlags.DeclaredOnly))
 					{
-						args = mi.Name == method ? EngineWorld.ConvertWords(words, mi.GetParameters()) : null;
+						args = mi.Name == method ? EngineWorld.ConvertWords(Current(controller, words), mi.GetParameters()) : null;
 						if (args != null)
 						{
 							m = mi;
@@ -445,7 +488,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, args); };
+			Action invoke = delegate() { EngineWorld.InvokeArgs(target, m, EngineWorld.ConvertWords(Current(controller, words), m.GetParameters()) ?? args); };
 			foreach (ConstructorInfo ctor in entryType.GetConstructors())
 			{
 				ParameterInfo[] ps = ctor.GetParameters();
