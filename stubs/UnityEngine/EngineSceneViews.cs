@@ -464,7 +464,17 @@ namespace UnityEngine
 			object target = null;
 			MethodInfo m = null;
 			object[] args = null;
-			foreach (object candidate in at is Component ? new object[] { at } : AsGameObject(at) is null ? new object[0] : (object[])AsGameObject(at).GetComponents<Component>())
+			// the component the path names first, then every script of its object (the inspector offers the methods of each)
+			ArrayList candidates = new ArrayList();
+			if (at is Component)
+			{
+				candidates.Add(at);
+			}
+			if (!(AsGameObject(at) is null))
+			{
+				candidates.AddRange(AsGameObject(at).GetComponents<Component>());
+			}
+			foreach (object candidate in candidates)
 			{
 				for (Type t = candidate.GetType(); t != null && m == null; t = t.BaseType)
 				{

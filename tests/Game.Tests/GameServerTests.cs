@@ -156,7 +156,7 @@ namespace Game.Tests
 				Server.Instance.QuestsEnd(start.Data.BattleHistoryId, false, false, false, false, 60, new[] { "P1", "P2" }, 0, res => { end = res; }, null);
 				return Wait(() => end).data.rewards.drops;
 			};
-			Assert.Contains(play(), d => d.reward_type == 5 && d.code == "OOP_0002");
+			Assert.Contains(play(), d => d.reward_type == 5 && d.code == "OOP_0004");
 			Assert.DoesNotContain(play(), d => d.reward_type == 5);
 		}
 

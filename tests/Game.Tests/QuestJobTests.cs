@@ -235,7 +235,7 @@ namespace Game.Tests
 			lock (Walk.Server.State)
 			{
 				Assert.True(Walk.Server.State.players.Single(p => p.name == "シオン").offer_sent);
-				Assert.Contains(Walk.Server.State.items, i => i.mst_item_code == "OOP_0002");
+				Assert.Contains(Walk.Server.State.items, i => i.mst_item_code == "OOP_0004");
 			}
 
 			// the quest's story after the ooparts, then Home
