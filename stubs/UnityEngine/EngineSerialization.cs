@@ -422,7 +422,8 @@ namespace UnityEngine
 						Debug.LogWarning("Prefab " + go.name + ": no component type " + p.Name);
 						continue;
 					}
-					Component c = EngineWorld.AddComponentRaw(go, type);
+					// an object laid out for a field already carries the field's script: the description sets that one
+					Component c = go.FindOwnComponent(type) ?? EngineWorld.AddComponentRaw(go, type);
 					if (c is null)
 					{
 						continue;
