@@ -41,7 +41,7 @@ namespace Game.Tests
 			Player.Boot("Title");
 			// first start: the storage notice, then a tap on the title
 			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
-			Walk.Command("send Title OnStartButtonClicked");
+			Walk.Command("click Title/m_touchScreen", "Title/m_touchScreen");
 
 			// registration refuses an empty name and stays where it is
 			Walk.Command("type UserEntry/m_userName \"\"", "UserEntry/m_userName");
@@ -92,7 +92,7 @@ namespace Game.Tests
 			// second start with the same data: no registration
 			CommonUIMain.Destroy();
 			Player.Boot("Title");
-			Walk.Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
+			Walk.Command("click Title/m_touchScreen", "Title/m_touchScreen");
 			Assert.False(RunUntilHome());
 			Assert.Equal("Tester", Walk.Label("CommonUI/m_statusPanel/m_userName"));
 		}

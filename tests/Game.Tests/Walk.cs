@@ -80,7 +80,7 @@ namespace Game.Tests
 		{
 			Player.Boot("Title");
 			Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
-			Command("send Title OnStartButtonClicked");
+			Command("click Title/m_touchScreen", "Title/m_touchScreen");
 			Command("type UserEntry/m_userName " + name, "UserEntry/m_userName");
 			Command("send UserEntry OnSubmit");
 			ChoosePrincessAndSkipMovies();
@@ -93,7 +93,7 @@ namespace Game.Tests
 			TutorialProgress.Finish();
 			CommonUIMain.Destroy();
 			Player.Boot("Title");
-			Command("send Title OnStartButtonClicked", "Title/m_touchScreen");
+			Command("click Title/m_touchScreen", "Title/m_touchScreen");
 		}
 
 		// After today's login bonus: the princess's word once it is shown, the announcements closed.
