@@ -39,7 +39,7 @@ namespace Game.Tests
 		{
 			Walk.Command("click CommonUI/m_footerMenu/m_friendButton", "CommonUI/m_footerMenu/m_friendButton");
 			Walk.Command("click FriendMenu/" + button, "FriendMenu/" + button);
-			Walk.Command("send " + scene + Row + " RowSelected", scene + Row + "/m_name", 5);
+			Walk.Command("click " + scene + Row, scene + Row + "/m_name", 5);
 			Assert.Equal(Walk.Label(scene + Row + "/m_name"), Walk.Label(scene + "/m_selectedName"));
 		}
 
@@ -73,7 +73,7 @@ namespace Game.Tests
 
 			// the offer of ユーリ approved
 			Walk.Command("click FriendMenu/FriendConsentButton");
-			Walk.Command("send Friendconsent" + Row + " RowSelected", "Friendconsent" + Row + "/m_name", 5);
+			Walk.Command("click Friendconsent" + Row, "Friendconsent" + Row + "/m_name", 5);
 			Assert.Equal("ユーリ", Walk.Label("Friendconsent/m_selectedName"));
 			Walk.Command("click Friendconsent/ApproveButton");
 			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");

@@ -75,7 +75,7 @@ namespace Game.Tests
 			Assert.Equal("1/1", Walk.Label(List + "#4/m_progress"));
 
 			// the login mission's detail, received
-			Walk.Command("send " + List + "#4 OnDetail", List + "#4", 30);
+			Walk.Command("click " + List + "#4", List + "#4", 30);
 			Assert.True(Player.RunUntil(() => Walk.Label("PrincessRoom/MissionDetail/m_clearCondition") == "ログインボーナスを受け取ろう", 30f), "no detail");
 			Walk.Command("click PrincessRoom/MissionDetail/m_receiveButton");
 			Walk.Command("click YesNoDialog(Clone)/m_yesButton", "YesNoDialog(Clone)/m_yesButton");
@@ -148,10 +148,10 @@ namespace Game.Tests
 			Walk.Command("click CommonUI/m_backButton");
 			Player.RunFrames(30);
 			Walk.Command("click CommonUI/m_footerMenu/m_questButton", "CommonUI/m_footerMenu/m_questButton");
-			Walk.Command("send Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone) OnChapterClick", "Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)", 30);
-			Walk.Command("send Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone) OnSelect", "Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_labelName");
-			Walk.Command("send Quest/m_questType/m_questDetailPanel TransitionToHelperSelectLevel1", "Quest/m_questType/m_questDetailPanel/m_Level1");
-			Walk.Command("send Quest/HelperSelect/m_grid/m_listItemPrefab(Clone) RowSelected", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
+			Walk.Command("click Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)", "Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)", 30);
+			Walk.Command("click Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_Back", "Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)/m_labelName");
+			Walk.Command("click Quest/m_questType/m_questDetailPanel/m_Level1", "Quest/m_questType/m_questDetailPanel/m_Level1");
+			Walk.Command("click Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
 			Assert.True(Player.RunUntil(() => Walk.Label("Quest/PartySelect/m_blessName") == "星の加護", 60f), "the bless did not change");
 		}
 	}

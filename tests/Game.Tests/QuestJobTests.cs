@@ -62,7 +62,7 @@ namespace Game.Tests
 			// the battle runs its clock; a retire from the pause menu ends it
 			Assert.True(Player.RunUntil(() => GameObject.Find("BattleTotalUI/m_BattleUI/m_TimeLabel") != null, 60f), "the battle did not start");
 			Player.RunFrames(300);
-			Command("send BattleMain BattlePause", "BattleMain");
+			Command("send BattleTotalUI/m_BattleUI/m_BattleSpeed Pause", "BattleTotalUI/m_BattleUI/m_BattleSpeed");
 			Command("send BattleTotalUI/m_BattleUIPause OnEndQuest", "BattleTotalUI/m_BattleUIPause");
 			Player.RunFrames(90);
 			Command("send BattleTotalUI/m_BattleUIPause OnEndQuestYes", "BattleTotalUI/m_BattleUIPause");

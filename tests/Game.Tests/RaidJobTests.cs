@@ -50,8 +50,8 @@ namespace Game.Tests
 			Command("click " + Top + "m_raidQuestButton", Top + "m_raidQuestButton");
 			Walk.UntilLabel("Quest/RaidDetail/m_ap", "5");
 			Command("click Quest/RaidDetail/m_joinBattleButton", "Quest/RaidDetail/m_joinBattleButton");
-			Command("send Quest/HelperSelect/m_grid/m_listItemPrefab(Clone) RowSelected", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
-			Command("send Quest/PartySelect GoBattle", "Quest/PartySelect/m_GotoQuestButton");
+			Command("click Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
+			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
 			Walk.UntilScene<BattleMain>();
 			lock (Walk.Server.State)
 			{

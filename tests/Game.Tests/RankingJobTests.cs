@@ -39,9 +39,9 @@ namespace Game.Tests
 		static void OpenRankingList()
 		{
 			Command("click CommonUI/m_footerMenu/m_questButton", "CommonUI/m_footerMenu/m_questButton");
-			Command("send Quest/m_questType OnEventButton", "Quest/m_questType");
+			Command("click Quest/m_questType/m_EventObjOff", "Quest/m_questType/m_EventObjOff");
 			Assert.Equal("竜討伐ランキング", Label("Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#1/m_labelName"));
-			Command("send Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#1 OnSelect");
+			Command("click Quest/m_questType/m_EventPanel/m_grid/m_listItemPrefab(Clone)#1/m_Back");
 			Assert.True(Player.RunUntil(() => GameObject.Find("RankingWebView") != null || GameObject.Find(RankingPanel) != null, 30f), "no ranking list");
 			if (GameObject.Find("RankingWebView") != null)
 			{
@@ -64,14 +64,14 @@ namespace Game.Tests
 			OpenRankingList();
 
 			// the detail, its start button, a helper, the party
-			Command("send " + RankingPanel + "/m_grid/m_listItemPrefab(Clone) OnSelect", RankingPanel + "/m_grid/m_listItemPrefab(Clone)");
+			Command("click " + RankingPanel + "/m_grid/m_listItemPrefab(Clone)/m_Back", RankingPanel + "/m_grid/m_listItemPrefab(Clone)");
 			Assert.Equal("竜討伐ランキング 〜ノーマルクラス〜", Label(Detail + "m_questTitle"));
 			Assert.Equal("敵全滅で300PPをゲット！", Label(Detail + "m_clearCondition"));
 			Assert.Equal("10", Label(Detail + "m_requireAP"));
 			Command("click " + Detail + "m_startButton", Detail + "m_startButton");
-			Command("send Quest/HelperSelect/m_grid/m_listItemPrefab(Clone) RowSelected", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
+			Command("click Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
 			Assert.Equal("竜討伐ランキング", Label("Quest/PartySelect/m_NameLabel"));
-			Command("send Quest/PartySelect GoBattle", "Quest/PartySelect/m_GotoQuestButton");
+			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
 			Walk.UntilScene<BattleMain>();
 			lock (Walk.Server.State)
 			{

@@ -56,20 +56,20 @@ namespace Game.Tests
 			Assert.Equal(maxUnits.ToString(), Walk.Label("Shop/m_unitCountMax"));
 
 			// member limit +5 for 1 crystal
-			Walk.Command("send Shop OnExpandMemberLimit");
+			Walk.Command("click Shop/m_unitExpansionButton");
 			Walk.Command("click Shop/m_unitExpansionDialog/m_yesButton");
 			RunUntilLabel("Shop/m_unitCountMax", (maxUnits + 5).ToString());
 			RunUntilLabel("CommonUI/m_statusPanel/m_crystal", (crystal - 1).ToString());
 
 			// AP 5 filled up for 10 crystals
 			Assert.Equal("5", Walk.Label("CommonUI/m_statusPanel/m_currentStamina"));
-			Walk.Command("send Shop OnRecoverStamina");
+			Walk.Command("click Shop/m_staminaRecoverButton");
 			Walk.Command("click Shop/m_staminaRecoverDialog/m_yesButton");
 			RunUntilLabel("CommonUI/m_statusPanel/m_currentStamina", maxStamina.ToString());
 			RunUntilLabel("CommonUI/m_statusPanel/m_crystal", (crystal - 11).ToString());
 
 			// the item shop lists the items of the list (the AP potion first) and sells one for 1 crystal
-			Walk.Command("send Shop OnPurchaseItem");
+			Walk.Command("click Shop/m_itemsButton");
 			RunUntilLabel("Itemshop/m_grid/m_itemPrefab(Clone)/m_nameLabel", "APポーション");
 			Walk.Command("click Itemshop/m_grid/m_itemPrefab(Clone)/m_submitButton");
 			Walk.Command("click Itemshop/m_purchaseDialog/m_yesButton");
@@ -100,7 +100,7 @@ namespace Game.Tests
 				crystal = Walk.Server.State.user.crystal;
 			}
 
-			Walk.Command("send CrystalShop/m_shop/m_Grid/m_CrystalFrame(Clone)#1 OnPurchase");
+			Walk.Command("click CrystalShop/m_shop/m_Grid/m_CrystalFrame(Clone)#1");
 			Assert.True(Player.RunUntil(() => GameObject.Find("OkDialog(Clone)/m_descriptionLable") != null, 30f), "no answer to the purchase");
 			Assert.Equal("クリスタルの購入はキャンセルされました。", Walk.Label("OkDialog(Clone)/m_descriptionLable"));
 			lock (Walk.Server.State)
@@ -127,7 +127,7 @@ namespace Game.Tests
 			}
 			Walk.Command("click CommonUI/m_systemMenuButton");
 			Walk.Command("send SystemMenu OnShopButton", "SystemMenu");
-			Walk.Command("send Shop OnPurchaseItem", "Shop", 30);
+			Walk.Command("click Shop/m_itemsButton", "Shop/m_itemsButton", 30);
 			RunUntilLabel(Rows + "#2/m_nameLabel", "ポニーテール");
 
 			// a princess's part is owned once: bought, its row is sold out

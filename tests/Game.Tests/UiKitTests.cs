@@ -199,16 +199,16 @@ namespace Game.Tests
 			BootModelChange();
 			Player.Execute("type ModelChange/m_transferCodeInput ABCD1234");
 			Player.Execute("type ModelChange/m_passwordInput 12a4");
-			Player.Execute("send ModelChange OnSubmitTransfer");
+			Player.Execute("click ModelChange/m_submitTransferButton");
 			Assert.Contains("パスワードは半角数字5文字で入力して下さい。", Player.Execute("show"));
 
 			// while the dialog is up, another submit is ignored
-			Player.Execute("send ModelChange OnSubmitTransfer");
+			Player.Execute("click ModelChange/m_submitTransferButton");
 			Assert.Single(Object.FindObjectsOfType<OkDialog>());
 
 			Player.Execute("click OkDialog(Clone)/m_okButton");
 			Assert.Empty(Object.FindObjectsOfType<OkDialog>());
-			Player.Execute("send ModelChange OnSubmitTransfer");
+			Player.Execute("click ModelChange/m_submitTransferButton");
 			Assert.Single(Object.FindObjectsOfType<OkDialog>());
 		}
 	}

@@ -20,13 +20,14 @@ namespace Game.Tests
 			Walk.Stop();
 		}
 
-		// A registered player past the tutorial, started again to Home, then Party and the weapon scene.
-		static void OpenFromPartyMenu(string handler)
+		// A registered player past the tutorial, started again to Home, then Party, its weapon tab and the weapon scene's button.
+		static void OpenFromPartyMenu(string button)
 		{
 			Walk.NewPlayerToHome("Tester");
 			Walk.FinishTutorialAndReturnHome();
 			Walk.Command("click CommonUI/m_footerMenu/m_partyButton");
-			Walk.Command("send PartyMenu " + handler, "PartyMenu", 10);
+			Walk.Command("click PartyMenu/m_Weapon", "PartyMenu/m_Weapon", 10);
+			Walk.Command("click PartyMenu/m_WeaponObj/" + button, "PartyMenu/m_WeaponObj/" + button);
 		}
 
 		static int WeaponId(string icon)
@@ -60,7 +61,7 @@ namespace Game.Tests
 		public void ListShowsEachWeaponAndAHeldIconItsDetail()
 		{
 			const string Icons = "Weaponlist/m_Grid/ItemIcon(Clone)";
-			OpenFromPartyMenu("OnWeaponList");
+			OpenFromPartyMenu("WeaponList");
 			RunUntilLabel(Icons + "#1/m_level", "Lv.1");
 			lock (Walk.Server.State)
 			{
@@ -83,7 +84,7 @@ namespace Game.Tests
 		public void EnhancingWithTwoWeaponsSpendsThemAndGoldAndRaisesTheLevel()
 		{
 			const string Materials = "WeaponStrange/m_WeaponSelect/m_Grid/ItemIcon(Clone)";
-			OpenFromPartyMenu("OnWeaponStrange");
+			OpenFromPartyMenu("WeaponStrange");
 			Walk.Command("click WeaponStrange/m_BaseSelect/m_Grid/ItemIcon(Clone)#1", "WeaponStrange/m_BaseSelect/m_Grid/ItemIcon(Clone)#1/m_level");
 			Assert.True(Player.RunUntil(() => GameObject.Find(Materials + "#2/m_level") != null, 30f), "no materials listed");
 			int baseId = UnityEngine.Object.FindObjectOfType<WeaponStrange>().BaseWeapon.ID;
@@ -122,7 +123,7 @@ namespace Game.Tests
 		public void EnhancingWithTypedPiecesSpendsThemUpToWhatIsOwned()
 		{
 			const string Select = "WeaponPieceStrange/m_PieceSelect";
-			OpenFromPartyMenu("OnWeaponPieceStrange");
+			OpenFromPartyMenu("WeaponPieceStrange");
 			Walk.Command("click WeaponPieceStrange/m_BaseSelect/m_Grid/ItemIcon(Clone)#1", "WeaponPieceStrange/m_BaseSelect/m_Grid/ItemIcon(Clone)#1/m_level");
 			int baseId = UnityEngine.Object.FindObjectOfType<WeaponPiece>().BaseWeapon.ID;
 			int gold, fire, water, thunder;
@@ -164,7 +165,7 @@ namespace Game.Tests
 		public void SellingTwoWeaponsShowsTheTotalAndAddsItToTheGold()
 		{
 			const string Icons = "WeaponSell/m_Grid/ItemIcon(Clone)";
-			OpenFromPartyMenu("OnWeaponSell");
+			OpenFromPartyMenu("WeaponSell");
 			Assert.True(Player.RunUntil(() => GameObject.Find(Icons + "#2/m_level") != null, 30f), "no weapons listed");
 			int[] sold = { WeaponId(Icons + "#1"), WeaponId(Icons + "#2") };
 			int gold, weapons;
