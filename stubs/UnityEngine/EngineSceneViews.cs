@@ -147,17 +147,23 @@ namespace UnityEngine
 		{
 			JsonElement? view = Read(scene);
 			JsonElement arrays;
-			if (view == null || !view.Value.TryGetProperty("arrays", out arrays))
+			if (view != null && view.Value.TryGetProperty("arrays", out arrays))
 			{
-				return;
+				FillArrays(arrays, controller, "Scene " + scene);
 			}
+		}
+
+		/// <summary>Fills each array field named by a path from the root (a scene's controller, a prefab's object) with the child
+		/// objects of those names under the object holding it: the ones it has, else new ones laid out there.</summary>
+		internal static void FillArrays(JsonElement arrays, object root, string where)
+		{
 			foreach (JsonProperty entry in arrays.EnumerateObject())
 			{
 				object owner;
-				FieldInfo f = FieldAt(controller, entry.Name, out owner);
+				FieldInfo f = FieldAt(root, entry.Name, out owner);
 				if (f == null || !f.FieldType.IsArray || AsGameObject(owner) is null)
 				{
-					Debug.LogWarning("Scene " + scene + ": no array at " + entry.Name);
+					Debug.LogWarning(where + ": no array at " + entry.Name);
 					continue;
 				}
 				Type et = f.FieldType.GetElementType();
@@ -165,7 +171,8 @@ namespace UnityEngine
 				int i = 0;
 				foreach (JsonElement e in entry.Value.EnumerateArray())
 				{
-					GameObject child = EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
+					Transform had = AsGameObject(owner).transform.Find(e.GetString());
+					GameObject child = had != null ? had.gameObject : EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
 					array.SetValue(et == typeof(GameObject) ? child : typeof(Component).IsAssignableFrom(et) ? child.GetComponent(et) : PlainValue(et, child), i++);
 				}
 				f.SetValue(owner, array);

@@ -385,12 +385,17 @@ namespace UnityEngine
 
 		/// <summary>A prefab that an asset bundle describes: its tag, its components with the field values given (the rest filled as a
 		/// placeholder's are), its children, each a placeholder that still supplies what is asked of it (a child named as an object
-		/// the components' fields were given describes that object), and the handlers its inspector binds ("bindings", as a scene
-		/// view's, bound on each copy).</summary>
+		/// the components' fields were given describes that object), its arrays of objects ("arrays", as a scene view's) and the
+		/// handlers its inspector binds ("bindings", as a scene view's, bound on each copy).</summary>
 		internal static GameObject MakeDescribedPrefab(string name, JsonElement description)
 		{
 			GameObject go = MakePrefabPlaceholder(name);
 			Describe(go, description);
+			JsonElement arrays;
+			if (description.TryGetProperty("arrays", out arrays))
+			{
+				EngineSceneViews.FillArrays(arrays, go, "Prefab " + name);
+			}
 			JsonElement bindings;
 			if (description.TryGetProperty("bindings", out bindings))
 			{
