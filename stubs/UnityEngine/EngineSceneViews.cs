@@ -147,17 +147,23 @@ namespace UnityEngine
 		{
 			JsonElement? view = Read(scene);
 			JsonElement arrays;
-			if (view == null || !view.Value.TryGetProperty("arrays", out arrays))
+			if (view != null && view.Value.TryGetProperty("arrays", out arrays))
 			{
-				return;
+				FillArrays(arrays, controller, "Scene " + scene);
 			}
+		}
+
+		/// <summary>Fills each array field named by a path from the root (a scene's controller, a prefab's object) with the child
+		/// objects of those names under the object holding it: the ones it has, else new ones laid out there.</summary>
+		internal static void FillArrays(JsonElement arrays, object root, string where)
+		{
 			foreach (JsonProperty entry in arrays.EnumerateObject())
 			{
 				object owner;
-				FieldInfo f = FieldAt(controller, entry.Name, out owner);
+				FieldInfo f = FieldAt(root, entry.Name, out owner);
 				if (f == null || !f.FieldType.IsArray || AsGameObject(owner) is null)
 				{
-					Debug.LogWarning("Scene " + scene + ": no array at " + entry.Name);
+					Debug.LogWarning(where + ": no array at " + entry.Name);
 					continue;
 				}
 				Type et = f.FieldType.GetElementType();
@@ -165,24 +171,12 @@ namespace UnityEngine
 				int i = 0;
 				foreach (JsonElement e in entry.Value.EnumerateArray())
 				{
-					// a child the scene laid out already ("children", with its "components") is the element, else one is laid out
-					GameObject child = LaidOut(AsGameObject(owner), e.GetString()) ?? EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
+					Transform had = AsGameObject(owner).transform.Find(e.GetString());
+					GameObject child = had != null ? had.gameObject : EngineSerialization.SupplyChild(AsGameObject(owner), e.GetString());
 					array.SetValue(et == typeof(GameObject) ? child : typeof(Component).IsAssignableFrom(et) ? child.GetComponent(et) : PlainValue(et, child), i++);
 				}
 				f.SetValue(owner, array);
 			}
-		}
-
-		static GameObject LaidOut(GameObject parent, string name)
-		{
-			foreach (Transform child in parent.transform)
-			{
-				if (child.name == name)
-				{
-					return child.gameObject;
-				}
-			}
-			return null;
 		}
 
 		// An element of a plain serializable class laid out as the object: its scene objects (components, GameObjects) are
@@ -500,7 +494,17 @@ namespace UnityEngine
 			object target = null;
 			MethodInfo m = null;
 			object[] args = null;
-			foreach (object candidate in at is Component ? new object[] { at } : AsGameObject(at) is null ? new object[0] : (object[])AsGameObject(at).GetComponents<Component>())
+			// the component the path names first, then every script of its object (the inspector offers the methods of each)
+			ArrayList candidates = new ArrayList();
+			if (at is Component)
+			{
+				candidates.Add(at);
+			}
+			if (!(AsGameObject(at) is null))
+			{
+				candidates.AddRange(AsGameObject(at).GetComponents<Component>());
+			}
+			foreach (object candidate in candidates)
 			{
 				for (Type t = candidate.GetType(); t != null && m == null; t = t.BaseType)
 				{

@@ -35,7 +35,7 @@ namespace Game.Tests
 			Walk.FinishTutorialAndReturnHome();
 
 			// the raid top: the boss found at level 1, its HP whole, an hour to go
-			Command("click CommonUI/m_raidButton", "CommonUI/m_raidButton");
+			Command("click CommonUI/m_footerMenu/m_raidButton", "CommonUI/m_footerMenu/m_raidButton");
 			Walk.UntilLabel(Top + "m_raidHpLabel", "20000/20000");
 			Assert.Equal("ワイバーン", Walk.Label(Top + "m_raidBossName"));
 			Assert.Equal("Lv.1", Walk.Label(Top + "m_raidBossLv"));
@@ -50,8 +50,8 @@ namespace Game.Tests
 			Command("click " + Top + "m_raidQuestButton", Top + "m_raidQuestButton");
 			Walk.UntilLabel("Quest/RaidDetail/m_ap", "5");
 			Command("click Quest/RaidDetail/m_joinBattleButton", "Quest/RaidDetail/m_joinBattleButton");
-			Command("send Quest/HelperSelect/m_grid/m_listItemPrefab(Clone) RowSelected", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
-			Command("send Quest/PartySelect GoBattle", "Quest/PartySelect/m_GotoQuestButton");
+			Command("click Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)", "Quest/HelperSelect/m_grid/m_listItemPrefab(Clone)/m_name");
+			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
 			Walk.UntilScene<BattleMain>();
 			lock (Walk.Server.State)
 			{

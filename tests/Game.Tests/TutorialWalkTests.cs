@@ -106,7 +106,7 @@ namespace Game.Tests
 			UntilPhase(Tutorial.Phase.No01_Home);
 
 			// 1-2: Home's Quest button, then the quest tapped step by step
-			Tap("CommonUI/m_questButton");
+			Tap("CommonUI/m_footerMenu/m_questButton");
 			UntilPhase(Tutorial.Phase.No02_Quest);
 			StartQuest();
 			UntilPhase(Tutorial.Phase.No03_Battle);
@@ -128,13 +128,13 @@ namespace Game.Tests
 			ResultToHome();
 
 			// 4-6: Party, Organize, a member's frame and a unit of the list, then Quest
-			Tap("CommonUI/m_partyButton");
+			Tap("CommonUI/m_footerMenu/m_partyButton");
 			UntilPhase(Tutorial.Phase.No05_PartyMenu);
 			Tap("PartyMenu/m_MemberOrganize");
 			UntilPhase(Tutorial.Phase.No06_Organization);
 			Tap("PartyOrganization/m_OrganizationMain/m_Member3/m_SelectionFrame");
 			Tap("PartyOrganization/m_OrganizationUnitList/m_Grid/UnitIcon(Clone)#4");
-			Tap("CommonUI/m_questButton");
+			Tap("CommonUI/m_footerMenu/m_questButton");
 			UntilPhase(Tutorial.Phase.No07_Quest);
 
 			// 7-8: the quest again; its battle's one lesson, then the party wins by itself
@@ -146,7 +146,7 @@ namespace Game.Tests
 			ResultToHome();
 
 			// 9-12: Party, piece enhance: a unit, the fire bar dragged up, the fix and its yes, the result closed, then Party
-			Tap("CommonUI/m_partyButton");
+			Tap("CommonUI/m_footerMenu/m_partyButton");
 			UntilPhase(Tutorial.Phase.No10_PartyMenu);
 			Tap("PartyMenu/m_MemberPieceStrange");
 			UntilPhase(Tutorial.Phase.No11_MemberPiceStrange);
@@ -157,7 +157,7 @@ namespace Game.Tests
 			Tap("YesNoDialog(Clone)/m_yesButton");
 			UntilPhase(Tutorial.Phase.No12_MemberPiceStrange);
 			ClosePowerUp();
-			Tap("CommonUI/m_partyButton");
+			Tap("CommonUI/m_footerMenu/m_partyButton");
 			UntilPhase(Tutorial.Phase.No13_PartyMenu);
 
 			// 13-16: enhance: a base, a material, the fix and its yes, the result closed, then Quest
@@ -169,7 +169,7 @@ namespace Game.Tests
 			Tap("YesNoDialog(Clone)/m_yesButton");
 			UntilPhase(Tutorial.Phase.No15_MemberStrange);
 			ClosePowerUp();
-			Tap("CommonUI/m_questButton");
+			Tap("CommonUI/m_footerMenu/m_questButton");
 			UntilPhase(Tutorial.Phase.No16_MemberQuest);
 
 			// 16-17: the quest; when the bless gauge is full its prompt points at the princess's panel
@@ -229,16 +229,16 @@ namespace Game.Tests
 			Walk.FinishTutorialAndReturnHome();
 
 			// the princess room's help (its scene's code) on the first visit, read and closed
-			Tap("Home/m_princess");
+			Tap("Home/m_princess/m_emotionBalloon");
 			Walk.UntilScene<PrincessRoomMain>();
 			Next("Tutorial32_01_PrincessRoom");
 			Assert.True(Player.RunUntil(() => GameObject.Find(Help) == null, 5f), "the help stays");
 			Assert.True(TutorialStatus.IsFinished("Tutorial32_01_PrincessRoom"));
 
 			// not again on the next visit
-			Tap("CommonUI/m_homeButton");
+			Tap("CommonUI/m_footerMenu/m_homeButton");
 			Walk.UntilScene<HomeMain>();
-			Tap("Home/m_princess");
+			Tap("Home/m_princess/m_emotionBalloon");
 			Walk.UntilScene<PrincessRoomMain>();
 			Player.RunFrames(120);
 			Assert.Null(GameObject.Find(Help));
@@ -256,7 +256,7 @@ namespace Game.Tests
 			Walk.FinishTutorialAndReturnHome();
 
 			// the chapter's second quest: its battle shows the help once, then points at the run buttons and waits
-			Tap("CommonUI/m_questButton");
+			Tap("CommonUI/m_footerMenu/m_questButton");
 			Tap("Quest/m_questType/m_RumorChapterPanel/m_Grid/m_ChapterObj(Clone)");
 			Assert.True(Player.RunUntil(() => Walk.Label("Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)#1/m_labelName") != null, 30f), "no quests");
 			int row = Walk.Label("Quest/m_questType/m_RumorPanel/m_Grid/m_listItemPrefab(Clone)#1/m_labelName") == "草原の奥" ? 1 : 2;
