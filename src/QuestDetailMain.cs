@@ -183,30 +183,9 @@ public class QuestDetailMain : MonoBehaviour
 		}
 		TransitionToHelperSelect(2);
 	}
-
-	public void TransitionToHelperSelectLevel4(){
-		if(!m_init){
-			return;
-		}
-		TransitionToHelperSelect(3);
-	}
-
-	public void TransitionToHelperSelectLevel5(){
-		if(!m_init){
-			return;
-		}
-		TransitionToHelperSelect(4);
-	}
-
-	public void TransitionToHelperSelectLevel6(){
-		if(!m_init){
-			return;
-		}
-		TransitionToHelperSelect(5);
-	}
 	
 	/// <summary>
-	/// index must be within m_Quest.
+	/// index must be within m_Quest; only levels 1 to 3 have entry points here.
 	/// </summary>
 	private void TransitionToHelperSelect(int index) {
 		SoundManager.Instance.PlaySE(SoundManager.SE_02);

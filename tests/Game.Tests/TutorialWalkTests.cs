@@ -122,7 +122,12 @@ namespace Game.Tests
 			Next("Tutorial03_05_Battle", 120f);
 			Next("Tutorial03_06_Battle", 120f);
 			Tap("BattleTotalUI/m_BattleUI/m_OperationPanel/m_UnitIconPanel2", 120f);
-			Next("Tutorial03_08_Battle", 300f);
+			// the last lesson shows once the field is clear, unless the special move's damage has ended the battle first
+			Assert.True(Player.RunUntil(() => GameObject.Find("Tutorial03_08_Battle(Clone)/m_nextButton") != null || UnityEngine.Object.FindObjectOfType<Result>() != null, 300f), "no end of the battle");
+			if (GameObject.Find("Tutorial03_08_Battle(Clone)/m_nextButton") != null)
+			{
+				Next("Tutorial03_08_Battle");
+			}
 			Walk.UntilScene<Result>(120f);
 			UntilPhase(Tutorial.Phase.No04_Home);
 			ResultToHome();
