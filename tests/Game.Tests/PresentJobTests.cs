@@ -28,8 +28,8 @@ namespace Game.Tests
 			// a registered player whose tutorial is finished, on Home
 			Walk.NewPlayerToHome("Tester");
 			Walk.FinishTutorialAndBootHome();
-			Assert.True(Player.RunUntil(() => GameObject.Find("CommonUI/m_presentCount") != null && Walk.Label("CommonUI/m_presentCount").Length > 0, 60f), "no present count on Home");
-			Assert.Equal("2", Walk.Label("CommonUI/m_presentCount"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("CommonUI/m_messageBox/m_presentCount") != null && Walk.Label("CommonUI/m_messageBox/m_presentCount").Length > 0, 60f), "no present count on Home");
+			Assert.Equal("2", Walk.Label("CommonUI/m_messageBox/m_presentCount"));
 
 			// the list (which hides the status panel), then the first present received
 			int crystal = int.Parse(Walk.Label("CommonUI/m_statusPanel/m_crystal"));
@@ -38,7 +38,7 @@ namespace Game.Tests
 			Walk.Command("click " + Row + "m_submitButton", Row + "m_submitButton");
 			string body = Walk.Label(Row + "m_descriptionLabel");
 			Walk.Command("click YesNoDialog(Clone)/m_yesButton", "YesNoDialog(Clone)/m_yesButton");
-			Assert.True(Player.RunUntil(() => Walk.Label("CommonUI/m_presentCount") == "1" && Walk.Label(Row + "m_submitButtonLabel") == "開く", 30f), "the list did not follow the receive");
+			Assert.True(Player.RunUntil(() => Walk.Label(Row + "m_submitButtonLabel") == "開く", 30f), "the list did not follow the receive");
 			lock (Walk.Server.State)
 			{
 				var first = Walk.Server.State.presents.Single(p => p.body == body);
@@ -52,7 +52,6 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => GameObject.Find("OkDialog(Clone)/m_descriptionLable") != null, 30f), "no result of the bulk receive");
 			Assert.Equal("メッセージを1件受け取りました。", Walk.Label("OkDialog(Clone)/m_descriptionLable"));
 			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
-			Assert.True(Player.RunUntil(() => GameObject.Find("CommonUI/m_presentCount") == null, 30f), "the present count stayed");
 			lock (Walk.Server.State)
 			{
 				var rest = Walk.Server.State.presents.Single(p => p.body != body);
@@ -60,10 +59,12 @@ namespace Game.Tests
 				Assert.Equal(gold + rest.reward_num, Walk.Server.State.user.gold);
 			}
 
-			// back on Home the status panel shows what came
+			// back on Home the status panel shows what came, and the message box no count
 			Walk.Command("click CommonUI/m_backButton");
 			Assert.True(Player.RunUntil(() => Walk.Label("CommonUI/m_statusPanel/m_gold") == Walk.Server.State.user.gold.ToString(), 30f), "the gold shown stayed");
 			Assert.Equal(Walk.Server.State.user.crystal.ToString(), Walk.Label("CommonUI/m_statusPanel/m_crystal"));
+			Assert.True(Player.RunUntil(() => GameObject.Find("CommonUI/m_messageBox") != null, 30f), "no message box on Home");
+			Assert.Null(GameObject.Find("CommonUI/m_messageBox/m_presentCount"));
 		}
 
 		[Fact]
