@@ -209,7 +209,7 @@ namespace UnityEngine
 				{
 					object owner;
 					FieldInfo f = FieldAt(controller, entry.Name, out owner);
-					PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(entry.Name)), entry.Name.Substring(entry.Name.LastIndexOf('.') + 1), out owner);
+					PropertyInfo p = f != null ? null : PropertyAt(controller, entry.Name, out owner);
 					if (f != null)
 					{
 						SetField(f, owner, EngineJson.Convert(entry.Value, f.FieldType));
@@ -263,14 +263,13 @@ namespace UnityEngine
 			}
 		}
 
-		static string Parent(string path)
+		// The property that a path from the root names (its last name) on what the path before it reaches, else on one of that
+		// object's components, as FieldAt finds a field.
+		static PropertyInfo PropertyAt(object root, string path, out object owner)
 		{
 			int dot = path.LastIndexOf('.');
-			return dot < 0 ? string.Empty : path.Substring(0, dot);
-		}
-
-		static PropertyInfo PropertyAt(object o, string name, out object owner)
-		{
+			string name = path.Substring(dot + 1);
+			object o = dot < 0 ? root : Resolve(root, path.Substring(0, dot));
 			owner = o;
 			PropertyInfo p = o == null ? null : o.GetType().GetProperty(name, AnyInstance);
 			if (p == null && AsGameObject(o) != null)
@@ -469,7 +468,7 @@ namespace UnityEngine
 			{
 				object owner;
 				FieldInfo f = FieldAt(controller, words[i], out owner);
-				PropertyInfo p = f != null ? null : PropertyAt(Resolve(controller, Parent(words[i])), words[i].Substring(words[i].LastIndexOf('.') + 1), out owner);
+				PropertyInfo p = f != null ? null : PropertyAt(controller, words[i], out owner);
 				object value = f != null ? f.GetValue(owner) : p != null ? p.GetValue(owner, null) : words[i];
 				now[i] = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
 			}
