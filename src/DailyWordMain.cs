@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Belrador.System.API;
+using Belrador.System;
 
 using ColorVariation = MstPrincessEmotion.ColorVariation;
 using EmotionVariation = MstPrincessEmotion.EmotionVariation;
@@ -103,6 +104,7 @@ public class DailyWordMain : BelradorUIMain
 		
 		Princess princess = DataManager.Instance.User.Princess;
 		MstPrincessWordDetail word = princess.GetLoginWord();
+		ClientInfo.LastPlayAt.Value = ServerDate.Now;
 
 		// Finishing or skipping the line both lead to the Announcements scene.
 		m_serifFrame.PutSerif(princess.Name, word.Text, NextScene);

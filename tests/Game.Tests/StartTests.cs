@@ -115,7 +115,8 @@ namespace Game.Tests
 			int bonus = int.Parse(Walk.Label("LoginBonus/m_dailyBonusDialog/m_rewardNum"));
 			Assert.Equal("ゴールド", Walk.Label("LoginBonus/m_dailyBonusDialog/m_rewardName"));
 			Walk.Command("send LoginBonus/m_dailyBonusDialog OkButton_OnClick");
-			Walk.DailyWordAndAnnouncements();
+			// no play before: the line for the longest absence
+			Assert.Contains("ずっと待っていたのよ", Walk.DailyWordAndAnnouncements());
 			Assert.False(RunUntilHome());
 
 			int friendPoint;
@@ -140,7 +141,8 @@ namespace Game.Tests
 				Assert.Contains("フレンドポイントを" + (Walk.Server.State.user.friend_point - friendPoint) + "ポイント獲得しました。", Walk.Label("OkDialog(Clone)/m_descriptionLable"));
 			}
 			Walk.Command("click OkDialog(Clone)/m_okButton");
-			Walk.DailyWordAndAnnouncements();
+			// the start before was moments ago: the line for an absence of up to 2 hours
+			Assert.Contains("また来てくれたのね", Walk.DailyWordAndAnnouncements());
 		}
 
 		[Fact]

@@ -96,12 +96,14 @@ namespace Game.Tests
 			Command("click Title/m_touchScreen", "Title/m_touchScreen");
 		}
 
-		// After today's login bonus: the princess's word once it is shown, the announcements closed.
-		public static void DailyWordAndAnnouncements()
+		// After today's login bonus: the princess's word once it is shown, the announcements closed; returns the word.
+		public static string DailyWordAndAnnouncements()
 		{
 			Assert.True(Player.RunUntil(() => Label("DailyWord/m_serifFrame/m_serifLabel")?.Length > 0, 30f), "no word of the day");
+			string word = Label("DailyWord/m_serifFrame/m_serifLabel");
 			Command("click DailyWord/m_serifFrame");
 			Command("send Announcements OnClose", "Announcements");
+			return word;
 		}
 
 		// The next start of a player past the tutorial: today's login bonus, the word, the announcements, Home.
