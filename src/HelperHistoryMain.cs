@@ -21,7 +21,7 @@ public class HelperHistoryMain : FriendListBase
 
 	public void OnFriendOffer()
 	{
-		if (Selected == null)
+		if (Selected == null || Selected.ReinforcementUnit.Friend)
 		{
 			return;
 		}

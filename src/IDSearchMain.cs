@@ -54,7 +54,7 @@ public class IDSearchMain : BelradorUIMain
 
 	public void OnFriendOffer()
 	{
-		if (m_found == null)
+		if (m_found == null || m_found.ReinforcementUnit.Friend)
 		{
 			return;
 		}

@@ -110,6 +110,18 @@ namespace Game.Tests
 
 			ProtectChosen("Helperhistory", 3);
 			SendOffer("Helperhistory/FriendOfferButton", 3);
+
+			// once she is a friend, her row's offer sends nothing
+			lock (Walk.Server.State)
+			{
+				Other(3).friend = true;
+				Other(3).offer_sent = false;
+			}
+			OpenAndChooseFirst("HelperHistoryButton", "Helperhistory");
+			Walk.Command("click Helperhistory/FriendOfferButton");
+			Player.RunFrames(30);
+			Assert.Null(GameObject.Find("FriendDialog(Clone)"));
+			Assert.False(Other(3).offer_sent);
 		}
 
 		[Fact]
