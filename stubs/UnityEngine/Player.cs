@@ -254,9 +254,10 @@ namespace UnityEngine
 						}
 						rest = path;
 					}
-					// a click with no path taps the screen where no object is
-					GameObject target = rest.Trim().Length == 0 && command == "click" ? null : Target(ref rest, true, output);
-					if (!(target is null) || rest.Trim().Length == 0 && command == "click")
+					// a click with no path taps the screen where no object is; a path with no active object only says so
+					bool bare = rest.Trim().Length == 0 && command == "click";
+					GameObject target = bare ? null : Target(ref rest, true, output);
+					if (!(target is null) || bare)
 					{
 						Touch(target, seconds, move, point);
 					}
