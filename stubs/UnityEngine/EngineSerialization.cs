@@ -383,7 +383,8 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>A prefab that an asset bundle describes: its tag, its components with the field values given (the rest filled as a
+		/// <summary>A prefab that an asset bundle describes: its tag, whether it supplies what is asked of it ("supplies": false, as a prefab
+		/// holding only the components given), its components with the field values given (the rest filled as a
 		/// placeholder's are), its children, each a placeholder that still supplies what is asked of it (a child named as an object
 		/// the components' fields were given describes that object), its arrays of objects ("arrays", as a scene view's) and the
 		/// handlers its inspector binds ("bindings", as a scene view's, bound on each copy).</summary>
@@ -415,6 +416,11 @@ namespace UnityEngine
 			if (description.TryGetProperty("active", out active))
 			{
 				go.SetActiveRaw(active.GetBoolean());
+			}
+			JsonElement supplies;
+			if (description.TryGetProperty("supplies", out supplies))
+			{
+				go.m_supplies = supplies.GetBoolean();
 			}
 			JsonElement components;
 			if (description.TryGetProperty("components", out components))

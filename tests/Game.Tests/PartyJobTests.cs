@@ -89,6 +89,10 @@ namespace Game.Tests
 			Click(Scene + "m_OrganizationSub/EmptyButton1");
 			Click(Units + "#4", Units + "#8");
 			Assert.Equal("6/30", Walk.Label(Scene + "m_OrganizationSub/m_CostMax"));
+			// its empty 2nd slot takes 105
+			Click(Scene + "m_OrganizationSub/EmptyButton2");
+			Click(Units + "#7");
+			Assert.Equal("12/30", Walk.Label(Scene + "m_OrganizationSub/m_CostMax"));
 
 			// leaving saves the sub-party; Home shows party A's new member
 			Click("CommonUI/m_footerMenu/m_homeButton");
@@ -98,7 +102,7 @@ namespace Game.Tests
 			{
 				var parties = Walk.Server.State.parties;
 				Assert.Equal(new[] { 101, 108, 0 }, parties.Where(p => p.party_index == 1).Select(p => new[] { p.order1, p.order2, p.order3 }).Single());
-				Assert.Equal(new[] { 106, 0, 0 }, parties.Where(p => p.party_index == 6).Select(p => new[] { p.order1, p.order2, p.order3 }).Single());
+				Assert.Equal(new[] { 106, 105, 0 }, parties.Where(p => p.party_index == 6).Select(p => new[] { p.order1, p.order2, p.order3 }).Single());
 				Assert.Equal(104, Walk.Server.State.user.reinforcement_unit_id);
 			}
 		}
