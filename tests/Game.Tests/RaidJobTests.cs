@@ -60,7 +60,7 @@ namespace Game.Tests
 
 			// time runs out with the boss alive: its HP falls, and the founder asks everyone for rescue
 			Walk.UntilScene<Result>(300f);
-			Command("click " + ResultDialog + "m_requestToAll", ResultDialog + "m_requestToAll");
+			Command("click " + ResultDialog + "m_requestsGrid/m_requestToAll", ResultDialog + "m_requestsGrid/m_requestToAll");
 			Walk.UntilLabel("OkDialog(Clone)/m_descriptionLable", "全騎士団長に救援要請を出しました");
 			lock (Walk.Server.State)
 			{
