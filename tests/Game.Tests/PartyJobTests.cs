@@ -7,8 +7,8 @@ namespace Game.Tests
 {
 	// The party menu's jobs as a player past the tutorial does them from Home: the footer's Party button opens
 	// PartyMenu, each of its buttons its scene. The seed's units, in the lists' first order (rarity, then job,
-	// descending): 108 (U_0008, rarity 4, cost 12), 107 (U_0007, rarity 4, cost 12, at its max level), 104
-	// (U_0004, Lv3), 106, 103, 102, 105 (U_0001, free), 101 (U_0001, leader of party A and the helper); party A is
+	// descending): 108 (U_0008_1_1, rarity 4, cost 12), 107 (U_0007_1_1, rarity 4, cost 12, at its max level), 104
+	// (U_0004_1_1, Lv3), 106, 103, 102, 105 (U_0001_1_1, free), 101 (U_0001_1_1, leader of party A and the helper); party A is
 	// 101, 102, 103.
 	public class PartyJobTests : IDisposable
 	{
@@ -231,7 +231,7 @@ namespace Game.Tests
 			Assert.True(Player.RunUntil(() => Walk.Label("CharacterDetail(Clone)/m_unitProfile") == "熟練の剣士のアルト。", 30f), "no evolved unit shown");
 			lock (Walk.Server.State)
 			{
-				Assert.Equal("U_0101", Walk.Server.State.Unit(105).mst_unit_code);
+				Assert.Equal("U_0101_1_1", Walk.Server.State.Unit(105).mst_unit_code);
 				Assert.All(Walk.Server.State.evolve_materials, m => Assert.Equal(0, m.num));
 				Assert.Equal(gold - 1000, Walk.Server.State.user.gold);
 			}
