@@ -174,7 +174,7 @@ namespace GameServer
 			case 8: case 13: user.crystal += num; break;
 			case 9: AddEvolveMaterial(code, num); break;
 			case 10: user.friend_point += num; break;
-			case 11: user.event_point += num; user.ranking.event_point += num; break;
+			case 11: user.event_point += num; if (user.ranking_event != null) OwnRanker(user.ranking_event).point += num; break;
 			case 2: case 5: case 6: case 12:
 				for (var i = 0; i < num; i++)
 				{

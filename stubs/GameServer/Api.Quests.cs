@@ -18,8 +18,14 @@ namespace GameServer
 
 		private void AddQuestRoutes()
 		{
-			On<QuestCurrentListRequest, QuestListResponse>("quests/list", r => new {
-				quests = State.quests.Where(q => Masters.Int(Masters.Find("mst_quest", q.mst_quest_code), "quest_type") == r.quest_type).ToArray(),
+			// 開催中（mst_quest_event_terms の期間・曜日・時間帯）のものだけ。ランキングのクエスト一覧はそのイベントを名指す。
+			On<QuestCurrentListRequest, QuestListResponse>("quests/list", r => {
+				var quests = State.quests.Where(q => Masters.Int(Masters.Find("mst_quest", q.mst_quest_code), "quest_type") == r.quest_type && IsAvailable(q.mst_quest_code)).ToArray();
+				if (r.quest_type == global::Constant.QUEST_TYPE.RANKING && quests.Length > 0)
+				{
+					State.user.ranking_event = Masters.Str(Term(quests[0].mst_quest_code), "mst_event_code");
+				}
+				return new { quests = quests };
 			});
 			On<QuestStartRequest, QuestStartResponse>("quests/start", r => {
 				var raid = r.raid_battle_id.HasValue ? JoinRaid(r.raid_battle_id.Value) : null;
@@ -40,7 +46,9 @@ namespace GameServer
 				var quest = State.Quest(battle.mst_quest_code);
 				var enemies = Masters.Rows(QUEST_ENEMIES).Where(e => Masters.Str(e, "mst_quest_code") == battle.mst_quest_code).ToArray();
 				var defeated = enemies.Where(e => (r.defeated_enemies ?? new string[0]).Contains(Masters.Str(e, "placement_code"))).ToArray();
-				var gold = Masters.Int(mst, "gold") + defeated.Sum(e => Masters.Int(e, "drop_gold"));
+				// クリアボーナス: 1つにつき 10%（Result が 10〜40% と示す）を、ゴールドと経験値に
+				var bonus = 100 + 10 * new[] { r.bonus_speed, r.bonus_no_die, r.bonus_mass_defeat, r.bonus_skill_finish }.Count(b => b);
+				var gold = (Masters.Int(mst, "gold") + defeated.Sum(e => Masters.Int(e, "drop_gold"))) * bonus / 100;
 				var drops = new List<object>();
 				foreach (var enemy in defeated.Where(e => Masters.Str(e, "drop_reward_code") != null))
 				{
@@ -77,12 +85,13 @@ namespace GameServer
 					State.user.friend_point += HelperFriendPoint(helper);
 					helper.helped_at = PlayerState.Now();
 				}
-				var unitExp = Masters.Int(mst, "unit_exp");
+				var unitExp = Masters.Int(mst, "unit_exp") * bonus / 100;
+				var userExp = Masters.Int(mst, "user_exp") * bonus / 100;
 				var unitLevelUps = PartyUnits(battle.party_index).Select(u => {
 					var ups = AddUnitExp(u, unitExp);
 					return new { unit_id = u.id, level_up = ups.level_up, level_up_params = ups.level_up_params };
 				}).ToArray();
-				var userLevelUps = AddUserExp(Masters.Int(mst, "user_exp"));
+				var userLevelUps = AddUserExp(userExp);
 				// クリア: 回数を数え、このクエストを条件にするクエストを開く
 				quest.cleared_times++;
 				foreach (var next in Masters.Rows("mst_quest").Where(q => Masters.Str(q, "require_quest_code") == battle.mst_quest_code))
@@ -93,7 +102,7 @@ namespace GameServer
 				Progress("quest_end");
 				return new {
 					mst_quest_code = battle.mst_quest_code,
-					rewards = new { total_gold = gold, total_user_exp = Masters.Int(mst, "user_exp"), total_unit_exp = unitExp, drops = drops, specials = specials, sole_reward = sole, quest_rewards = new object[0] },
+					rewards = new { total_gold = gold, total_user_exp = userExp, total_unit_exp = unitExp, drops = drops, specials = specials, sole_reward = sole, quest_rewards = new object[0] },
 					level_ups = new { user = userLevelUps, unit = unitLevelUps },
 					raid = RaidEnd(battle, r.remain_hp), ranking = RankingEnd(battle.mst_quest_code, Masters.Int(mst, "event_point")),
 				};
@@ -145,6 +154,29 @@ namespace GameServer
 				player.protect = r.protect;
 				return null;
 			});
+		}
+
+		private JsonObject Term(string mstQuestCode)
+		{
+			return Masters.Rows("mst_quest_event_terms").FirstOrDefault(t => Masters.Str(t, "mst_quest_code") == mstQuestCode);
+		}
+
+		/// <summary>
+		/// Quest.IsAvailable と同じ: 噂のクエストはいつでも、ほかは期間内、掲示は今日の曜日（日付は
+		/// ClientInfo.DATE_CHANGE_OFFSET で変わる）、特別は時間帯内。サーバの時計で。
+		/// </summary>
+		private bool IsAvailable(string mstQuestCode)
+		{
+			var questType = Masters.Int(Masters.Find("mst_quest", mstQuestCode), "quest_type");
+			if (questType == global::CommonTypes.QuestType.RUMOR)
+			{
+				return true;
+			}
+			var term = Term(mstQuestCode);
+			var now = DateTime.Now;
+			return term != null && Masters.Str(term, "period_start_at").ToDateTime() <= now && now < Masters.Str(term, "period_end_at").ToDateTime()
+				&& (questType != global::CommonTypes.QuestType.DAILY || Masters.Int(term, "wday") == (int)(now - global::ClientInfo.DATE_CHANGE_OFFSET).DayOfWeek)
+				&& (questType != global::CommonTypes.QuestType.EVENT || Masters.Int(term, "time_slot_start_hour") <= now.Hour && now.Hour < Masters.Int(term, "time_slot_end_hour"));
 		}
 
 		private void OpenQuest(string code)

@@ -26,7 +26,7 @@ namespace GameServer
 			On<RaidInfoRequest, RaidInfoResponse>("raid/info", r => {
 				var raidEvent = Masters.Rows("mst_events").FirstOrDefault(e => Masters.Int(e, "event_type") == 3 && Masters.Str(e, "available") == "true" && InPeriod(e));
 				Require(raidEvent != null, global::Server.ERR_RAID_INVALID, "共同戦闘は開催されていません。");
-				var eventCode = Masters.Str(raidEvent, "code");
+				var eventCode = State.user.ranking_event = Masters.Str(raidEvent, "code");
 				var own = State.raid_battles.LastOrDefault(b => b.user_id == State.user.user_id && b.mst_event_code == eventCode);
 				if (own != null && r.reload && Finished(own))
 				{

@@ -1,6 +1,7 @@
-// The game server's stand-in: rankings/* — the ranking events' points (the player's user.ranking, the
-// other players' rankers), the point reward tiers (masters/ranking_rewards.json, sent to the present box
-// when reached), the player's past results and the Jiiya ranking of the knights' levels.
+// The game server's stand-in: rankings/* — the ranking events' points (the player's and the other players'
+// rankers, each event's own; users/info's ranking is the event named last), the point reward tiers
+// (masters/ranking_rewards.json, sent to the present box when reached), the player's past results and the
+// Jiiya ranking of the knights' levels.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,13 +21,14 @@ namespace GameServer
 		private void AddRankingRoutes()
 		{
 			On<RankingQuestHighRankersRequest, RankingQuestHighRankersResponse>("rankings/quests/high_rankers", r => new {
-				ranker_entries = Rankers(r.mst_event_code, p => p.point),
+				ranker_entries = Rankers(State.user.ranking_event = r.mst_event_code, p => p.point),
 				updated_at = PlayerState.Now(),
 			});
+			// 到達した報酬はプレゼントボックスへ送ってあるので、そのイベントのポイントに届いた段が受け取り済み
 			On<RankingQuestAchieveRewardsRequest, RankingQuestAchieveRewardsResponse>("rankings/quests/achieve_rewards", r => new {
-				point_reward_entries = RankingRewards(r.mst_event_code).GroupBy(row => Masters.Int(row, "achieve_point")).Select(tier => new {
+				point_reward_entries = RankingRewards(State.user.ranking_event = r.mst_event_code).GroupBy(row => Masters.Int(row, "achieve_point")).Select(tier => new {
 					achieve_point = tier.Key,
-					received = State.user.ranking.event_point >= tier.Key,
+					received = OwnRanker(r.mst_event_code).point >= tier.Key,
 					rewards = tier.Select((row, i) => new {
 						id = i + 1, reward_index = i + 1, reward_type = Masters.Int(row, "reward_type"),
 						reward_code = Masters.Str(row, "reward_code"), reward_num = Masters.Int(row, "reward_num"),
@@ -50,7 +52,7 @@ namespace GameServer
 		private object[] Rankers(string mstEventCode, Func<RankerRow, int> score)
 		{
 			var self = Self();
-			var rows = new List<RankerRow> { new RankerRow { player = self, mst_princess_code = State.princess.mst_princess_code, point = State.user.ranking.event_point, user_lv = State.user.lv } };
+			var rows = new List<RankerRow> { new RankerRow { player = self, mst_princess_code = State.princess.mst_princess_code, point = mstEventCode == null ? 0 : OwnRanker(mstEventCode).point, user_lv = State.user.lv } };
 			rows.AddRange(State.players.Where(p => p.unit != null).Select(p => new RankerRow {
 				player = p,
 				user_lv = p.user_lv,
@@ -87,13 +89,38 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// 自分のそのイベントでのポイント（State.rankers の自分の行。まだなければ 0 で加える）
+		/// </summary>
+		private RankerRecord OwnRanker(string mstEventCode)
+		{
+			var own = State.rankers.FirstOrDefault(k => k.mst_event_code == mstEventCode && k.user_id == State.user.user_id);
+			if (own == null)
+			{
+				own = new RankerRecord { mst_event_code = mstEventCode, user_id = State.user.user_id, mst_princess_code = State.princess.mst_princess_code };
+				State.rankers.Add(own);
+			}
+			return own;
+		}
+
+		/// <summary>
+		/// /users/info の ranking: 最後に名指されたイベント（user.ranking_event）での自分のポイントと順位。
+		/// 順位は自分より多いポイントのプレイヤーの数 + 1（ポイントがなければ順位なし）。
+		/// </summary>
+		private RankingRecord Ranking()
+		{
+			var code = State.user.ranking_event;
+			var point = code == null ? 0 : OwnRanker(code).point;
+			return new RankingRecord { event_point = point, rank = point > 0 ? 1 + State.rankers.Count(k => k.mst_event_code == code && k.user_id != State.user.user_id && k.point > point) : 0 };
+		}
+
+		/// <summary>
 		/// ランキング・共同戦闘のクエストを終えたときのポイント（Ranking と同じキー）。ほかのクエストと、
 		/// イベントの期間の外では null。到達した報酬はプレゼントボックスへ送る。
 		/// </summary>
 		private object RankingEnd(string mstQuestCode, int point)
 		{
 			var questType = Masters.Int(Masters.Find("mst_quest", mstQuestCode), "quest_type");
-			var term = Masters.Rows("mst_quest_event_terms").FirstOrDefault(t => Masters.Str(t, "mst_quest_code") == mstQuestCode);
+			var term = Term(mstQuestCode);
 			var now = PlayerState.Now();
 			if (questType != global::Constant.QUEST_TYPE.RANKING && questType != global::Constant.QUEST_TYPE.RAID
 				|| term == null || string.CompareOrdinal(now, Masters.Str(term, "period_start_at")) < 0 || string.CompareOrdinal(Masters.Str(term, "period_end_at"), now) <= 0)
@@ -101,18 +128,17 @@ namespace GameServer
 				return null;
 			}
 			var eventCode = Masters.Str(term, "mst_event_code");
-			var ranking = State.user.ranking;
-			var before = ranking.event_point;
-			ranking.event_point += point;
-			var reached = RankingRewards(eventCode).Where(row => before < Masters.Int(row, "achieve_point") && Masters.Int(row, "achieve_point") <= ranking.event_point).ToArray();
+			var own = OwnRanker(State.user.ranking_event = eventCode);
+			var before = own.point;
+			own.point += point;
+			var reached = RankingRewards(eventCode).Where(row => before < Masters.Int(row, "achieve_point") && Masters.Int(row, "achieve_point") <= own.point).ToArray();
 			foreach (var row in reached)
 			{
 				AddPresent(new RewardBaseInfo { reward_type = Masters.Int(row, "reward_type"), reward_code = Masters.Str(row, "reward_code"), reward_num = Masters.Int(row, "reward_num") },
 					Masters.Str(Masters.Find("mst_events", eventCode), "name"), Masters.Str(row, "achieve_point") + "到達の報酬です。");
 			}
-			// 順位: 自分より多いポイントのプレイヤーの数 + 1（ポイントがなければ順位なし）
-			ranking.rank = ranking.event_point > 0 ? 1 + State.rankers.Count(k => k.mst_event_code == eventCode && k.point > ranking.event_point) : 0;
-			return new { point = point, total_point = ranking.event_point, rewards = reached.Select(row => new { achieve_point = Masters.Int(row, "achieve_point") }).ToArray() };
+			State.user.ranking = Ranking();
+			return new { point = point, total_point = own.point, rewards = reached.Select(row => new { achieve_point = Masters.Int(row, "achieve_point") }).ToArray() };
 		}
 	}
 }

@@ -70,6 +70,7 @@ namespace GameServer
 			On<UserInfoResponse>("users/info", () => {
 				State.user.present_box_count = State.presents.Count(p => p.received_at == null);
 				State.user.princess = State.princess;
+				State.user.ranking = Ranking();
 				return State.user;
 			});
 			On<UserLoginBonusResponse>("users/login_bonus", LoginBonus);

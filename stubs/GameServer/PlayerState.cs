@@ -72,7 +72,7 @@ namespace GameServer
 		/// </summary>
 		public BattleRecord battle;
 		/// <summary>
-		/// ほかのプレイヤーのランキングイベントでのポイント（自分のは user.ranking）
+		/// ランキングイベントでのポイント（ほかのプレイヤーのと自分の、イベントごと）
 		/// </summary>
 		public List<RankerRecord> rankers = new List<RankerRecord>();
 		/// <summary>
@@ -273,6 +273,11 @@ namespace GameServer
 
 		// サーバだけの値
 		public int event_point;
+		/// <summary>
+		/// ranking が答えるイベント: 最後にイベントを名指した要求（ランキングのクエスト一覧、共同戦闘の情報、
+		/// ランキングとポイント報酬、ランキング・共同戦闘のクエストの終わり）のもの。/users/info はイベントを名指さない。
+		/// </summary>
+		public string ranking_event;
 		/// <summary>
 		/// ログインボーナスを受けた日数（通算）と、最後に受けた日 (yyyy-MM-dd)
 		/// </summary>

@@ -146,6 +146,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void DailyQuestsAreListedOnTheirWeekdayOnly()
+		{
+			// the seed holds all seven; the day turns at ClientInfo.DATE_CHANGE_OFFSET on the server's clock
+			QuestListResponse list = null;
+			Server.Instance.CurrentQuestList(QuestListType.Half, res => { list = res; });
+			Assert.Equal(new[] { "Q_D_" + (int)(DateTime.Now - ClientInfo.DATE_CHANGE_OFFSET).DayOfWeek }, Wait(() => list).Data.Quests.Select(q => q.MstQuestCode));
+		}
+
+		[Fact]
 		public void AQuestsOopartsDropsOnlyOnce()
 		{
 			Func<Belrador.System.API.Common.Rewards.Drop[]> play = () => {
@@ -246,6 +255,34 @@ namespace Game.Tests
 			Assert.NotEqual(raid.RaidBattleId, next.RaidBattleId);
 			Assert.Equal(2, next.BossLv);
 			Assert.Equal(next.BossHp, next.RemainHp);
+		}
+
+		[Fact]
+		public void ARankingQuestAndARaidFightKeepEachEventsOwnPointsRankAndTiers()
+		{
+			Func<string, int?, Ranking> play = (code, raidId) => {
+				QuestStartResponse start = null;
+				Server.Instance.QuestsStart(code, 1, 0, raidId).Then(res => { start = res; });
+				Wait(() => start);
+				QuestEndResponse end = null;
+				Server.Instance.QuestsEnd(start.Data.BattleHistoryId, false, false, false, false, 60, new string[0], 10000, res => { end = res; }, null);
+				return Wait(() => end).data.ranking;
+			};
+			Assert.Equal(300, play("Q_R_1", null).total_point);
+			Assert.Equal(3, UserInfo().Ranking.Rank);
+
+			// the raid's 100 RP alone: its total, users/info (the raid named last), its top rankers and its 100 RP tier, sent
+			Ranking raid = play("Q_RAID_1", RaidInfo(false).Raid.RaidBattleId);
+			Assert.Equal(100, raid.total_point);
+			Assert.Equal(100, raid.rewards.Single().achieve_point);
+			User user = UserInfo();
+			Assert.Equal(new[] { 100, 2 }, new[] { user.Ranking.EventPoint, user.Ranking.Rank });
+			RankingQuestHighRankersResponse rankers = null;
+			Server.Instance.RankingQuestHighRankers("EV_0002", res => { rankers = res; });
+			Assert.Equal(100, Wait(() => rankers).Data.RankerEntries.Single(e => e.User.Name == "Alice").Point);
+			RankingQuestAchieveRewardsResponse tiers = null;
+			Server.Instance.RankingQuestAchieveRewards("EV_0002", res => { tiers = res; });
+			Assert.Equal(new[] { true, false }, Wait(() => tiers).Data.PointRewardEntries.Select(t => t.Received));
 		}
 
 		[Fact]

@@ -136,9 +136,13 @@ namespace Game.Tests
 			Walk.UntilScene<Result>(300f);
 			Assert.Equal("草原の入口 ノーマル", Label("Result/m_Title"));
 			int paid = int.Parse(Label("Result/m_Gold"));
-			Assert.True(paid >= 150, "paid " + paid);
+			// the clear bonus that Result shows (10 % a bonus) is paid on the quest's gold and the beaten enemies' drops
+			int bonus = int.Parse(Label("Result/m_GoldBonusNumber").TrimEnd('%'));
+			Assert.True(bonus > 0);
 			lock (Walk.Server.State)
 			{
+				int drops = Walk.Server.Masters.Rows("quest_enemies").Where(e => (string)e["mst_quest_code"] == "Q_1_1_1").Sum(e => (int)e["drop_gold"]);
+				Assert.Equal((150 + drops) * (100 + bonus) / 100, paid);
 				Assert.Equal(gold + paid, Walk.Server.State.user.gold);
 				Assert.Equal(1, Walk.Server.State.Quest("Q_1_1_1").cleared_times);
 				Assert.NotNull(Walk.Server.State.Quest("Q_1_1_2"));
@@ -224,7 +228,8 @@ namespace Game.Tests
 			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
 			Walk.UntilScene<Result>(300f);
 
-			// the ooparts and the crystal of water in their boxes, then the offer to the helper
+			// the clear bonus's exp raises the knight to Lv 2; the ooparts and the crystal of water in their boxes, then the offer to the helper
+			Command("click Result/m_UserLevelUpObj/m_okButton", "Result/m_UserLevelUpObj/m_okButton");
 			CloseDialogsAndTap();
 			Command("click ItemResult/m_OkButton", "ItemResult/m_OkButton");
 			Walk.UntilScene<PrincessJudge>();
