@@ -58,7 +58,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ListShowsEachWeaponAndAHeldIconItsDetail()
+		public void ListShowsEachWeaponAndAHeldIconItsDetailUntilBack()
 		{
 			const string Icons = "Weaponlist/m_Grid/ItemIcon(Clone)";
 			OpenFromPartyMenu("WeaponList");
@@ -78,6 +78,8 @@ namespace Game.Tests
 				Assert.Equal(weapon.lv + "/" + weapon.real_max_lv, Walk.Label("WeaponDetail(Clone)/m_level"));
 				Assert.Equal(weapon.attack.ToString(), Walk.Label("WeaponDetail(Clone)/m_attack"));
 			}
+			Walk.Command("click WeaponDetail(Clone)/BackButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("WeaponDetail(Clone)") == null && GameObject.Find("CommonUI/m_backButton") != null, 30f), "the detail stays");
 		}
 
 		[Fact]
