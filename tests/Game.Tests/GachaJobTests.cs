@@ -50,22 +50,22 @@ namespace Game.Tests
 			// the footer's Gacha button, then the pro scout's banner on the gacha menu
 			Command("click CommonUI/m_footerMenu/m_gatchaButton", "CommonUI/m_footerMenu/m_gatchaButton");
 			Command("click GC_PROSCOUT", "GC_PROSCOUT");
-			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_ProScoutTotalTicketLabel") != null && Walk.Label("Gacha/m_ProScoutTotalTicketLabel") != "", 60f), "no pro scout");
+			Assert.True(Player.RunUntil(() => GameObject.Find("Gacha/m_ProScout/m_ProScoutTotalTicketLabel") != null && Walk.Label("Gacha/m_ProScout/m_ProScoutTotalTicketLabel") != "", 60f), "no pro scout");
 			int crystal, units;
 			lock (Walk.Server.State)
 			{
 				crystal = Walk.Server.State.user.crystal;
 				units = Walk.Server.State.units.Count;
-				Assert.Equal(Walk.Server.State.items.Count(i => i.mst_item_code == "ITEM_PROSCOUT_TICKET").ToString(), Walk.Label("Gacha/m_ProScoutTotalTicketLabel"));
+				Assert.Equal(Walk.Server.State.items.Count(i => i.mst_item_code == "ITEM_PROSCOUT_TICKET").ToString(), Walk.Label("Gacha/m_ProScout/m_ProScoutTotalTicketLabel"));
 			}
-			Assert.Equal("1", Walk.Label("Gacha/m_ProScoutTotalTicketLabel"));
+			Assert.Equal("1", Walk.Label("Gacha/m_ProScout/m_ProScoutTotalTicketLabel"));
 
 			// the owned ticket pays the first draw, crystals the second
 			string first = Draw();
-			Assert.Equal("0", Walk.Label("Gacha/m_ProScoutTotalTicketLabel"));
+			Assert.Equal("0", Walk.Label("Gacha/m_ProScout/m_ProScoutTotalTicketLabel"));
 			Assert.Equal(crystal.ToString(), Walk.Label("CommonUI/m_statusPanel/m_crystal"));
 			string second = Draw();
-			int price = int.Parse(Walk.Label("Gacha/m_ProScoutCrystalLabel"));
+			int price = int.Parse(Walk.Label("Gacha/m_ProScout/m_ProScoutCrystalLabel"));
 			lock (Walk.Server.State)
 			{
 				Assert.Equal(crystal - price, Walk.Server.State.user.crystal);
@@ -89,7 +89,7 @@ namespace Game.Tests
 		public void WeaponDrawEndsItsMovieWithTheWeaponAndTakesCrystals()
 		{
 			OpenGacha("GC_WEAPON");
-			Assert.True(Player.RunUntil(() => Walk.Label("Gacha/m_WeaponCrystalLabel") == "5", 60f), "no weapon gacha");
+			Assert.True(Player.RunUntil(() => Walk.Label("Gacha/m_Weapon/m_WeaponCrystalLabel") == "5", 60f), "no weapon gacha");
 			int crystal, weapons;
 			lock (Walk.Server.State)
 			{
@@ -130,7 +130,7 @@ namespace Game.Tests
 		public void BoxGachaTenDrawTakesTenPrizesFromTheBoxAndTheResetPutsThemBack()
 		{
 			OpenGacha("GC_SPECIAL_BOX");
-			Assert.True(Player.RunUntil(() => Walk.Label("Gacha/m_SpecialBoxCrystalTenLabel") == "30", 60f), "no box gacha");
+			Assert.True(Player.RunUntil(() => Walk.Label("Gacha/m_SpecialBox/m_SpecialBoxCrystalTenLabel") == "30", 60f), "no box gacha");
 			Assert.Equal(12, BoxPrizesLeft());
 			int units;
 			lock (Walk.Server.State)
