@@ -228,8 +228,13 @@ namespace Game.Tests
 			Command("click Quest/PartySelect/m_GotoQuestButton", "Quest/PartySelect/m_GotoQuestButton");
 			Walk.UntilScene<Result>(300f);
 
-			// the clear bonus's exp raises the knight to Lv 2; the ooparts and the crystal of water in their boxes, then the offer to the helper
-			Command("click Result/m_UserLevelUpObj/m_okButton", "Result/m_UserLevelUpObj/m_okButton");
+			// a clear bonus of 30 % or more raises the knight to Lv 2; the ooparts and the crystal of water in their boxes, then the offer to the helper
+			const string LevelUp = "Result/m_UserLevelUpObj/m_okButton";
+			Player.RunUntil(() => GameObject.Find(LevelUp) != null || GameObject.Find("OkDialog(Clone)") != null, 60f);
+			if (GameObject.Find(LevelUp) != null)
+			{
+				Walk.Command("click " + LevelUp);
+			}
 			CloseDialogsAndTap();
 			Command("click ItemResult/m_OkButton", "ItemResult/m_OkButton");
 			Walk.UntilScene<PrincessJudge>();
