@@ -174,7 +174,7 @@ namespace GameServer
 			}
 			var term = Term(mstQuestCode);
 			var now = DateTime.Now;
-			return term != null && Masters.Str(term, "period_start_at").ToDateTime() <= now && now < Masters.Str(term, "period_end_at").ToDateTime()
+			return term != null && InPeriod(term)
 				&& (questType != global::CommonTypes.QuestType.DAILY || Masters.Int(term, "wday") == (int)(now - global::ClientInfo.DATE_CHANGE_OFFSET).DayOfWeek)
 				&& (questType != global::CommonTypes.QuestType.EVENT || Masters.Int(term, "time_slot_start_hour") <= now.Hour && now.Hour < Masters.Int(term, "time_slot_end_hour"));
 		}

@@ -121,9 +121,7 @@ namespace GameServer
 		{
 			var questType = Masters.Int(Masters.Find("mst_quest", mstQuestCode), "quest_type");
 			var term = Term(mstQuestCode);
-			var now = PlayerState.Now();
-			if (questType != global::Constant.QUEST_TYPE.RANKING && questType != global::Constant.QUEST_TYPE.RAID
-				|| term == null || string.CompareOrdinal(now, Masters.Str(term, "period_start_at")) < 0 || string.CompareOrdinal(Masters.Str(term, "period_end_at"), now) <= 0)
+			if (questType != global::Constant.QUEST_TYPE.RANKING && questType != global::Constant.QUEST_TYPE.RAID || term == null || !InPeriod(term))
 			{
 				return null;
 			}
