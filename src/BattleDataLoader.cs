@@ -110,10 +110,10 @@ public class BattleDataLoader : MonoBehaviour
 		info.BattleSkill = new BattleSkill();
 		// These three arrays are parallel to AssistPartyMembers, so index i of each bonus belongs
 		// to assist entry i in response order, not in PartyOrder order.
-		info.MainHpBonus = new int[data.AssistPartyMembers.Length];
-		info.MainAtkBonus = new int[data.AssistPartyMembers.Length];
-		info.MainDefBonus = new int[data.AssistPartyMembers.Length];
-		for( int i = 0; i < data.AssistPartyMembers.Length; ++i )
+		info.MainHpBonus = new int[data.AssistPartyMembers?.Length ?? 0];
+		info.MainAtkBonus = new int[data.AssistPartyMembers?.Length ?? 0];
+		info.MainDefBonus = new int[data.AssistPartyMembers?.Length ?? 0];
+		for( int i = 0; i < info.MainHpBonus.Length; ++i )
 		{
 			UnitInfo assistInfo = data.AssistPartyMembers[i].Unit;
 			Unit member = assistparty.GetMemberById( assistInfo.Id );
