@@ -4135,7 +4135,9 @@ public class BattleMain : MonoBehaviour {
 			// 解除時
 			if (!pauseStatus) {
 				// 止まってたのを計算して引けばよかろうよ タイムUP判定は起動中チェックしてるから大丈夫
+				if (0f >= m_RidePauseTime) { return; }
 				float pauseTime = Time.realtimeSinceStartup - m_RidePauseTime; 
+				m_RidePauseTime = 0f;
 				BattleData.GetBattleInfo().BattleTime -= pauseTime;
 				if (0f > BattleData.GetBattleInfo().BattleTime) { BattleData.GetBattleInfo().BattleTime = 0f; }
 				BattleData.GetBattleInfo().CourseTime += pauseTime;
