@@ -78,8 +78,8 @@ public class BattleMath : MonoBehaviour {
 					}
 					else if( sk.GetParamPatten( i ) == 0 )
 					{
-						// Pattern 0 adds to Critical, not to CriticalDamage.
-						damegeup = p1.NowStatus.Critical + para;
+						// Pattern 0 adds to CriticalDamage.
+						damegeup = p1.NowStatus.CriticalDamage + para;
 					}
 					break;
 				}
