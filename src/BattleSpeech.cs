@@ -80,9 +80,9 @@ public class BattleSpeech
         // lines are skipped.
         ssbuf = mszStream.Split('\n');
 
-        // Sized for one line fewer than the split gives, which assumes a trailing newline; more
-        // than one blank line leaves null slots at the end that GetWord would hit.
-        m_WordData = new WordData[ssbuf.Length - 1];
+        // Sized for one slot per split line; blank lines leave null slots at the end, which
+        // GetWord skips.
+        m_WordData = new WordData[ssbuf.Length];
 
         foreach (string ss in ssbuf)
         {
@@ -112,7 +112,7 @@ public class BattleSpeech
 
         ssbuf = mszStream.Split('\n');
 
-        m_WordData = new WordData[ssbuf.Length - 1];
+        m_WordData = new WordData[ssbuf.Length];
 
         foreach (string ss in ssbuf)
         {
@@ -143,7 +143,7 @@ public class BattleSpeech
 
         foreach (WordData word in m_WordData)
         {
-            if (no == word.Type)
+            if (null != word && no == word.Type)
             {
                 // Only the first entry of a type is tried; a failed roll returns null rather than
                 // trying later lines. Probability is a percent, so 30 succeeds about 30% of the
