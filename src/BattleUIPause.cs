@@ -209,7 +209,7 @@ public class BattleUIPause : MonoBehaviour
                 // ユーザー情報更新
                 DataManager.Instance.ReloadUser((User user) =>
                     {
-                        m_ContinueWindow.SetActive(false);
+                        m_CheckWindow.SetActive(false);
                         m_Continue = false;
                         SoundManager.Instance.PlaySE(SoundManager.SE_02, false);
                     }, null, false);
