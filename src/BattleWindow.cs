@@ -215,12 +215,12 @@ public class BattleWindow : MonoBehaviour
 	/// <param name="time">Time.</param>
 	public void DispUpdate( float time )
 	{
-		// time is the elapsed seconds. When m_DispTime drops below 0, the shown line is removed
+		// time is the elapsed seconds. When m_DispTime drops to 0 or below, the shown line is removed
 		// and the next one is shown.
 		if( 0 < m_DispTime )
 		{
 			m_DispTime -= time;
-			if( 0 > m_DispTime )
+			if( 0 >= m_DispTime )
 			{
 				// 今のアイコンを無しに設定
 				if( 4 == m_DispList[ 0 ].IconNo )
