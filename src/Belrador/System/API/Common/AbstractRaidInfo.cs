@@ -12,8 +12,8 @@ namespace Belrador.System.API.Common
 		/// <summary>
 		/// Lookups are cached per instance after the first access.
 		/// </summary>
-		private MstQuest m_mstQuest;
-		private MstEnemy m_mstEnemy;
+		private global::MstQuest m_mstQuest;
+		private global::MstEnemy m_mstEnemy;
 		private MstEvent m_mstEvent;
 
 		/// <summary>
@@ -47,7 +47,7 @@ namespace Belrador.System.API.Common
 		/// 注) これはグローバルのGameMasterであり、Belrador.System.API.Common.MstQuest ではない。
 		/// </summary>
 		/// <value>MstQuest</value>
-		public MstQuest MstQuest {
+		public global::MstQuest MstQuest {
 			get {
 				// A null result is not cached, so a code with no master entry is searched again on
 				// every access.
@@ -65,7 +65,7 @@ namespace Belrador.System.API.Common
 		/// 注) これはグローバルのGameMasterであり、Belrador.System.API.Common.MstEnemy ではない。
 		/// </summary>
 		/// <value>MstEnemy</value>
-		public MstEnemy MstEnemy {
+		public global::MstEnemy MstEnemy {
 			get {
 				if ( m_mstEnemy == null ) {
 					m_mstEnemy = global::MstEnemy.FindByCode( mst_enemy_code );
