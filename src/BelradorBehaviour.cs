@@ -15,7 +15,12 @@ public class BelradorBehaviour : MonoBehaviour {
             if( attr != null ) {
                 var assertNotNullAttr = attr as AssertNotNull;
                 string msg = assertNotNullAttr.comment ?? "[AssertNotNull] `{0}` is NULL!".FormatWith( field.Name );
-				Debug.Log( "[Assert]: OK " + field.Name );
+				object value = field.GetValue( this );
+				if( value == null || ( value is UnityEngine.Object && (UnityEngine.Object)value == null ) ) {
+					Debug.LogError( msg );
+				} else {
+					Debug.Log( "[Assert]: OK " + field.Name );
+				}
             }
         }
     }
