@@ -137,9 +137,9 @@ public class BelradorUIMain : BelradorUI
 		// phase has finished building.
 		m_commonUI.HideCommonUI (true, true, true, true);
 
-	    // This reads m_tutorialPhaseCtrl without a null check, although Awake allows
+	    // This checks m_tutorialPhaseCtrl for null first, since Awake allows
 	    // CreateInstance to return null.
-	    if (this.m_tutorialPhaseCtrl.IsShown) {
+	    if (this.m_tutorialPhaseCtrl != null && this.m_tutorialPhaseCtrl.IsShown) {
 	        while (this.IsTutorialInitialized == false) {
 	            yield return null;
 	        }
