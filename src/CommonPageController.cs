@@ -194,6 +194,15 @@ public class CommonPageController
 
         var current = m_currentPage;
         m_currentPage--;
+        if (current > m_lastPage)
+        {
+            PrepareTweenPage();
+            TweenManager.PlayTween(m_pages[m_currentPage - 1], m_tweenSlideOutLeft, false, false, () =>
+            {
+                m_exclusive.Unlock();
+            });
+            return true;
+        }
         TweenManager.PlayTween(m_pages[current - 1], m_tweenSlideInLeft, false, false, () =>
         {
             PrepareTweenPage();
@@ -217,7 +226,7 @@ public class CommonPageController
         // at lastPage + 1 with no page in view.
         if (m_currentPage >= m_lastPage)
         {
-            if (!this.m_canSwipeLastPage)
+            if (!this.m_canSwipeLastPage || m_currentPage > m_lastPage)
             {
                 m_exclusive.Unlock();
                 return false;
