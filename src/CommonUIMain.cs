@@ -411,11 +411,11 @@ public class CommonUIMain : BelradorUI
 	/// <param name="parameter">Parameter.</param>
 	private static void GotoNextScene_Impl(string sceneName, bool notReturnToCurrentScene = false, object parameter = null, System.Action<BelradorUIMain> afterBack = null)
 	{
-		// If today's login bonus has not been received, the login bonus scene is loaded here at
-		// once. The fade below still goes on to load sceneName afterwards.
+		// If today's login bonus has not been received, the login bonus scene is loaded instead
+		// of the home scene.
 		if(SCENE_HOME == sceneName && TutorialProgress.IsFinished && !User.TodaysLoginBonusReceived)
 		{
-			SysLoad.SceneLoad(SCENE_LOGIN_BONUS);
+			sceneName = SCENE_LOGIN_BONUS;
 		}
 		// Once the bonus has been received, a request for the login bonus scene goes to the daily
 		// word scene instead.
