@@ -373,10 +373,14 @@ public class DataManager : MonoBehaviour
         var newCachedChara = new Unit(targetCachedChara, true);
         // The cast to object makes this a plain reference check against the WeaponInfo.NULL
         // sentinel, bypassing any overloaded ==. When the sentinel comes back, the cached weapon
-        // is kept as it is.
+        // is removed.
         if( (object)WeaponInfo.NULL != (object)res.Data.Unit.WeaponInfo)
         {// 武器装備時
             newCachedChara.Weapon = res.Data.Unit.WeaponInfo.ToWeapon();
+        }
+        else
+        {
+            newCachedChara.Weapon = null;
         }
         clonedUnits.ReplaceFirst(u => u.ID == newCachedChara.ID,newCachedChara);
 

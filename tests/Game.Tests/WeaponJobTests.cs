@@ -7,7 +7,8 @@ namespace Game.Tests
 {
 	// The weapon screens as a player past the tutorial uses them from Home: the footer's Party button opens PartyMenu,
 	// whose weapon handlers (sent: the menu's buttons are not bound yet) open the list, enhance, piece enhance and sell scenes.
-	// Each sends its weapons/* request, shows the result and leaves the server's weapons, pieces and gold changed.
+	// Each sends its weapons/* request, shows the result and leaves the server's weapons, pieces and gold changed. PartyMenu's
+	// Equip button opens the equip scene, whose Remove button takes a unit's weapon off (units/equip).
 	public class WeaponJobTests : IDisposable
 	{
 		public WeaponJobTests()
@@ -161,6 +162,44 @@ namespace Game.Tests
 				Assert.True(Walk.Server.State.Weapon(baseId).lv > 1);
 				Assert.Equal(gold - spentGold, Walk.Server.State.user.gold);
 			}
+		}
+
+		[Fact]
+		public void RemovingTheEquippedWeaponLeavesTheUnitWithNothingMoreToRemove()
+		{
+			const string Icons = "Equipchange/m_EquipMemberSelect/m_Grid/UnitIcon(Clone)#";
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndReturnHome();
+			Walk.Command("click CommonUI/m_footerMenu/m_partyButton");
+			Walk.Command("click PartyMenu/m_Equip", "PartyMenu/m_Equip", 10);
+			int unitId;
+			lock (Walk.Server.State)
+			{
+				unitId = Walk.Server.State.weapons.First(w => w.unit_id > 0).unit_id;
+			}
+			Assert.True(Player.RunUntil(() => GameObject.Find(Icons + "1") != null, 30f), "no units listed");
+			int n = 1;
+			while (GameObject.Find(Icons + n).GetComponent<UnitIcon>().UnitData.ID != unitId)
+			{
+				n++;
+			}
+			Walk.Command("click " + Icons + n);
+			var equip = UnityEngine.Object.FindObjectOfType<EquipMain>();
+			Assert.Equal(unitId, equip.UnitData.ID);
+			Assert.NotNull(equip.UnitData.Weapon);
+
+			Walk.Command("click Equipchange/RemoveButton");
+			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("OkDialog(Clone)") == null, 30f), "the dialog stays");
+			lock (Walk.Server.State)
+			{
+				Assert.DoesNotContain(Walk.Server.State.weapons, w => w.unit_id == unitId);
+			}
+			// the unit holds nothing now: a second tap sends nothing and opens no dialog
+			Walk.Command("click Equipchange/RemoveButton");
+			Player.RunFrames(60);
+			Assert.Null(GameObject.Find("OkDialog(Clone)"));
+			Assert.Null(equip.UnitData.Weapon);
 		}
 
 		[Fact]
