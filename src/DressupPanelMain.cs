@@ -287,6 +287,7 @@ public class DressupPanelMain : BelradorUIPanel
                 var codeList = m_equippedItems.GetAccessoryList();
 
                 m_princess.Live2DModel.SetAccessories(codeList);
+                m_princess.Live2DModel.ReloadModel();
             }
         );
     }
