@@ -44,10 +44,14 @@ public class EmotionController : MonoBehaviour
 		
 		// The root has no parent, so the model's transform does not move or scale it. Its position
 		// comes from the viewport mapping instead.
-		m_emotionRoot = new GameObject("_emotionRoot (" + m_l2dModel.name + ")");
-		m_emotionRoot.transform.parent = null;
-		m_emotionRoot.transform.localScale = Vector3.one;
-		m_emotionRoot.transform.position = Vector3.zero;
+		if(m_emotionRoot == null)
+		{
+			m_emotionRoot = new GameObject("_emotionRoot (" + m_l2dModel.name + ")");
+			m_emotionRoot.transform.parent = null;
+			m_emotionRoot.transform.localScale = Vector3.one;
+			m_emotionRoot.transform.position = Vector3.zero;
+		}
+		m_emotionRoot.SetActive(true);
 		
 		// The first camera whose culling mask includes the UI layer is used. Without one, the
 		// component disables itself.
@@ -61,6 +65,23 @@ public class EmotionController : MonoBehaviour
 		{
 			Debug.LogWarning("エモーション用カメラ(UIレイヤー用カメラ)が無いためエモーションは表示されません。");
 			enabled = false;
+		}
+	}
+
+	void OnDisable()
+	{
+		if(m_emotionRoot != null)
+		{
+			m_emotionRoot.SetActive(false);
+		}
+	}
+	
+	void OnDestroy()
+	{
+		if(m_emotionRoot != null)
+		{
+			GameObject.Destroy(m_emotionRoot);
+			m_emotionRoot = null;
 		}
 	}
 
