@@ -129,7 +129,7 @@ public class EquipMain : BelradorUIMain
 								var unit = DataManager.Instance.GetCachedUnit(res2.Data.Unit.Id);
 								
 								ChangeData(unit, res2.Data.Unit.WeaponInfo.ToWeapon(), eqipWas);
-								m_EquipMemberSelect.ChangeUnitList(unit);
+								m_EquipMemberSelect.ChangeUnitList(DataManager.Instance.GetCachedUnit(res.Data.Unit.Id));
 							},
 							() => { 
 								// On failure the common UI hidden above is shown again; success
@@ -205,7 +205,9 @@ public class EquipMain : BelradorUIMain
 									  string.Format("{0}の\n装備を外しました", m_UnitData.GetName()),
 									  () => { DialogOK(); });
 					},
-					null);
+					() => {
+						CommonUIMain.Instance.ShowCommonUI(true, true, true, false);
+					});
 			}
 			else {
 				//装備出来ない
