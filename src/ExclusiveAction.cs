@@ -12,9 +12,11 @@ public class ExclusiveAction
 
 	/// <summary>
 	/// Wrapped actions are cached by MethodInfo. Two lambdas with the same method but different
-	/// captured targets share one cache entry, so the first target's wrapper is reused.
+	/// captured targets replace each other's cache entry, so each target gets its own wrapper.
 	/// </summary>
 	Dictionary<MethodInfo, Action> m_methodCache = new Dictionary<MethodInfo, Action>();
+
+	Dictionary<MethodInfo, object> m_targetCache = new Dictionary<MethodInfo, object>();
 
 	public bool IsLocked{ get { return m_isBusy; } }
 
@@ -29,12 +31,17 @@ public class ExclusiveAction
 	public void InvokeWrappedAction (Action action)
 	{
 		var methodInfo = action.Method;
-		if (m_methodCache.ContainsKey (methodInfo)) {
-			m_methodCache [methodInfo] ();
+		Action cached;
+		object cachedTarget;
+		if (m_methodCache.TryGetValue (methodInfo, out cached)
+			&& m_targetCache.TryGetValue (methodInfo, out cachedTarget)
+			&& ReferenceEquals (cachedTarget, action.Target)) {
+			cached ();
 		} else {
 			var wrappedAction = WrapAction (action);
 			wrappedAction ();
-			m_methodCache.Add (methodInfo, wrappedAction);
+			m_methodCache [methodInfo] = wrappedAction;
+			m_targetCache [methodInfo] = action.Target;
 		}
 	}
 
