@@ -34,7 +34,7 @@ public class FriendDialog : CommonDialogBase
             // The success popup appears after the server replies, and yesFunc runs only once that
             // popup is dismissed.
             OkDialog.Open(go :go , title:"フレンド申請", description : "フレンドの申請をしました。" , okFunc : () => {
-                yesFunc();
+                if (yesFunc != null) yesFunc();
                 SoundManager.Instance.PlaySE(SoundManager.SE_02);
             });
         } , () => {
@@ -61,11 +61,8 @@ public class FriendDialog : CommonDialogBase
         // YES
         dialog.SetYesClicked(() =>
         {
-            if (yesFunc != null)
-            {
-                OnFriendYes(go, id, yesFunc, noFunc);
-                SoundManager.Instance.PlaySE(SoundManager.SE_02);
-            }
+            OnFriendYes(go, id, yesFunc, noFunc);
+            SoundManager.Instance.PlaySE(SoundManager.SE_02);
         }, true);
 
         dialog.SetNoClicked(() =>
