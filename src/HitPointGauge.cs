@@ -25,7 +25,7 @@ public class HitPointGauge : MonoBehaviour
 	// Use this for initialization
 	void Start ()
     {
-		m_BarObj = null;
+		if (null == m_GaugeObj) { m_BarObj = null; }
 	}
 	
 	// Update is called once per frame
