@@ -363,14 +363,15 @@ public class HomeMain : BelradorUIMain
 	}
 
 	/// <summary>
-	/// Reacts on both press and release, so one tap calls UpdateByTap and opens the event quest
-	/// twice.
+	/// Reacts on press only, so one tap calls UpdateByTap and opens the event quest once.
 	/// </summary>
 	public void OnRuruPress(bool isDown)
 	{
 		Debug.Log("**** Ruru press : " + isDown);
 
 		if (!TutorialProgress.IsFinished)
+			return;
+		if (!isDown)
 			return;
 		EventNotification.Instance.UpdateByTap();
 		CommonUIMain.Instance.OpenScene_QuestWithParam("Event");
