@@ -322,6 +322,7 @@ public abstract class IconBase : BelradorBehaviour
 			return;
 		}
 		if (isDown) {
+			m_OnClickCansel = false;
 			m_waitingProc = WaitForPress();
 			this.StartCoroutine(m_waitingProc);
 		} else if(m_waitingProc != null) {
