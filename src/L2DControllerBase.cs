@@ -162,6 +162,10 @@ public abstract class L2DControllerBase : MonoBehaviour
 		m_live2DModel.IsVisible = IsVisible;
 		
 		//アクセサリーと着せかえの設定
+		if (DataManager.Instance.User != null && DataManager.Instance.User.Princess != null)
+		{
+			m_princess = DataManager.Instance.User.Princess;
+		}
 		this.SetAccessories();
 		this.SetBodyParts();
 
