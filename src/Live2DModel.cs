@@ -502,8 +502,9 @@ public partial class Live2DModel : MonoBehaviour
         // Initialize loads a fresh model, so every stored choice is applied again in the same
         // order as the default setup.
         Initialize();
+        var hairColor = m_currentHairColor;
         SetHairStyle(m_currentHairStyle);
-        SetHairColor(m_currentHairColor);
+        SetHairColor(hairColor);
         SetAccessories(m_currentAccessories);
         PlayMotion(m_currentMotionIndex);
         SetDress(m_currentDress);
@@ -579,7 +580,18 @@ public partial class Live2DModel : MonoBehaviour
 
     public void ForceRedraw()
     {
-        Initialize();
+        if (m_live2DModel != null)
+        {
+            m_live2DModel.releaseModel();
+        }
+        if (IsInitialized)
+        {
+            State_ReloadModel();
+        }
+        else
+        {
+            Initialize();
+        }
         Update();
     }
     #endregion
