@@ -76,15 +76,15 @@ public class MemberEvolutionBaseSelect : MonoBehaviour
 
 
 	/// <summary>
-	/// The units and parties arrive as two chained promises. The Catch covers only the unit
-	/// request; if either request fails, the user is sent to Home. The state is cleared right away,
+	/// The units and parties arrive as two chained promises. The Catch covers both
+	/// requests; if either request fails, the user is sent to Home. The state is cleared right away,
 	/// so the data is requested only once per activation.
 	/// </summary>
 	public void StateInitialize()
 	{
 		DataManager.Instance.GetUnitsWithWeaponList().Then(unitList =>
 		{
-			DataManager.Instance.GetPartyListAndUpdateUnitCache().Then(parties =>
+			return DataManager.Instance.GetPartyListAndUpdateUnitCache().Then(parties =>
 			{
 				m_Party = parties;
 				m_UnitList = unitList;
