@@ -406,8 +406,8 @@ public class MstSkill : UnityAssetBundleBase
 		m_columnInfoList.Add(new SQLiteTableUtil<MstSkill>.ColumnInfo{ Name = "bind_skill_code", ColumnType = SQLiteTableUtil<MstSkill>.ColType.Text });
 		m_columnInfoList.Add(new SQLiteTableUtil<MstSkill>.ColumnInfo{ Name = "effect_type", ColumnType = SQLiteTableUtil<MstSkill>.ColType.Integer });
 		m_columnInfoList.Add(new SQLiteTableUtil<MstSkill>.ColumnInfo{ Name = "add_effect_type", ColumnType = SQLiteTableUtil<MstSkill>.ColType.Integer });
-		// Duration, probability and cond_value are declared Double, yet ImportTable hands them
-		// over as strings.
+		// Duration, probability and cond_value are declared Double; ImportTable hands them over as
+		// invariant-culture strings, which the REAL columns store as numbers.
 		m_columnInfoList.Add(new SQLiteTableUtil<MstSkill>.ColumnInfo{ Name = "duration", ColumnType = SQLiteTableUtil<MstSkill>.ColType.Double });
 		m_columnInfoList.Add(new SQLiteTableUtil<MstSkill>.ColumnInfo{ Name = "probability", ColumnType = SQLiteTableUtil<MstSkill>.ColType.Double });
 		m_columnInfoList.Add(new SQLiteTableUtil<MstSkill>.ColumnInfo{ Name = "target", ColumnType = SQLiteTableUtil<MstSkill>.ColType.Integer });
@@ -475,8 +475,8 @@ public class MstSkill : UnityAssetBundleBase
 						, mst.BindSkillCode
 						, mst.EffectType
 						, mst.AddEffectType
-						, mst.Duration.ToString()
-						, mst.Probability.ToString()
+						, mst.Duration.ToString(System.Globalization.CultureInfo.InvariantCulture)
+						, mst.Probability.ToString(System.Globalization.CultureInfo.InvariantCulture)
 						, mst.Target
 						, mst.Series_rank
 						, mst.Series_code
@@ -484,7 +484,7 @@ public class MstSkill : UnityAssetBundleBase
 						, mst.MstSkillSpecialCode
 						, mst.CondWho
 						, mst.CondWhat
-						, mst.CondValue.ToString()
+						, mst.CondValue.ToString(System.Globalization.CultureInfo.InvariantCulture)
 						, mst.CondCompare
 						, mst.CondReserve
 						, mst.ParamType1
