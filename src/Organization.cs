@@ -189,7 +189,7 @@ public class Organization : BelradorUIMain
 		m_tutorialPhaseCtrl.OverrideEvent( this, m_OrganizationMain.EmptyButton[ 2 ] );
 
 		// Units are loaded before parties. If either request fails, the screen goes back to Home;
-		// a failure in the unit request has no handler here.
+		// each request has its own failure handler here.
 		DataManager.Instance.GetUnitsWithWeaponList().Then  (( Unit[] units ) => {
 
 			DataManager.Instance.GetPartyListAndUpdateUnitCache().Then  (( Party[] parties ) => {
@@ -203,6 +203,9 @@ public class Organization : BelradorUIMain
 			.Catch  (( System.Exception ex ) => {
 				CommonUIMain.GotoNextScene("Home", false, null, null);
 			});
+		})
+		.Catch  (( System.Exception ex ) => {
+			CommonUIMain.GotoNextScene("Home", false, null, null);
 		});
 	}
 
@@ -264,20 +267,16 @@ public class Organization : BelradorUIMain
 		// 選択しているメンバーの数値を置き換え.
 		if ( m_SelectMember == 0 ) {
 			if ( ActiveUnit[1] != null ) {
-				if ( ActiveUnit[0] != null ) {
-					if ( partyInfo[1].GetUnit().ID == unit.ID ) {
-						// When the picked unit already sits in another slot, the two units trade
-						// places, so the unit leaving slot 0 moves into the slot the picked unit
-						// vacates.
-						ActiveUnit[1] = ActiveUnit[ 0 ];
-					}
+				if ( partyInfo[1].GetUnit().ID == unit.ID ) {
+					// When the picked unit already sits in another slot, the two units trade
+					// places, so the unit leaving slot 0 moves into the slot the picked unit
+					// vacates.
+					ActiveUnit[1] = ActiveUnit[ 0 ];
 				}
 			}
 			if ( ActiveUnit[2] != null ) {
-				if ( ActiveUnit[0] != null ) {
-					if ( partyInfo[2].GetUnit().ID == unit.ID ) {
-						ActiveUnit[2] = ActiveUnit[ 0 ];
-					}
+				if ( partyInfo[2].GetUnit().ID == unit.ID ) {
+					ActiveUnit[2] = ActiveUnit[ 0 ];
 				}
 			}		
 			ActiveUnit[0] = unit;

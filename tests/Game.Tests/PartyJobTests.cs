@@ -108,6 +108,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MovingASubPartyMemberIntoTheEmptyLeaderSlotCountsItsCostOnce()
+		{
+			const string Scene = "PartyOrganization/";
+			const string Units = Scene + "m_OrganizationUnitList/m_Grid/UnitIcon(Clone)";
+			Open("m_MemberOrganize");
+			Assert.True(Player.RunUntil(() => Walk.Label(Scene + "m_OrganizationMain/m_CostMax") == "20/30", 30f), "no party A");
+			Click(Scene + "m_SubPartyPanel");
+			Assert.True(Player.RunUntil(() => Walk.Label(Scene + "m_MainLabel") == "アシスト団員編成", 30f), "no sub-party view");
+
+			// 108 (12) and 107 (12) in the 2nd and 3rd slots, then 108 into the empty leader slot: 24, not 36
+			Click(Scene + "m_OrganizationSub/EmptyButton2", Units + "#8");
+			Click(Units + "#1");
+			Click(Scene + "m_OrganizationSub/EmptyButton3");
+			Click(Units + "#2");
+			Assert.Equal("24/30", Walk.Label(Scene + "m_OrganizationSub/m_CostMax"));
+			Click(Scene + "m_OrganizationSub/EmptyButton1");
+			Click(Units + "#1");
+			Assert.Null(GameObject.Find("ErrorDialog(Clone)"));
+			Assert.Equal("24/30", Walk.Label(Scene + "m_OrganizationSub/m_CostMax"));
+		}
+
+		[Fact]
 		public void AHeldPressShowsTheDetail_LockIsSavedAndTheLockedUnitIsRefusedAsMaterialAndLeftOutOfRetire()
 		{
 			const string List = "Memberlist/m_Grid/UnitIcon(Clone)";
