@@ -109,8 +109,8 @@ using Belrador.System.API;
 
 		/// <summary>
 		/// Redraws the three slots for the team whose Index equals m_NowParty + 1 and totals its
-		/// cost; if no team matches, all slots show as empty and m_PartyUnits keeps its previous
-		/// value.
+		/// cost; if no team matches, all slots show as empty and m_PartyUnits is reset to three
+		/// empty entries.
 		/// </summary>
 		private void SetPartyDisp()
 		{
@@ -175,6 +175,7 @@ using Belrador.System.API;
 				}
 			} else {
 				//デッキが組まれていない
+				m_PartyUnits = new Unit[3];
 				m_PartyMember[0].gameObject.SetActive(false);
 				m_Empty[0].SetActive(true);
 				
