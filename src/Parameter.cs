@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Belrador.System.Exception;
 
 /// <summary>
@@ -331,7 +332,7 @@ public class Parameter
 			}
 
 			// Percent to multiplier: 20 becomes 0.2, then 1.2.
-			m_JobMoldParam[cnt] = float.Parse(ml[1]);
+			m_JobMoldParam[cnt] = float.Parse(ml[1], CultureInfo.InvariantCulture);
 			m_JobMoldParam[cnt] *= 0.01f;
 			m_JobMoldParam[cnt]++;
 		}
@@ -392,8 +393,8 @@ public class Parameter
 
 			// A non-numeric part makes Parse throw FormatException, and a pair without ':' throws
 			// on rg[1].
-			m_Resistance[cnt] = int.Parse(rg[0]);
-			m_ResistanceParam[cnt] = float.Parse(rg[1]);
+			m_Resistance[cnt] = int.Parse(rg[0], CultureInfo.InvariantCulture);
+			m_ResistanceParam[cnt] = float.Parse(rg[1], CultureInfo.InvariantCulture);
 		}
 	}
 }
