@@ -55,12 +55,11 @@ public class Party
 	}
 
 	/// <summary>
-	/// Empty slots are null, so this lambda throws if a null slot is checked before a match is
-	/// found.
+	/// Empty slots are null and are skipped; returns null if no member matches.
 	/// </summary>
 	public Unit GetMemberById (int id)
 	{
-		return System.Array.Find (m_member, unit => unit.ID == id);
+		return System.Array.Find (m_member, unit => unit != null && unit.ID == id);
 	}
 
 	/// <summary>
