@@ -149,6 +149,9 @@ public class PartySelectMain : MonoBehaviour
 			}
 			m_leaderSkillName.text = mst_skill.Name;
             m_leaderSkillDescription.text = mst_skill.Description;
+		} else {
+			m_leaderSkillName.text = "";
+			m_leaderSkillDescription.text = "";
 		}
 
         m_SupportPartyBase.SetSupportPartyMemberIcon(m_questMain.GetSupportParty() , m_questMain.GetPatryData(m_currentPosition));
