@@ -31,14 +31,14 @@ public class PrefabLoader : BelradorBehaviour {
     }
 
 	/// <summary>
-	/// GetComponentsInChildren also returns the root widget, so the root's depth is raised twice.
-	/// For example, with an offset of 5, the root gains 10 and each child gains 5.
+	/// GetComponentsInChildren also returns the root widget, so the root is skipped in the loop.
+	/// For example, with an offset of 5, the root and each child gain 5.
 	/// </summary>
 	private void SetOffsetDepth(UIWidget widget){
 		widget.depth += m_offsetDepth;
 		UIWidget[] widgets = widget.GetComponentsInChildren<UIWidget>();
 		foreach(UIWidget w in widgets){
-			w.depth += m_offsetDepth;
+			if( w != widget ) w.depth += m_offsetDepth;
 		}
 	}
 }
