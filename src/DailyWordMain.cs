@@ -106,6 +106,13 @@ public class DailyWordMain : BelradorUIMain
 		MstPrincessWordDetail word = princess.GetLoginWord();
 		ClientInfo.LastPlayAt.Value = ServerDate.Now;
 
+		// No login word for this princess and time: go on without one.
+		if (word == null)
+		{
+			NextScene();
+			return;
+		}
+
 		// Finishing or skipping the line both lead to the Announcements scene.
 		m_serifFrame.PutSerif(princess.Name, word.Text, NextScene);
 		m_princess.Live2DModel.PlayMotion(word.MotionType, false);

@@ -401,8 +401,10 @@ public class Princess
         MstPrincessWord.LastLoginEnum lastLoginEnum = MstPrincessWord.GetLoginEnum ();
         MstPrincessWord.TimeSlotEnum timeSlot = MstPrincessWord.GetTimeSlot ();
 		MstPrincessWord[] candidates = MstPrincessWord.FindByLastLoginAndTimeSlot (lastLoginEnum, timeSlot);
-		// PickRandomWord throws on an empty candidate list, and this method does not check for one
-		// first.
+		// PickRandomWord throws on an empty candidate list, so an empty list gives null here.
+		if (candidates.Length == 0) {
+			return null;
+		}
 		var word = PickRandomWord(candidates);
 		return MstPrincessWordDetail.FindByWordAndPrincessCode(word.Code, this.MstPrincessCode);
 	}
