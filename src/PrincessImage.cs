@@ -120,8 +120,8 @@ public class PrincessImage : MonoBehaviour
 	{
 		float range = m_maxFadeDistance - m_minFadeDistance; // 遠いほどあかりをなくす
 		float intensity;
-		// The squared distance is compared directly against the fade limits.
-		float distance = (this.transform.position - m_camera.transform.position).sqrMagnitude;
+		// The distance is compared directly against the fade limits.
+		float distance = (this.transform.position - m_camera.transform.position).magnitude;
 
 		// Below the start limit the image is full white, and above the end limit it is black.
 		if (distance < m_minFadeDistance)
