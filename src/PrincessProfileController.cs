@@ -42,8 +42,8 @@ public class PrincessProfileController : MonoBehaviour {
 			// First throws if no profile has this code, so every code that is set must appear in
 			// m_princessProfiles.
 			m_currentProfile = m_princessProfiles.First(p => p.PrincessCode == value);
-			// Each time the code is set, new Live2D and SD models are created; only OnBack
-			// destroys the latest pair.
+			// Each time the code is set, the previous Live2D and SD models are destroyed and new
+			// ones are created.
 			DrawProfile();
 
 		}
@@ -62,6 +62,12 @@ public class PrincessProfileController : MonoBehaviour {
 		m_description.text = m_currentProfile.Description;
 		m_actorName.text = m_currentProfile.ActorName;
 
+		if (m_l2dInstance != null) {
+			Destroy(m_l2dInstance);
+		}
+		if (m_sdInstance != null) {
+			Destroy(m_sdInstance);
+		}
 		// Instantiate takes the model from the profile data and puts it under the placeholder with
 		// unit scale and zero offset.
 		m_l2dInstance = Instantiate(m_currentProfile.L2DModel) as GameObject;
