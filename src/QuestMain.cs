@@ -176,9 +176,9 @@ public class QuestMain : BelradorUIMain {
       if (support[i] == null) {
         continue;
       }
-      bool same = false;
-      for (var n = 0; n < support.Length; n++) {
-        // With i at 0 the first pass ends at once, so the unit in slot 0 is always added whatever
+      bool same = true;
+      for (var n = 0; n < i; n++) {
+        // With i at 0 there is no earlier slot, so the unit in slot 0 is always added whatever
         // the other slots hold.
         if (i == 0 && n == 0) {
           same = true;
@@ -195,9 +195,10 @@ public class QuestMain : BelradorUIMain {
         var temp2 = support[n].Code.Split('_');
         // IDと進化職、スキルで判定
         if (temp1[0].Equals(temp2[0]) && temp1[1].Equals(temp2[1]) && temp1[2].Equals(temp2[2]) && temp1[3].Equals(temp2[3])) {
-          continue;
+          same = false;
+          break;
         }
-        // A unit is added when any other non-empty slot has a different code in its first four
+        // A unit is added unless an earlier non-empty slot has the same code in its first four
         // parts.
         same = true;
       }
