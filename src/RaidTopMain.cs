@@ -295,8 +295,8 @@ public class RaidTopMain : BelradorBehaviour
 				}
 			}
 			
-			// Stored last; until then OnOpenOwnedRaid returns early and OnTopRanker would throw on
-			// null.
+			// Stored last; until then OnOpenOwnedRaid, OnTopRanker and OnPointReward return
+			// early.
 			m_currentRaidInfo = res.Data;
 		},
 		() => 
@@ -412,7 +412,13 @@ public class RaidTopMain : BelradorBehaviour
 	
 	public void OnTopRanker()
 	{
-		// Reads m_currentRaidInfo without a null check, so it needs raid info loaded first.
+		// Needs raid info loaded first; returns early until then.
+		if( m_currentRaidInfo == null )
+		{
+			m_exclusive.Unlock();
+			return;
+		}
+		
 		var param = new RankingPointMain.RankingPointParams(
 			mstEventCode:m_currentRaidInfo.Raid.MstEventCode,
 			mode:RankingPointMain.MODE.HIGH_RANKER,
@@ -422,6 +428,12 @@ public class RaidTopMain : BelradorBehaviour
 	
 	public void OnPointReward()
 	{
+		if( m_currentRaidInfo == null )
+		{
+			m_exclusive.Unlock();
+			return;
+		}
+		
 		var param = new RankingPointMain.RankingPointParams(
 			mstEventCode:m_currentRaidInfo.Raid.MstEventCode,
 			mode:RankingPointMain.MODE.POINT_REWARD,

@@ -70,5 +70,19 @@ namespace Game.Tests
 				Assert.Equal(2, raid.rescue_status);
 			}
 		}
+
+		[Fact]
+		public void RankingTappedBeforeTheRaidShowsLeavesTheRaidTopOpen()
+		{
+			Walk.NewPlayerToHome("Tester");
+			Walk.FinishTutorialAndReturnHome();
+
+			// the top rankers tapped as soon as the raid top is there, before its boss is loaded; then the own raid's detail
+			Command("click CommonUI/m_footerMenu/m_raidButton", "CommonUI/m_footerMenu/m_raidButton");
+			Walk.Command("click " + Top + "m_currentRankingButton", Top + "m_currentRankingButton");
+			Walk.UntilLabel(Top + "m_raidHpLabel", "20000/20000");
+			Command("click " + Top + "m_raidQuestButton", Top + "m_raidQuestButton");
+			Walk.UntilLabel("Quest/RaidDetail/m_ap", "5");
+		}
 	}
 }
