@@ -150,9 +150,12 @@ public class RankingQuest : MonoBehaviour
             }
 
             this.m_quest = listTmpQuest.ToArray();
-            // The event code comes from the first opened quest; an empty list makes this index
-            // throw, and the state then stays INITIALIZING.
-            this.m_mstEventCode = MstQuestEventTerm.GetMstEventCode(this.m_quest[0].MstQuestCode);
+            // The event code comes from the first opened quest; with no opened quest it stays
+            // unset and the empty list is still shown.
+            if (this.m_quest.Length > 0)
+            {
+                this.m_mstEventCode = MstQuestEventTerm.GetMstEventCode(this.m_quest[0].MstQuestCode);
+            }
             m_initState = INIT_STATE.DATA_END;
         });
     }
