@@ -170,7 +170,8 @@ public class SDUnit : MonoBehaviour {
 
 	void DrawCharSD( ) {
 		
-		foreach( Transform child in transform ) {
+		for( int i = transform.childCount - 1; i >= 0; i-- ) {
+			Transform child = transform.GetChild( i );
 			
 			// Each child is detached first, so it leaves this transform immediately even though
 			// Destroy takes effect only at the end of the frame.
