@@ -142,7 +142,7 @@ public class SQLiteTableUtil<T> {
             return 0;
         }
 
-        return (float)qr.GetDouble(colName);
+        return qr.GetDouble(colName);
     }
     
     /// <summary> バイト列の取得 </summary>
@@ -239,7 +239,7 @@ public class SQLiteTableUtil<T> {
     }
 
     public bool IsTableExists() {
-        return SQLiteUtil.IsExists(string.Empty);
+        return SQLiteUtil.IsExists("SELECT name FROM sqlite_master WHERE type = 'table' AND name = ?", new object[] { m_tableName });
     }
 
     public void DeleteAll() {
