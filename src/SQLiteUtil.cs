@@ -60,8 +60,8 @@ public class SQLiteUtil{
     {
         OpenDB(db =>
         {
-            // Any exception from the callback or the commit is swallowed after rollback; callers
-            // get no signal that the work failed.
+            // Any exception from the callback or the commit is rethrown after rollback, so callers
+            // see that the work failed.
             try
             {
                 Execute(db, "BEGIN TRANSACTION");
@@ -74,6 +74,7 @@ public class SQLiteUtil{
             {
                 Debug.Log("rollback");
                 Execute(db, "ROLLBACK");
+                throw;
             }
         });
     }
@@ -124,16 +125,22 @@ public class SQLiteUtil{
 
     public static IEnumerable<T> Find<T>(string sqlStatement, object[] bindings, Func<SQLiteQuery, T> func)
     {
-        // Lazy: nothing runs until enumeration, and the query is released only if the loop is read
-        // to the end.
+        // Lazy: nothing runs until enumeration, and the query is released when the loop ends or
+        // the enumerator is disposed early.
         var qr = new SQLiteQuery(dbConnection, sqlStatement);
         BindParams(qr, bindings);
-        while (qr.Step())
+        try
         {
-            var record = func(qr);
-            yield return record;
+            while (qr.Step())
+            {
+                var record = func(qr);
+                yield return record;
+            }
         }
-        qr.Release ();
+        finally
+        {
+            qr.Release ();
+        }
     }
 
     public static void OpenDB(Action<SQLiteDB> procedure)

@@ -189,14 +189,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TransactionThatFailsLeavesNoRowsBehind()
+		public void TransactionThatFailsIsReportedAndLeavesNoRowsBehind()
 		{
 			SQLiteTableUtil<Row> table = RowTable("test_rows_tx");
-			SQLiteUtil.WithTransaction(db =>
+			Assert.Throws<InvalidOperationException>(() => SQLiteUtil.WithTransaction(db =>
 			{
 				SQLiteUtil.Execute(db, "INSERT INTO test_rows_tx (code, count) VALUES (?, ?)", new object[] { "x", 1 });
 				throw new InvalidOperationException("fails half way");
-			});
+			}));
 
 			Assert.Empty(table.All(FromQuery));
 			Assert.True(SQLiteUtil.IsNotExists("SELECT * FROM test_rows_tx WHERE code = ?", new object[] { "x" }));
