@@ -14,13 +14,10 @@ public class ScrollLabel : MonoBehaviour
     /// Current per-frame state; null means a coroutine is waiting and Update does nothing.
     /// </summary>
     private System.Action m_currentState;
-    private Matrix4x4 m_scrollViewToWorld;
 
 
 	void Start () {
         m_currentState = StateWaitScrollStart;
-        // Captured once in Start, so moving the scroll view later leaves this matrix stale.
-        m_scrollViewToWorld = m_scrollView.transform.localToWorldMatrix;
         m_root = NGUITools.GetRoot(gameObject);
 	}
 
@@ -74,7 +71,7 @@ public class ScrollLabel : MonoBehaviour
 
         // GetSides returns left, top, right, bottom; index 2 is the right edge midpoint.
         Vector3 rightSide = ret[2];
-        Vector4 rightSideInScrollView = m_scrollViewToWorld * rightSide;
+        Vector3 rightSideInScrollView = m_root.transform.TransformPoint(rightSide);
 
         // All four corners are the same point, so this checks only whether that single point lies
         // inside the panel.
