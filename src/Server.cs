@@ -135,7 +135,7 @@ public class Server : MonoBehaviour
 				}
 				promise.Resolve(res);
 			},
-			errorFunc: DefaultErrorFunc(() => { UsersInit(); }),
+			errorFunc: DefaultErrorFunc(() => { UsersInit().Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }),
 			silently: true);
 		StartCoroutine(cr);
 		return promise;
@@ -154,7 +154,7 @@ public class Server : MonoBehaviour
 				ClientInfo.UserToken.Value = res.data.DecryptedUserToken;
 				promise.Resolve(res);
 			},
-			errorFunc: DefaultErrorFunc(() => this.UserNewPlay()),
+			errorFunc: DefaultErrorFunc(() => { this.UserNewPlay().Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }),
 			silently: true);
 		StartCoroutine(cr);
 		return promise;
@@ -511,7 +511,7 @@ public class Server : MonoBehaviour
 			callback: (res) => {
 				promise.Resolve(res);
 			},
-			errorFunc: RetryOrAbortFunc(() => { this.QuestsStart(questCode, partyIndex, reinforcementUserId, raidId); }, () => {  promise.Reject(new RequestAborted()); },
+			errorFunc: RetryOrAbortFunc(() => { this.QuestsStart(questCode, partyIndex, reinforcementUserId, raidId).Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {  promise.Reject(new RequestAborted()); },
 				(string message, int code) => {
 						promise.Reject(new ServerError(message, code));
 				},
@@ -677,7 +677,7 @@ public class Server : MonoBehaviour
 			callback: (res) => {
 				promise.Resolve(res);
 			},
-			errorFunc: RetryOrAbortFunc(() => { this.PartyList(); }, () => {
+			errorFunc: RetryOrAbortFunc(() => { this.PartyList().Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {
 				promise.Reject(new RequestAborted());
 			}),
 			silently: false);
@@ -712,7 +712,7 @@ public class Server : MonoBehaviour
 			callback: (res) => {
 				promise.Resolve(res);
 			},
-			errorFunc: RetryOrAbortFunc(() => { this.UnitList(); }, () => {
+			errorFunc: RetryOrAbortFunc(() => { this.UnitList().Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {
 				promise.Reject(new RequestAborted());
 			}),
 			silently: false);
@@ -912,7 +912,7 @@ public class Server : MonoBehaviour
 			callback: (res) => {
 					promise.Resolve(res);
 				},
-			errorFunc: RetryOrAbortFunc(() => { this.WeaponsList(); }, () => {
+			errorFunc: RetryOrAbortFunc(() => { this.WeaponsList().Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {
 				promise.Reject(new RequestAborted());
 			}),
 			silently: false);
@@ -929,7 +929,7 @@ public class Server : MonoBehaviour
 			callback: (res) => {
 					promise.Resolve(res);
 				},
-			errorFunc: RetryOrAbortFunc(() => { this.WeaponsEquippedList(); }, () => {
+			errorFunc: RetryOrAbortFunc(() => { this.WeaponsEquippedList().Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {
 				promise.Reject(new RequestAborted());
 			}),
 			silently: false);
@@ -1642,7 +1642,7 @@ public class Server : MonoBehaviour
 			callback: (res) => {
 				promise.Resolve(res);
 			},
-			errorFunc: RetryOrAbortFunc(() => { this.MissionsCheck(); }, () => {
+			errorFunc: RetryOrAbortFunc(() => { this.MissionsCheck().Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {
 				promise.Reject(new RequestAborted());
 			}),
 			silently: false);
@@ -1663,7 +1663,7 @@ public class Server : MonoBehaviour
 				callback: res => {
 						promise.Resolve(res);
 				},
-				errorFunc: RetryOrAbortFunc(() => { this.MissionsProgress(page); }, () => {
+				errorFunc: RetryOrAbortFunc(() => { this.MissionsProgress(page).Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {
 						promise.Reject(new RequestAborted());
 				}),
 				silently: false);
@@ -1684,7 +1684,7 @@ public class Server : MonoBehaviour
 				callback: res => {
 						promise.Resolve(res);
 				},
-				errorFunc: RetryOrAbortFunc(() => { this.MissionsCleared(page); }, () => {
+				errorFunc: RetryOrAbortFunc(() => { this.MissionsCleared(page).Then(r => promise.Resolve(r)).Catch(e => promise.Reject(e)); }, () => {
 						promise.Reject(new RequestAborted());
 				}),
 				silently: false);
@@ -2097,6 +2097,9 @@ public class Server : MonoBehaviour
 				var errorMessage = string.Format("*************************\n API URL  : {0}\n API Error : {1}\n************************\n", requestUrl, errorMsg);
 				UnityEngine.Debug.LogError(errorMessage);
 				print("stack trace: " + callStackTrace);
+				if(!silently) {
+						HideConnecting();
+				}
 				// The retry button restarts the whole SendRequest with the same parameters and
 				// callbacks, and the error counter starts again at zero. Abort drops the request
 				// and returns to the title scene without calling errorFunc.
