@@ -112,7 +112,7 @@ public struct ServerInfo
 			return m_overrideJson;
 		}
 		set {
-			throw new ApplicationError("Can not set this property.");
+			m_overrideJson = value;
 		}
 	}
 
