@@ -13,6 +13,7 @@ public class ShortStoryTextAnimation : MonoBehaviour
 	public UILabel m_nextLabel;
 	
 	private UILabel m_label;
+	private Coroutine m_typing;
 	/// <summary>
 	/// Advanced only in the completion callback, so ShowNext called during typing replays the same
 	/// line.
@@ -23,7 +24,7 @@ public class ShortStoryTextAnimation : MonoBehaviour
 		NGUITools.SetActive(m_nextLabel.gameObject, false);
 		m_label = GetComponent<UILabel>();
 		
-		StartCoroutine(DisplayText(m_currentSerifIndex, delegate() {
+		m_typing = StartCoroutine(DisplayText(m_currentSerifIndex, delegate() {
 			Debug.Log("Finished!");
 			++m_currentSerifIndex;
 			NGUITools.SetActive(m_nextLabel.gameObject, true);
@@ -41,7 +42,11 @@ public class ShortStoryTextAnimation : MonoBehaviour
 		Debug.Log("ShowNext: " + m_currentSerifIndex);
 		NGUITools.SetActive(m_nextLabel.gameObject, false);
 		
-		StartCoroutine(DisplayText(m_currentSerifIndex, delegate() {
+		if (m_typing != null)
+		{
+			StopCoroutine(m_typing);
+		}
+		m_typing = StartCoroutine(DisplayText(m_currentSerifIndex, delegate() {
 			
 			++m_currentSerifIndex;
 			NGUITools.SetActive(m_nextLabel.gameObject, true);

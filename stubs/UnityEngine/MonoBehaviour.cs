@@ -28,6 +28,11 @@ namespace UnityEngine
 			EngineCoroutines.Stop(this, routine, null, null);
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			EngineCoroutines.Stop(this, null, routine, null);
+		}
+
 		public static void print(object message)
 		{
 			Debug.Log(message);
