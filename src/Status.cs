@@ -926,7 +926,7 @@ public class Status {
                 this.CurseHp -= (int)m_StatusChangeValue[no];
                 break;
             case 32:    //混乱率
-                this.BlindPara -= (int)m_StatusChangeValue[no];
+                this.BlindPara -= m_StatusChangeValue[no];
                 break;
             case 33:    //リジェネ回復,
                 this.RegenHp -= (int)m_StatusChangeValue[no];
@@ -944,7 +944,7 @@ public class Status {
                 this.GainSp -= m_StatusChangeValue[no];
                 break;
             case 27:    //やり返し
-                this.RevengeDamage -= (int)m_StatusChangeValue[no];
+                this.RevengeDamage -= m_StatusChangeValue[no];
                 break;
             // Code 38 is not subtracted here, so barrier power added by SetStatusChangeAdd remains
             // after the slot is cleared.
