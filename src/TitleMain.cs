@@ -883,6 +883,16 @@ public class TitleMain : BelradorUIMain
             {
                 #region エラー処理
                 Debug.LogError("Download contents.csv error.");
+                ErrorDialog.OpenRetryOrAbortDialog(
+                    this.gameObject,
+                    "ダウンロードエラー",
+                    "ファイルのダウンロードに失敗しました。\nファイルが破損している可能性があります。",
+                    () => m_downloadState = () =>
+                    {
+                        m_downloadState = null;
+                        DownloadContentsCSV(nextState);
+                    },
+                    () => CommonUIMain.GotoNextScene(SceneName, reloadResource: true));
                 #endregion
             },
             2, 1f);
