@@ -181,7 +181,11 @@ public class UICharacterMain : MonoBehaviour
 			return;
 		}
 
-		DestroyObject(main.transform.FindChild("WeaponDefault").gameObject);
+		Transform defaultWeapon = main.transform.FindChild("WeaponDefault");
+		if(defaultWeapon != null)
+		{
+			DestroyObject(defaultWeapon.gameObject);
+		}
 
 		weapon.gameObject.SetLayerRecursively("BackGround");
 		weapon.transform.parent = main.transform;
