@@ -32,7 +32,7 @@ public class UICharacterMotion : Motion
 	
 	// ========== Private変数 =========
 	private static string[] SubcharacterMotionName = {"Standby", "Walk", "Down", "Sleep",
-													  "Fun", "Angry", "Sad", "Doya", "Pull" };
+													  "Fun", "Angry", "Sad", "Doya", "Pull", "Bow" };
 	/// <summary>
 	/// モーション再生関数
 	/// </summary>
