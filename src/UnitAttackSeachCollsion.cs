@@ -50,6 +50,13 @@ public class UnitAttackSeachCollsion : MonoBehaviour {
     m_UnitSeachObj = null;
 	}
 	
+  // Emptied before each physics step, in which OnTriggerStay refills the lists.
+  void FixedUpdate ()
+  {
+    m_ListObj.Clear();
+    m_GimmickListObj.Clear();
+  }
+
 	// Update is called once per frame
 	void LateUpdate () {
     // Cleared first, so the random pick below always runs when candidates exist and no target is
@@ -74,12 +81,10 @@ public class UnitAttackSeachCollsion : MonoBehaviour {
     {
       if (m_UnitMain.Unit == null)
       {
-        // The lists are not cleared on this early return, so candidates from several frames add up
-        // until the unit exists.
         return;
       }
 
-      if (m_ListObj.Count == 0)
+      if (m_ListObj.Count == 0 && (null == m_UnitSeachObj || m_GimmickListObj.Count == 0))
       {
         m_SeachObj = null;
       }
@@ -103,11 +108,6 @@ public class UnitAttackSeachCollsion : MonoBehaviour {
         m_SeachObj = m_ListObj[r1];
       }
     }
-
-    // Cleared after selection because OnTriggerStay refills the lists during the next physics
-    // step, which runs before the next LateUpdate.
-    m_ListObj.Clear();
-    m_GimmickListObj.Clear();
 	}
 
   void OnTriggerStay( Collider other)
@@ -182,8 +182,7 @@ public class UnitAttackSeachCollsion : MonoBehaviour {
   }
 
   /// <summary>
-  /// Reports membership in the lists built since the last LateUpdate, so the answer depends on when
-  /// in the frame it is called.
+  /// Reports membership in the lists built in the last physics step.
   /// </summary>
   public bool CheckSeachObject(GameObject obj)
   {
