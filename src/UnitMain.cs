@@ -667,9 +667,8 @@ public class UnitMain : MonoBehaviour
 
         if( Status.LOOK.LEFT == m_Unit.NowStatus.Look )
         {
-            // This flips only when the target is right of the unit and the unit's x is positive,
-            // so units at x ≤ 0 keep their facing.
-            if( v2.x > v.x && v.x > 0.0f )
+            // This flips only when the target is right of the unit.
+            if( v2.x > v.x )
             {
                 if( 0.0f < s.x )
                 {
@@ -681,7 +680,7 @@ public class UnitMain : MonoBehaviour
         }
         else if( Status.LOOK.RIGHT == m_Unit.NowStatus.Look )
         {
-            if( v2.x < v.x && v.x < 0.0f )
+            if( v2.x < v.x )
             {
                 if( 0.0f > s.x )
                 {
@@ -1451,6 +1450,7 @@ public class UnitMain : MonoBehaviour
             {
                 // Returning 0 here keeps a miss out of the knockback ratio that HitUpdate builds
                 // from the summed damage of all slots.
+                info.SetHitFlag( (int)HitInfo.HIT_INDEX.ATTACK, false );
                 return 0;
             }
 
