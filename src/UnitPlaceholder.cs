@@ -52,8 +52,9 @@ public class UnitPlaceholder : MonoBehaviour
 
 		GameObject prefab = m.GetUICharacterPrefab();
 		UnityEngine.Object instance = Instantiate(prefab);
-		foreach (Transform child in transform)
+		for (int i = transform.childCount - 1; i >= 0; i--)
 		{
+			Transform child = transform.GetChild(i);
 			// Children are detached before being destroyed, so the new instance is never mixed in
 			// with the ones being removed during this frame.
 			child.parent = null;
