@@ -27,9 +27,14 @@ public class UnitSeachCollsion : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// OnTriggerStay refills m_ListObj during the physics step, and it is emptied here. A target is
-	/// kept only while it is still inside the range.
+	/// OnTriggerStay refills m_ListObj during the physics step, and it is emptied in FixedUpdate
+	/// before each step. A target is kept only while it is still inside the range.
 	/// </summary>
+	private void FixedUpdate()
+	{
+		m_ListObj.Clear();
+	}
+
 	private void LateUpdate()
 	{
 		// インターセプター廃止されたので、戻す
@@ -53,8 +58,6 @@ public class UnitSeachCollsion : MonoBehaviour {
 				m_SeachObj = m_ListObj.Find( o => o.GetInstanceID() == m_SeachObj.GetInstanceID() );
 			}
 		}
-
-		m_ListObj.Clear();
 	}
 
 	/// <summary>

@@ -119,7 +119,7 @@ namespace UnityEngine
 	{
 		bool m_enabled = true;
 
-		/// <summary>Enabled behaviours get Start/Update/LateUpdate; turning it on or off calls OnEnable/OnDisable while the GameObject is active.</summary>
+		/// <summary>Enabled behaviours get Start/FixedUpdate/Update/LateUpdate; turning it on or off calls OnEnable/OnDisable while the GameObject is active.</summary>
 		public bool enabled
 		{
 			get { return m_enabled; }

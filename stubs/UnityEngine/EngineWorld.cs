@@ -1,4 +1,4 @@
-// Stand-in for the core of Unity's player: the list of live objects, the lifecycle messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy) found by name through reflection, messages, destruction and the frame.
+// Stand-in for the core of Unity's player: the list of live objects, the lifecycle messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy) found by name through reflection, messages, destruction and the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -800,11 +800,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>One frame: Start, the physics step (trigger and contact messages), Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads, the finger's next phase.</summary>
+		/// <summary>One frame: Start, FixedUpdate, the physics step (trigger and contact messages), Update, coroutines, LateUpdate, end-of-frame coroutines, destruction, scene loads, the finger's next phase.</summary>
 		internal static void RunFrame()
 		{
 			Time.Advance();
 			RunStarts();
+			RunUpdates("FixedUpdate");
 			EnginePhysics.Step();
 			RunUpdates("Update");
 			EngineCoroutines.Run(false);
