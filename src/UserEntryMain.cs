@@ -190,10 +190,14 @@ public class UserEntryMain : BelradorUIMain
     void State_SubmitUserEntry()
     {
         // The name is checked again because the selection step can be reached with the input
-        // emptied. Returning without clearing the state keeps this check running every frame.
+        // emptied. The state is cleared so the dialog opens once, and closing it brings back the name panel.
         if (string.IsNullOrEmpty(m_userName.value))
         {
-            OkDialog.Open(gameObject, "プロフィール", "騎士団長名を入力してください。");
+            m_currentState = null;
+            OkDialog.Open(gameObject, "プロフィール", "騎士団長名を入力してください。", delegate()
+            {
+                m_currentState = State_ReviseUserName;
+            });
             return;
         }
         DebugCommon.Trace("=== State:SubmitUserEntry");
