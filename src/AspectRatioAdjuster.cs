@@ -9,10 +9,9 @@ public class AspectRatioAdjuster : MonoBehaviour
   private void Awake()
   {
     Camera camera = gameObject.GetComponentInChildren<Camera>();
-    // Reference ratio is width over height of a 640x1136 portrait screen, about 0.5634.
+    // Reference ratio is height over width of the 1136x640 landscape screen, about 0.5634.
     float baseAspect = 640.0f / 1136.0f;
-    // Despite the name this is height over width, so for a 640x1136 screen it is about 1.775 and
-    // never equals baseAspect.
+    // Also height over width, so a 1136x640 screen equals baseAspect and is left as it is.
     float nowAspect  = (float) Screen.height / (float) Screen.width;
     float adjustAspect = -1;
 
