@@ -511,9 +511,8 @@ public class BattleData : MonoBehaviour{
 				print(sk);
 			}
 			
-			// float.Parse uses the current culture, so the decimal separator read depends on the
-			// machine's locale settings.
-			param[i] = float.Parse(str[0]);		
+			// Master values use '.' as the decimal separator whatever the machine's locale.
+			param[i] = float.Parse(str[0], System.Globalization.CultureInfo.InvariantCulture);		
 		}
 		Skill sksk = new Skill( sk.Name, sk.Code, sk.Description,
 		                       sk.Level, (EffectType)sk.EffectType, (AddEffectType)sk.AddEffectType, sk.MstSkillSpecialCode,
@@ -600,7 +599,7 @@ public class BattleData : MonoBehaviour{
 				str = pm.Split('&');
 			}
 
-			param[i] = float.Parse(str[0]);		
+			param[i] = float.Parse(str[0], System.Globalization.CultureInfo.InvariantCulture);		
 		}
 		Special spsk = new Special(
 			sk.Name,

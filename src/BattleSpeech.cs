@@ -95,7 +95,7 @@ public class BattleSpeech
 
             m_WordData[i] = new WordData();
             m_WordData[i].Type = (TYPE)int.Parse(sbuf[0]);
-            m_WordData[i].Probability = float.Parse(sbuf[1]);
+            m_WordData[i].Probability = float.Parse(sbuf[1], System.Globalization.CultureInfo.InvariantCulture);
             m_WordData[i].Voice = sbuf[2];
             sbuf[3] = sbuf[3].Replace("@", "\n");
             m_WordData[i].Word = sbuf[3];
@@ -125,7 +125,7 @@ public class BattleSpeech
 
             m_WordData[i] = new WordData();
             m_WordData[i].Type = (TYPE)int.Parse(sbuf[0]);
-            m_WordData[i].Probability = float.Parse(sbuf[1]);
+            m_WordData[i].Probability = float.Parse(sbuf[1], System.Globalization.CultureInfo.InvariantCulture);
             m_WordData[i].Voice = sbuf[2];
             sbuf[3] = sbuf[3].Replace("@", "\n");
             m_WordData[i].Word = sbuf[3];

@@ -407,7 +407,7 @@ public class MstQuest
 
 	/// <summary>
 	/// The column values must be given in the same order as the column list of the table. The
-	/// booleans are stored as integers, and the doubles are passed as text from ToString.
+	/// booleans are stored as integers, and the doubles are passed as invariant-culture text.
 	/// </summary>
 	public static void ImportTable(
 		MstQuest[] masterData,
@@ -440,14 +440,14 @@ public class MstQuest
 					mst.Description,
 					mst.TimeLimit,
 					mst.ClearConditionType,
-					mst.ClearConditionValue.ToString(),
+					mst.ClearConditionValue.ToString(System.Globalization.CultureInfo.InvariantCulture),
 					mst.UserExp,
 					mst.UnitExp,
 					mst.Gold,
 					mst.Cost,
 					mst.RaidRescueCost,
 					mst.FirstClearCrystal,
-					mst.SoleRewardRate.ToString(),
+					mst.SoleRewardRate.ToString(System.Globalization.CultureInfo.InvariantCulture),
 					mst.SoleRewardType,
 					mst.SoleRewardNum,
 					mst.SoleRewardCode,
