@@ -905,7 +905,11 @@ public class UnitMain : MonoBehaviour
         }
 
         // 武器処理
-        GameObject.DestroyObject( Obj.transform.FindChild( "WeaponDefault" ).gameObject );
+        var WeaponDefault = Obj.transform.FindChild( "WeaponDefault" );
+        if( null != WeaponDefault )
+        {
+            GameObject.DestroyObject( WeaponDefault.gameObject );
+        }
         weapon.transform.parent = Obj.transform;
         weapon.transform.localPosition = new Vector3( 0, 0, 0 );
         weapon.transform.localEulerAngles = new Vector3( 0, 0, 0 );
