@@ -146,6 +146,49 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void NameEmptiedBeforeThePrincessChoiceIsAskedForOnce_TheNamePanelComesBack()
+		{
+			Player.Boot("Title");
+			Walk.Command("click OkDialog(Clone)/m_okButton", "OkDialog(Clone)/m_okButton");
+			Walk.Command("click Title/m_touchScreen", "Title/m_touchScreen");
+			Walk.Command("type UserEntry/m_userName Tester", "UserEntry/m_userName");
+			Walk.Command("send UserEntry OnSubmit");
+			// the name emptied while the princess choice shows
+			Walk.Command("type UserEntry/m_userName \"\"", "SelectPrincess");
+			Walk.Command("send SelectPrincess OnSelect PRI_001");
+			Assert.True(Player.RunUntil(() => GameObject.Find("OkDialog(Clone)/m_okButton") != null, 10f), "no dialog");
+			Assert.Equal("騎士団長名を入力してください。", Walk.Label("OkDialog(Clone)/m_descriptionLable"));
+			Walk.Command("click OkDialog(Clone)/m_okButton");
+			Player.RunFrames(30);
+			Assert.Null(GameObject.Find("OkDialog(Clone)"));
+			Assert.NotNull(GameObject.Find("UserEntry/m_userEntryPanel"));
+			lock (Walk.Server.State)
+			{
+				Assert.False(Walk.Server.State.registered);
+			}
+		}
+
+		[Fact]
+		public void FailedContentsListDownloadOffersRetry_RetryGoesOnToTheLoginBonus()
+		{
+			Walk.NewPlayerToHome("Tester");
+			TutorialProgress.Finish();
+			CommonUIMain.Destroy();
+			// the CDN does not answer on this start (a missing status.json is taken for a running server)
+			string cdn = ServerInfo.CDNHost;
+			ServerInfo.CDNHost = cdn + "gone/";
+			Player.Boot("Title");
+			Walk.Command("click Title/m_touchScreen", "Title/m_touchScreen");
+			Assert.True(Player.RunUntil(() => GameObject.Find("RetryOrAbortDialog(Clone)/m_yesButton") != null, 60f), "no retry dialog");
+			Assert.Equal("ダウンロードエラー", Walk.Label("RetryOrAbortDialog(Clone)/m_titleLable"));
+
+			// the CDN answers again: the retry takes the contents list and the start goes on
+			ServerInfo.CDNHost = cdn;
+			Walk.Command("click RetryOrAbortDialog(Clone)/m_yesButton");
+			Assert.True(Player.RunUntil(() => GameObject.Find("LoginBonus/m_dailyBonusDialog") != null, 60f), "no login bonus");
+		}
+
+		[Fact]
 		public void SecondDeviceIsANewPlayUntilItTakesTheAccountOverWithTheTransferCode()
 		{
 			// device A: a registered player past the tutorial issues a transfer code with a password typed twice
