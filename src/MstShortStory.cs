@@ -133,8 +133,8 @@ public class MstShortStory : UnityAssetBundleBase
 	/// </summary>
 	public static MstShortStory FindByCode(string code)
 	{
-		// Only the first result is returned. When no row matches the code, indexing [0] on the
-		// result fails instead of returning null.
+		// Only the first result is returned. When no row matches the code, the table's FindByCode
+		// throws MasterRecordNotFoundError instead of returning null.
 		return m_table.FindByCode( code, (qr) =>
 			{ return new MstShortStory(
 					SQLiteTableUtil<MstShortStory>.GetString(qr, "code")
