@@ -167,15 +167,15 @@ namespace GameServer
 			var user = State.user;
 			switch (rewardType)
 			{
-			case 1: user.gold += num; break;
-			case 3: AddPieces(code, num); break;
-			case 4: for (var i = 0; i < num; i++) NewWeapon(code); break;
-			case 7: for (var i = 0; i < num; i++) NewUnit(code); break;
-			case 8: case 13: user.crystal += num; break;
-			case 9: AddEvolveMaterial(code, num); break;
-			case 10: user.friend_point += num; break;
-			case 11: user.event_point += num; if (user.ranking_event != null) OwnRanker(user.ranking_event).point += num; break;
-			case 2: case 5: case 6: case 12:
+			case (int)Reward.Types.Gold: user.gold += num; break;
+			case (int)Reward.Types.Element: AddPieces(code, num); break;
+			case (int)Reward.Types.Weapon: for (var i = 0; i < num; i++) NewWeapon(code); break;
+			case (int)Reward.Types.Unit: for (var i = 0; i < num; i++) NewUnit(code); break;
+			case (int)Reward.Types.Crystal: case (int)Reward.Types.SaleCrystal: user.crystal += num; break;
+			case (int)Reward.Types.EvolveMaterial: AddEvolveMaterial(code, num); break;
+			case (int)Reward.Types.FriendPoint: user.friend_point += num; break;
+			case (int)Reward.Types.EventPoint: user.event_point += num; if (user.ranking_event != null) OwnRanker(user.ranking_event).point += num; break;
+			case (int)Reward.Types.NormalItem: case (int)Reward.Types.Ooparts: case (int)Reward.Types.Accessory: case (int)Reward.Types.Parts:
 				for (var i = 0; i < num; i++)
 				{
 					var mst = MstItem(code);

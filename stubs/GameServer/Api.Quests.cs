@@ -53,7 +53,7 @@ namespace GameServer
 				foreach (var enemy in defeated.Where(e => Masters.Str(e, "drop_reward_code") != null))
 				{
 					// オーパーツ（報酬の種類 5）はクエストごとに一度だけ落ちる
-					if (Masters.Int(enemy, "drop_reward_type") == 5)
+					if (Masters.Int(enemy, "drop_reward_type") == (int)Reward.Types.Ooparts)
 					{
 						if (quest.oparts)
 						{

@@ -64,7 +64,7 @@ namespace GameServer
 				case ShopItem.SaleTypes.StaminaRecover: State.SetStamina(Math.Max(State.Stamina(), State.user.max_stamina)); break;
 				default:
 					var code = Masters.Str(shop, "mst_item_code");
-					Grant(Masters.Int(MstItem(code), "item_type") == (int)global::MstItem.Type.Weapon ? 4 : 2, code, num);
+					Grant(Masters.Int(MstItem(code), "item_type") == (int)global::MstItem.Type.Weapon ? (int)Reward.Types.Weapon : (int)Reward.Types.NormalItem, code, num);
 					break;
 				}
 				return null;
@@ -100,7 +100,7 @@ namespace GameServer
 			// 新しいものから最大10件。団員枠か武器枠がいっぱいで入らない団員・武器のところで止まる（1件ずつの受け取りと同じ判定）。
 			On<PresentBoxesBulkReceiveFromLatestResponse>("present_boxes/bulk_receive_from_latest", () =>
 				State.presents.Where(p => p.received_at == null).OrderByDescending(p => p.id).Take(10)
-					.TakeWhile(p => !(p.reward_type == 7 && State.units.Count >= State.user.max_units) && !(p.reward_type == 4 && State.weapons.Count >= State.user.max_weapons))
+					.TakeWhile(p => !(p.reward_type == (int)Reward.Types.Unit && State.units.Count >= State.user.max_units) && !(p.reward_type == (int)Reward.Types.Weapon && State.weapons.Count >= State.user.max_weapons))
 					.Select(Receive).ToArray());
 			On<PresentBoxesRemoveRequest, PresentBoxesRemoveResponse>("present_boxes/remove", r => {
 				Require(State.presents.RemoveAll(p => p.id == r.id) > 0, ERR_BAD_REQUEST, "プレゼントがありません: " + r.id);
@@ -137,7 +137,7 @@ namespace GameServer
 				var byCode = rows.ToDictionary(row => Masters.Str(row, "code"));
 				rows = codes.Split(',').Where(byCode.ContainsKey).Select(code => byCode[code]);
 			}
-			return rows.Select(row => Tuple.Create(Masters.Str(row, "code"), Math.Max(1, Math.Min(4, Masters.Int(row, "rarity"))), weapon ? 4 : 7)).ToList();
+			return rows.Select(row => Tuple.Create(Masters.Str(row, "code"), Math.Max(1, Math.Min(4, Masters.Int(row, "rarity"))), weapon ? (int)Reward.Types.Weapon : (int)Reward.Types.Unit)).ToList();
 		}
 
 		/// <summary>

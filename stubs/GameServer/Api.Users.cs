@@ -110,7 +110,7 @@ namespace GameServer
 				var ticket = Masters.Rows("mst_item").FirstOrDefault(i => (Masters.Str(i, "code") ?? "").Contains("TICKET"));
 				if (ticket != null)
 				{
-					Grant(2, Masters.Str(ticket, "code"), 1);
+					Grant((int)Reward.Types.NormalItem, Masters.Str(ticket, "code"), 1);
 				}
 				State.user.tutorial_phase = r.phase;
 				return null;
@@ -137,7 +137,7 @@ namespace GameServer
 				if (send)
 				{
 					State.user.review_rewarded = true;
-					AddPresent(new RewardBaseInfo { reward_type = 8, reward_num = 5 }, "レビューのお礼", "レビューありがとうございました。");
+					AddPresent(new RewardBaseInfo { reward_type = (int)Reward.Types.Crystal, reward_num = 5 }, "レビューのお礼", "レビューありがとうございました。");
 				}
 				return new { send = send };
 			});
