@@ -62,7 +62,7 @@ namespace GameServer
 				Require(inviter != null, ERR_INVITE_CODE, "招待コードが正しくありません。");
 				State.user.inviter_user_id = inviter.user_id;
 				inviter.friend = true;
-				AddPresent(new RewardBaseInfo { reward_type = 8, reward_num = INVITE_REWARD_CRYSTAL }, "招待報酬", "招待コードを入力したお礼のクリスタルです。");
+				AddPresent(new RewardBaseInfo { reward_type = (int)Reward.Types.Crystal, reward_num = INVITE_REWARD_CRYSTAL }, "招待報酬", "招待コードを入力したお礼のクリスタルです。");
 				return null;
 			});
 			// 引数なしでも target つきでも同じ数を返す
@@ -136,7 +136,7 @@ namespace GameServer
 				return null;
 			});
 			On<DebugAddItemsRequest, DebugAddItemsResponse>("debugs/add_items", r => {
-				Grant(Masters.Int(MstItem(r.mst_item_code), "item_type") == (int)global::MstItem.Type.Weapon ? 4 : 2, r.mst_item_code, 1);
+				Grant(Masters.Int(MstItem(r.mst_item_code), "item_type") == (int)global::MstItem.Type.Weapon ? (int)Reward.Types.Weapon : (int)Reward.Types.NormalItem, r.mst_item_code, 1);
 				return null;
 			});
 			On<DebugUpdateUserBody, DebugUpdateUserResponse>("debugs/update_user", r => {
@@ -164,7 +164,7 @@ namespace GameServer
 			});
 			On<DebugOpenAllQuestsRequest, DebugOpenAllQuestsResponse>("debugs/open_all_quests", r => {
 				// quest_type 0 (QuestType.NONE) は種別指定なし: すべてのクエスト
-				foreach (var quest in Masters.Rows("mst_quest").Where(q => r.quest_type == 0 || Masters.Int(q, "quest_type") == r.quest_type))
+				foreach (var quest in Masters.Rows("mst_quest").Where(q => r.quest_type == (int)CommonTypes.QuestType.NONE || Masters.Int(q, "quest_type") == r.quest_type))
 				{
 					OpenQuest(Masters.Str(quest, "code"));
 				}
@@ -193,7 +193,7 @@ namespace GameServer
 					if (!string.IsNullOrEmpty(code))
 					{
 						var type = Masters.Int(recipe, "material_type" + i);
-						Grant(type == 7 || type == 2 ? type : 9, code, Masters.Int(recipe, "material_num" + i));
+						Grant(type == (int)Reward.Types.Unit || type == (int)Reward.Types.NormalItem ? type : (int)Reward.Types.EvolveMaterial, code, Masters.Int(recipe, "material_num" + i));
 					}
 				}
 				return null;
