@@ -76,7 +76,7 @@ namespace GameServer
 				contentType = "application/json";
 				return Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new Dictionary<string, object> {
 					{ "client-hash", status.Groups[1].Value },
-					{ "server", new Dictionary<string, object> { { "status", 1 } } },
+					{ "server", new Dictionary<string, object> { { "status", (int)Belrador.System.ServerStatus.ServerStatus.Statuses.Running } } },
 				}));
 			}
 			if (path == "Bootstrap/Bootstrap.json")

@@ -405,7 +405,7 @@ namespace GameServer
 		public string contents;
 		public int mission_type;
 		public int target_value;
-		public int status = 1;
+		public int status = (int)MissionInfo.StatusEnum.Progress;
 		public int achievement_value;
 		public string expire_time;
 		public string achievement_time;
@@ -422,7 +422,7 @@ namespace GameServer
 	{
 		public int id;
 		public int user_id;
-		public int box_type = 1;
+		public int box_type = (int)MessageBoxItem.BoxTypeEnum.Present;
 		public string reward_code;
 		public int reward_type;
 		public int reward_category = 1;
