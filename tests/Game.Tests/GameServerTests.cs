@@ -165,8 +165,8 @@ namespace Game.Tests
 				Server.Instance.QuestsEnd(start.Data.BattleHistoryId, false, false, false, false, 60, new[] { "P1", "P2" }, 0, res => { end = res; }, null);
 				return Wait(() => end).data.rewards.drops;
 			};
-			Assert.Contains(play(), d => d.reward_type == 5 && d.code == "OOP_0004");
-			Assert.DoesNotContain(play(), d => d.reward_type == 5);
+			Assert.Contains(play(), d => d.reward_type == (int)Reward.Types.Ooparts && d.code == "OOP_0004");
+			Assert.DoesNotContain(play(), d => d.reward_type == (int)Reward.Types.Ooparts);
 		}
 
 		[Fact]
@@ -323,7 +323,7 @@ namespace Game.Tests
 			}
 			lock (s_server.State)
 			{
-				Assert.Equal(8, s_server.State.presents.Skip(presents).Single().reward_type);
+				Assert.Equal((int)Reward.Types.Crystal, s_server.State.presents.Skip(presents).Single().reward_type);
 			}
 		}
 	}

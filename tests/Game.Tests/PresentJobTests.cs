@@ -78,7 +78,7 @@ namespace Game.Tests
 			{
 				units = Walk.Server.State.units.Count;
 				Walk.Server.State.user.max_units = units;
-				Walk.Server.State.presents.Add(new GameServer.PresentRecord { id = 40, user_id = 1, reward_type = 7, reward_code = "U_0005_1_1", reward_num = 1, title = "団員", body = "新しい団員です。" });
+				Walk.Server.State.presents.Add(new GameServer.PresentRecord { id = 40, user_id = 1, reward_type = (int)Reward.Types.Unit, reward_code = "U_0005_1_1", reward_num = 1, title = "団員", body = "新しい団員です。" });
 			}
 			Walk.Command("click CommonUI/m_messageBox", "CommonUI/m_messageBox");
 			Walk.Command("click MessageBoxList/m_bulkhReceiveButton", Row + "m_submitButton");
