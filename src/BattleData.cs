@@ -503,10 +503,10 @@ public class BattleData : MonoBehaviour{
 			}else if(pm.IndexOf('&') >= 0) {
 				type[i] = 2;
 				str = pm.Split('&');
+			}else{
+				// A value with none of the three marks is a plain number of type 0.
+				str = new string[]{ pm };
 			}
-			// A non-null value with none of the three marks leaves str as it was from an earlier
-			// parameter, or null on the first one. In that case the number is read from the
-			// earlier split, or the parse below throws after the print.
 			if(str == null) {
 				print(sk);
 			}
@@ -584,8 +584,7 @@ public class BattleData : MonoBehaviour{
 			if(pm == null) {
 				continue;
 			}
-			// This is the same parsing as for skills, but a value with no mark gets no print here
-			// before str[0] is read.
+			// This is the same parsing as for skills.
 			if(pm.IndexOf('#') >= 0) {
 				type[i] = 0;
 				str = pm.Split('#');
@@ -597,6 +596,8 @@ public class BattleData : MonoBehaviour{
 			}else if(pm.IndexOf('&') >= 0) {
 				type[i] = 2;
 				str = pm.Split('&');
+			}else{
+				str = new string[]{ pm };
 			}
 
 			param[i] = float.Parse(str[0], System.Globalization.CultureInfo.InvariantCulture);		

@@ -51,6 +51,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SkillParameterWithNoMarkIsAPlainNumber()
+		{
+			LoadMasters(new Dictionary<string, object[]> {
+				{ "mst_skills", new object[] { new { code = "SK_01", param_value1 = "50%", param_value2 = "20" } } },
+				{ "mst_skill_specials", new object[] { new { code = "SP_01", param_value1 = "3" } } },
+			});
+			var skill = BattleData.GetSkillData("SK_01");
+			Assert.Equal(new[] { 50f, 20f }, new[] { skill.GetParam(0), skill.GetParam(1) });
+			Assert.Equal(new[] { 1, 0 }, new[] { skill.GetParamPatten(0), skill.GetParamPatten(1) });
+			Assert.Equal(3f, BattleData.GetSpecialData("SP_01").GetParam(0));
+		}
+
+		[Fact]
 		public void AvailableSectionsAreTheDistinctSectionsOfTheGivenQuests()
 		{
 			LoadMasters(new Dictionary<string, object[]> {
