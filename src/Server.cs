@@ -421,10 +421,9 @@ public class Server : MonoBehaviour
 				{
 					Loom.QueueOnMainThread(() =>
 					{
-						// progressFunc is called without a null check even though the parameter
-						// defaults to null. Callers that load master data are expected to pass
-						// one.
-						progressFunc(title, progress);
+						if(progressFunc != null) {
+							progressFunc(title, progress);
+						}
 					});
 				});
 				DebugCommon.Trace("**** DataAfter load master");
@@ -466,7 +465,9 @@ public class Server : MonoBehaviour
 				DebugCommon.Trace("*** finish unzip");
 				PeriodMasterManager.Instance.Load(unzipped, (string title, float progress) => {
 						Loom.QueueOnMainThread(() => {
-								progressFunc(title, progress);
+								if(progressFunc != null) {
+									progressFunc(title, progress);
+								}
 						});
 				});
 				DebugCommon.Trace("**** DataAfter load master");

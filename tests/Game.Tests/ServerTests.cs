@@ -171,6 +171,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MastersLoadAndReachTheCallbackWithoutAProgressCallback()
+		{
+			byte[] zipped = MasterData.Zip(new Dictionary<string, object[]> { { "mst_unit", new object[] { new { code = "UNIT_001" } } } });
+			m_api = new FakeApi((path, body) => Ok(new Dictionary<string, object> { { "zipped_masters", zipped } }));
+			MasterResponse got = null;
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try
+			{
+				Server.Instance.Master(() => { }, res => { got = res; });
+				Assert.True(Player.RunUntil(() => got != null, 10f));
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.Equal("UNIT_001", MstUnit.FindByCode("UNIT_001").Code);
+			Assert.DoesNotContain("[exception]", log.ToString());
+		}
+
+		[Fact]
 		public void ServerTimeInAResponseAdjustsServerDate()
 		{
 			ServerDate.Instance.Adjust(DateTime.Now);
