@@ -79,6 +79,7 @@ public class MissionListPanelMain : BelradorBehaviour {
   void OnDisable()
   {
     m_pagenateController.Clear();
+    m_pagenateController.DetachEventHandler();
   }
 
   void Update()

@@ -109,6 +109,7 @@ public class PagenateController<T>{
 
     public void FirstPage(Action callback = null)
     {
+        Gesture.SetSwipeHandler(m_exclusive.WrapSwipeHandler(OnSwipeEnd));
         m_currentPage = 1;
         m_exclusive.Lock();
         m_targetGrid.StartCoroutine(ProceedPageChange(() => {
@@ -131,6 +132,11 @@ public class PagenateController<T>{
     public void Clear()
     {
         GameObjectUtil.ClearGrid(m_targetGrid);
+    }
+
+    public void DetachEventHandler()
+    {
+        Gesture.SetSwipeHandler(null);
     }
 
     private void OnSwipeEnd(SwipeInfo info)

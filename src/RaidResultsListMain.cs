@@ -189,6 +189,11 @@ public class RaidResultsListMain : BelradorBehaviour
 	{
 	}
 	
+	private void OnDisable()
+	{
+		m_pagenateController.DetachEventHandler();
+	}
+	
 	private void Update()
 	{
 		if( m_currentState != null )
