@@ -507,9 +507,6 @@ public class BattleData : MonoBehaviour{
 				// A value with none of the three marks is a plain number of type 0.
 				str = new string[]{ pm };
 			}
-			if(str == null) {
-				print(sk);
-			}
 			
 			// Master values use '.' as the decimal separator whatever the machine's locale.
 			param[i] = float.Parse(str[0], System.Globalization.CultureInfo.InvariantCulture);		
